@@ -1,0 +1,77 @@
+using UnityEngine;
+using UnityEngine.Serialization;
+
+namespace HutongGames.PlayMaker.Actions
+{
+	[ActionCategory("NGUI")]
+	[Tooltip("Store Type : Float,Int,Vector2,Vector3")]
+	public class NguiScrollViewPositionGet : FsmStateAction
+	{
+		#region Fields
+        [Tooltip("The GameObject on which there is a UILabel")]
+		[RequiredField]
+		[CheckForComponent(typeof(UIScrollView))]
+		public FsmOwnerDefault gameObject;
+
+		[UIHint(UIHint.Variable)]
+		public FsmFloat horizontalValue;
+		[UIHint(UIHint.Variable)]
+		public FsmFloat verticalValue;
+
+		public bool everyFrame;
+
+		private UIScrollView uiProgress;
+		#endregion Fields
+
+		#region Methods
+		public override void Reset()
+		{
+			gameObject = null;
+			horizontalValue = new FsmFloat { UseVariable = true };
+			verticalValue = new FsmFloat { UseVariable = true };
+		}
+
+		public override void OnEnter()
+		{
+			var go = Fsm.GetOwnerDefaultTarget(gameObject);
+
+			if (go == null)
+			{
+				LogWarning("no gameObject");
+				Finish();
+				return;
+			}
+
+			uiProgress = go.GetComponent<UIScrollView>();
+			if (uiProgress == null)
+			{
+				LogWarning("no UILabel");
+				Finish();
+				return;
+			}
+
+			OnUpdate();
+
+			if (!everyFrame)
+			{
+				Finish();
+			}
+		}
+
+		public override void OnUpdate()
+		{
+			if (!verticalValue.IsNone)
+			{
+				verticalValue.Value = uiProgress.verticalScrollBar.value;
+			}
+			if (!horizontalValue.IsNone)
+			{
+				horizontalValue.Value = uiProgress.horizontalScrollBar.value;
+			}
+
+			uiProgress.UpdatePosition();
+
+		}
+		#endregion Methods
+	}
+}

@@ -1,0 +1,50 @@
+using System;
+using UnityEngine;
+using UnityEngine.Serialization;
+
+namespace HutongGames.PlayMaker.Actions
+{
+	[ActionCategory("NGUI")]
+	[Tooltip("Store Type : Float,Int,Vector2,Vector3")]
+	public class NguiSetTweenDelay : FsmStateAction
+	{
+		#region Fields
+		[RequiredField]
+		[Tooltip("The GameObject to activate/deactivate.")]
+		public FsmOwnerDefault gameObject;
+
+		[RequiredField]
+		[UIHint(UIHint.Script)]
+		public FsmString behaviour;
+
+		public FsmInt tweenGroup;
+		public FsmBool includeChild;
+		public FsmFloat delay;
+		#endregion Fields
+
+		#region Methods
+		public override void Reset()
+		{
+			tweenGroup = 0;
+			behaviour = "UITweener";
+			gameObject = null;
+			includeChild = false;
+		}
+
+		public override void OnEnter()
+		{
+			var go = Fsm.GetOwnerDefaultTarget(gameObject);
+			if (go == null) return;
+			UITweener tweenBase = null;
+			var bc = includeChild.Value ? go.GetComponentsInChildren(Type.GetType(behaviour.Value)) : go.GetComponents(Type.GetType(behaviour.Value));
+			foreach (var b in bc)
+			{
+				if (tweenGroup.Value != (b as UITweener).tweenGroup) continue;
+				tweenBase = b as UITweener;
+				tweenBase.delay = delay.Value;
+			}
+			Finish();
+		}
+		#endregion Methods
+	}
+}

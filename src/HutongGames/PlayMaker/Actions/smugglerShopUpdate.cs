@@ -1,0 +1,15 @@
+using HutongGames.PlayMaker;
+using UnityEngine;
+using DMSimpleJSON;
+namespace HutongGames.PlayMaker.Actions
+{
+	[ActionCategory("CartoonDungeon")]	//액션을 어느 카테고리로 분류할 것인가
+	public class smugglerShopUpdate : FsmStateAction
+	{
+		public override void OnEnter()
+		{
+			gameMgr.instance.setSmugglerShopUpdate (0);
+			Finish ();
+		}
+	}
+}
