@@ -1,0 +1,18 @@
+// Stands in for Unity's engine API: UnityEngine.Rect.
+namespace UnityEngine
+{
+	public struct Rect
+	{
+		public float x { get; set; }
+		public float y { get; set; }
+		public float width { get; set; }
+		public float height { get; set; }
+
+		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+
+		public float xMin { get { return x; } set { width += x - value; x = value; } }
+		public float yMin { get { return y; } set { height += y - value; y = value; } }
+		public float xMax { get { return x + width; } set { width = value - x; } }
+		public float yMax { get { return y + height; } set { height = value - y; } }
+	}
+}
