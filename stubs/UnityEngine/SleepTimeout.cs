@@ -1,0 +1,9 @@
+// Stands in for Unity's engine API: UnityEngine.SleepTimeout.
+namespace UnityEngine
+{
+	public sealed class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+		public const int SystemSetting = -2;
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for Unity's engine API: UnityEngine.Space.
+namespace UnityEngine
+{
+	public enum Space
+	{
+		World = 0,
+		Self = 1
+	}
+}
