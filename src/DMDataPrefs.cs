@@ -1,3 +1,4 @@
+using SimpleJSON = DMSimpleJSON;
 public class DMDataPrefs
 {
 	static private SimpleJSON.JSONClass _json = null;

@@ -1,3 +1,4 @@
+using SimpleJSON = DMSimpleJSON;
 public class DMPatchPrefs
 {
 	static private SimpleJSON.JSONClass _json = null;
