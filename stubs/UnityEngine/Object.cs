@@ -41,18 +41,11 @@ namespace UnityEngine
 				go.transform.root.gameObject.dontDestroyOnLoad = true;
 		}
 
-		public static Object Instantiate(Object original) { return Clone(original); }
+		public static Object Instantiate(Object original) { return Clone(original, null, null); }
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			Object copy = Clone(original);
-			Transform t = copy is GameObject ? ((GameObject)copy).transform : (copy as Component)?.transform;
-			if ((object)t != null)
-			{
-				t.position = position;
-				t.rotation = rotation;
-			}
-			return copy;
+			return Clone(original, position, rotation);
 		}
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
@@ -62,7 +55,7 @@ namespace UnityEngine
 			return (T)Instantiate((Object)original, position, rotation);
 		}
 
-		static Object Clone(Object original)
+		static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{
 			if (original == null)
 				throw new ArgumentException("The Object you want to instantiate is null.");
@@ -76,6 +69,11 @@ namespace UnityEngine
 			var map = new Dictionary<Object, Object>();
 			GameObject clone = CopyTree(go, null, map);
 			clone.name = go.name + "(Clone)";
+			if (position.HasValue)
+			{
+				clone.transform.localPosition = position.Value;
+				clone.transform.localRotation = rotation.Value;
+			}
 			foreach (var pair in map)
 				if (pair.Key is Component && !(pair.Key is Transform))
 					CopyFields(pair.Key, pair.Value, map);
@@ -118,7 +116,7 @@ namespace UnityEngine
 			for (Type t = src.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || f.IsNotSerialized)
+					if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0)
 						continue;
 					object v = f.GetValue(src);
 					if (v is IDictionary)
