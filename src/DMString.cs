@@ -1,0 +1,7 @@
+public class DMString
+{
+	public static string persistentDataPath
+	{
+		get { return UnityEngine.Application.persistentDataPath; }
+	}
+}
