@@ -1,0 +1,6 @@
+// Stands in for NGUI's UIFont (a bitmap font asset); holds nothing.
+using UnityEngine;
+
+public class UIFont : MonoBehaviour
+{
+}

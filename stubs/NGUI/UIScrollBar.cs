@@ -1,0 +1,4 @@
+// Stands in for NGUI's UIScrollBar (a UISlider).
+public class UIScrollBar : UISlider
+{
+}

@@ -1,0 +1,4 @@
+// Stands in for NGUI's UISlider (a UIProgressBar).
+public class UISlider : UIProgressBar
+{
+}

@@ -1,0 +1,5 @@
+// Stands in for NGUI's UIToggle: holds its checked value.
+public class UIToggle : UIWidgetContainer
+{
+	public bool value;
+}

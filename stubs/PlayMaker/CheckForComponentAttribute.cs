@@ -1,0 +1,10 @@
+// Stands in for PlayMaker's CheckForComponent attribute (editor check only).
+using System;
+
+namespace HutongGames.PlayMaker
+{
+	public class CheckForComponentAttribute : Attribute
+	{
+		public CheckForComponentAttribute(Type type0) { }
+	}
+}

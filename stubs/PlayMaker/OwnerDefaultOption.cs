@@ -1,0 +1,9 @@
+// Stands in for PlayMaker's OwnerDefaultOption enum.
+namespace HutongGames.PlayMaker
+{
+	public enum OwnerDefaultOption
+	{
+		UseOwner,
+		SpecifyGameObject
+	}
+}

@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
+using UnityEngine;
+using Xunit;
+
+public class NguiActionsTests
+{
+	public NguiActionsTests()
+	{
+		Environment.SetEnvironmentVariable("CARTOON_DUNGEON_DATA", Path.Combine(Path.GetTempPath(), "cd-tests-" + Guid.NewGuid()));
+		StandInLoop.Reset();
+	}
+
+	static PlayMakerFSM NewFsm(string name)
+	{
+		var fsm = new GameObject(name).AddComponent<PlayMakerFSM>();
+		fsm.FsmName = name;
+		return fsm;
+	}
+
+	static FsmOwnerDefault Target(GameObject go)
+	{
+		return new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = go };
+	}
+
+	[Fact]
+	public void EventTargetSendsChildClicksToTheFsm()
+	{
+		var popup = new GameObject("popup");
+		var ok = new GameObject("ok");
+		ok.transform.SetParent(popup.transform);
+		ok.AddComponent<NGuiPlaymakerEvent>();
+		var fsm = NewFsm("popupFsm");
+
+		var action = new NguiSetEventTarget();
+		action.Reset();
+		action.eventObject = popup;
+		action.targetObject = new FsmOwnerDefault();
+		action.targetFsmName = "popupFsm";
+		action.storeEventObject = fsm.FsmVariables.FindFsmGameObject("clicked");
+		action.eventClick = "close";
+		fsm.Fsm.EnterState(action);
+		UICamera.Notify(ok, "OnClick", null);
+
+		Assert.Equal(new[] { "close" }, fsm.Fsm.SentEvents);
+		Assert.Same(ok, fsm.FsmVariables.FindFsmGameObject("clicked").Value);
+	}
+
+	[Fact]
+	public void EventBlockLetsOnlyTheBlockWidgetBeClickedWhileTheStateRuns()
+	{
+		int clicks = 0;
+		var allowed = new GameObject("allowed").AddComponent<UIButton>();
+		var other = new GameObject("other").AddComponent<UIButton>();
+		allowed.onClick.Add(new EventDelegate(() => clicks += 1));
+		other.onClick.Add(new EventDelegate(() => clicks += 10));
+		var fsm = NewFsm("tutorial");
+
+		var block = new NguiSetEventBlock();
+		block.Reset();
+		block.targetObject = Target(allowed.gameObject);
+		var bar = new GameObject("bar").AddComponent<UIProgressBar>();
+		var fill = new NguiProgressSetValue { gameObject = Target(bar.gameObject), value = 0.5f, everyFrame = true };
+		fsm.Fsm.EnterState(block, fill);
+		StandInLoop.Tick(0.1f);
+		UICamera.Notify(other.gameObject, "OnClick", null);
+		UICamera.Notify(allowed.gameObject, "OnClick", null);
+		Assert.Equal(1, clicks);
+		Assert.Equal(0.5f, bar.value);
+
+		fsm.SendEvent("next");
+		UICamera.Notify(other.gameObject, "OnClick", null);
+		Assert.Equal(11, clicks);
+		Assert.False(fsm.Fsm.IsRunning);
+	}
+
+	[Fact]
+	public void TweenDelayFindsTweenersByTypeNameAndGroup()
+	{
+		var panel = new GameObject("panel");
+		var fade = panel.AddComponent<TweenAlpha>();
+		var move = panel.AddComponent<TweenPosition>();
+		move.tweenGroup = 1;
+
+		var action = new NguiSetTweenDelay();
+		action.Reset();
+		action.gameObject = Target(panel);
+		action.delay = 0.5f;
+		NewFsm("fx").Fsm.EnterState(action);
+
+		Assert.Equal(0.5f, fade.delay);
+		Assert.Equal(0f, move.delay);
+	}
+}
