@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 using UnityEngine;
 using Xunit;
@@ -34,5 +35,20 @@ public class SceneObjectActionsTests
 		Assert.Equal(-100f, card.transform.localPosition.y);
 		Assert.Equal(-150f, list.GetChild(2).localPosition.y);
 		Assert.False(slots[1].gameObject);
+	}
+
+	[Fact]
+	public void CameraCaptureWritesAScreenPng()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "cd-capture-" + Guid.NewGuid());
+		Directory.CreateDirectory(dir);
+		var camera = new GameObject("uiCamera");
+		camera.AddComponent<Camera>();
+
+		var action = new SetCameraCapture { gameObject = new FsmOwnerDefault(), exportPath = dir };
+		camera.AddComponent<PlayMakerFSM>().Fsm.EnterState(action);
+
+		byte[] png = File.ReadAllBytes(Assert.Single(Directory.GetFiles(dir, "screen_*.png")));
+		Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png[..4]);
 	}
 }
