@@ -1,0 +1,7 @@
+// Stands in for the ONE store IAP SDK's response model.
+public class IapResponse
+{
+    public class Response
+    {
+    }
+}

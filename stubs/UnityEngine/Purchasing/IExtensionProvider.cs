@@ -1,0 +1,7 @@
+// Stands in for Unity IAP's IExtensionProvider.
+namespace UnityEngine.Purchasing
+{
+    public interface IExtensionProvider
+    {
+    }
+}

@@ -1,0 +1,9 @@
+// Stands in for Unity IAP's PurchaseProcessingResult.
+namespace UnityEngine.Purchasing
+{
+    public enum PurchaseProcessingResult
+    {
+        Complete,
+        Pending
+    }
+}
