@@ -12,9 +12,4 @@ public static class FB2Resources
 			return text.text;
 		}
 	}
-
-	public static void LoadTexture(string path, UITexture target)
-	{
-		target.mainTexture = Resources.Load(path, typeof(Texture)) as Texture;
-	}
 }

@@ -106,8 +106,10 @@ public static class globalGameData
 	public const float threeStepAttackPer = 30f;
 	public const int cfBufValue = 2;
 
+	static readonly string[] languageCode = { "kor", "eng", "jpn", "chn", "twn", "deu", "fra", "spa", "ind" };
+
 	public static string getLanguage()
 	{
-		return gameLanguageType.ToString();
+		return languageCode[(int)gameLanguageType];
 	}
 }
