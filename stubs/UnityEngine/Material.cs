@@ -9,6 +9,8 @@ namespace UnityEngine
 
 		public Shader shader { get; set; }
 
+		Material() : this(Shader.Find("Standard")) { }
+
 		public Material(Shader shader)
 		{
 			this.shader = shader;
