@@ -10,6 +10,9 @@ public class CDTables : MonoBehaviour
     public static JSONClass rootJson = new JSONClass();
     [HideInInspector]
     public JSONNode tablesJson;
+    public JSONNode chaJson { get { return rootJson["characters"]; } }
+    public JSONNode batJson { get { return rootJson["bats"]; } }
+    public JSONNode catcherJson { get { return rootJson["catchers"]; } }
     public static CDTables instance
     {
         get

@@ -9,6 +9,7 @@ public class dungeonManager : MonoBehaviour {
 	{
 		none = -1,
 		stoneDestroy,
+		spacetime = stoneDestroy,
         stoneDefence,
         stoneUserDefence,
         animal,

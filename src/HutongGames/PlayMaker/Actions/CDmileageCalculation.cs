@@ -19,7 +19,7 @@ namespace HutongGames.PlayMaker.Actions{
     public override void OnEnter()
     {
       DMSimpleJSON.JSONNode useMileage = JsonPlaymaker.GetJsonFromKey(useMileageStr.Value,Fsm);
-      bool success = gameMgr.instance.payment(globalGameData.payType.gold,0,useMileage.Value);
+      bool success = gameMgr.instance.payment(globalGameData.payType.mileage,useMileage.AsInt,string.Empty);
       Fsm.Event(success? mileageSuccessEvent : mileageFailEvent);
 
       Finish();

@@ -78,17 +78,17 @@ namespace HutongGames.PlayMaker.Actions
 			switch (cardType)
 			{
 				case eCardType.userCharacter:
-					table = Tables.instance.chaJson;
+					table = CDTables.instance.chaJson;
 					tableType = "character";
 					break;
 
 				case eCardType.userBat:
-					table = Tables.instance.batJson;
+					table = CDTables.instance.batJson;
 					tableType = "bat";
 					break;
 
 				case eCardType.userCatcher:
-					table = Tables.instance.catcherJson;
+					table = CDTables.instance.catcherJson;
 					tableType = "catcher";
 					break;
 
@@ -96,17 +96,17 @@ namespace HutongGames.PlayMaker.Actions
 					string text = JsonPlaymaker.CheckValueString(valueJs.Value, Fsm);
 					if (text.Contains("characters"))
 					{
-						table = Tables.instance.chaJson;
+						table = CDTables.instance.chaJson;
 						tableType = "character";
 					}
 					else if (text.Contains("bats"))
 					{
-						table = Tables.instance.batJson;
+						table = CDTables.instance.batJson;
 						tableType = "bat";
 					}
 					else if (text.Contains("catchers"))
 					{
-						table = Tables.instance.catcherJson;
+						table = CDTables.instance.catcherJson;
 						tableType = "catcher";
 					}
 					break;
@@ -166,7 +166,7 @@ namespace HutongGames.PlayMaker.Actions
 
 				if (whereObject != null)
 				{
-					if (!Tables.instance.WhereIs(card, whereObject))
+					if (!CDTables.instance.WhereIs(card, whereObject))
 					{
 						continue;
 					}

@@ -60,7 +60,7 @@ namespace HutongGames.PlayMaker.Actions
 			}
 			else
 			{
-				node["title"] = string.Format(titleFormat, Tables.rootJson["str"][key].Value, count);
+				node["title"] = string.Format(titleFormat, CDTables.rootJson["str"][key].Value, count);
 				node["sprite"] = key;
 				node["texture"] = "false";
 				node["card"] = "false";

@@ -33,7 +33,7 @@ namespace HutongGames.PlayMaker.Actions
 				IsLoad = true;
 			}
 
-			JSONNode itemTabel = Tables.instance.GetData ("item");
+			JSONNode itemTabel = CDTables.instance.GetData ("item");
 
 			for (int i = -1; ++i < 5;)
 			{

@@ -20,7 +20,7 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void OnEnter()
 		{
-			SoundList.instance.PlaySound(soundName.Value, soundVolume.Value, delay.Value);
+			soundMgr.instance.PlaySound(soundName.Value, soundVolume.Value, delay.Value);
 			Finish();
 		}
 	}

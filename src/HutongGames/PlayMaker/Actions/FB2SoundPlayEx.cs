@@ -24,7 +24,7 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			string soundName = string.Format(soundFormat.Value, JsonPlaymaker.GetStringFromKey(valueJs.Value, Fsm));
 
-			SoundList.instance.PlaySound(soundName, soundVolume.Value, delay.Value);
+			soundMgr.instance.PlaySound(soundName, soundVolume.Value, delay.Value);
 
 			Finish();
 		}

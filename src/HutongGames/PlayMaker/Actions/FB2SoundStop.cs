@@ -18,7 +18,7 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void OnEnter()
 		{
-			SoundList.instance.StopSound(soundName.Value, delay.Value);
+			soundMgr.instance.StopSound(soundName.Value, delay.Value);
 			Finish();
 		}
 	}

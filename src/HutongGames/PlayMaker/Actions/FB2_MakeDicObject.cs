@@ -61,7 +61,7 @@ namespace HutongGames.PlayMaker.Actions
                 Transform child = line.FindChild(i.ToString());
                 string name = array[i].Value;
                 child.name = name;
-                JSONNode data =FB2ID2CardDisplay.Key2Card(null, Tables.instance.GetData(this.itemType.Value + "/" + name).AsObject, false);
+                JSONNode data =FB2ID2CardDisplay.Key2Card(null, CDTables.instance.GetData(this.itemType.Value + "/" + name).AsObject, false);
                 NguiSerialize.Serialize(child, data, false);
 
                 if (getCard != null && getCard.FindString(name) != -1)
@@ -114,7 +114,7 @@ namespace HutongGames.PlayMaker.Actions
                 partitionObj.localPosition = partitionPos;
                 partitionObj.localScale = Vector3.one;
                 totalHeight += partitionObj.GetComponent<BoxCollider>().size.y;
-                partitionObj.FindChild("name").GetComponent<UILabel>().text = Tables.rootJson["str"]["CardDicGroups"][group.Key].Value;
+                partitionObj.FindChild("name").GetComponent<UILabel>().text = CDTables.rootJson["str"]["CardDicGroups"][group.Key].Value;
                 partitionPos.y += baseOffset.Value;
 
 				foreach (KeyValuePair<string,JSONNode> lineData in group.Value.AsObject.Dict)

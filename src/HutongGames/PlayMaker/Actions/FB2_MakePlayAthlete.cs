@@ -25,7 +25,7 @@ namespace HutongGames.PlayMaker.Actions
             play["card"] = athlete;
             play["bat"] = bat;
 			play["skills"] = new JSONClass();
-			foreach( KeyValuePair<string,JSONNode> skillsData in Tables.instance.chaJson[ (string)athlete["pitcher"]["id"] ]["skills"].AsObject.Dict )
+			foreach( KeyValuePair<string,JSONNode> skillsData in CDTables.instance.chaJson[ (string)athlete["pitcher"]["id"] ]["skills"].AsObject.Dict )
 			{
 				play["skills"][skillsData.Key] = skillsData.Value;
 			}
@@ -34,7 +34,7 @@ namespace HutongGames.PlayMaker.Actions
 				play["skills"][skillsData.Key] = skillsData.Value;
 			}
 
-			athlete["trait"]["lv"].AsInt = Tables.GetLv(Tables.instance.GetData("upgrade/trait").AsObject,athlete["trait"]["exp"].AsInt);
+			athlete["trait"]["lv"].AsInt = CDTables.GetLv(CDTables.instance.GetData("upgrade/trait").AsObject,athlete["trait"]["exp"].AsInt);
             play["traitPoint"].AsInt = athlete["trait"]["lv"].AsInt - athlete["trait"]["get"].AsArray.Count;
 			if( !user.AsObject.ContainsKey("actTrait") ){
 				user["actTrait"] = new JSONArray ();

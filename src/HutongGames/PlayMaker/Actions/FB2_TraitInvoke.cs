@@ -20,7 +20,7 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnEnter()
 		{
 			JSONClass play = JsonPlaymaker.GetJsonFromKey(playJs.Value,Fsm).AsObject;
-			JSONNode trait = Tables.instance.GetData("trait");
+			JSONNode trait = CDTables.instance.GetData("trait");
 			JSONArray whenTrait = trait["WhenActivated"][whenActivated.Value].AsArray;
 			JSONArray actTrait = play["athlete"]["actTrait"] as JSONArray;
 

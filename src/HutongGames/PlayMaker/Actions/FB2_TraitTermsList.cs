@@ -28,7 +28,7 @@ namespace HutongGames.PlayMaker.Actions
 			JSONArray excludeArray = JsonPlaymaker.GetJsonFromKey (excludeArrayJs.Value, Fsm).AsArray;
 			JSONArray enableArray = new JSONArray ();
 			JSONArray disableArray = new JSONArray ();
-			JSONClass system = Tables.instance.GetData ("trait").AsObject;
+			JSONClass system = CDTables.instance.GetData ("trait").AsObject;
 			foreach (KeyValuePair<string,JSONNode> dt in system.Dict)
 			{
 				JSONClass thisTrait = dt.Value.AsObject;

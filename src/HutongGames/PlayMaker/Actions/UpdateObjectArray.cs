@@ -47,7 +47,7 @@ namespace HutongGames.PlayMaker.Actions
 					var key		= check.name;
 					var chk		= jsChk[key].AsObject;
 					var table	= jsKey.Substring(jsKey.LastIndexOf('/')+1);
-					var value	= Tables.rootJson[table][chk["id"].Value].AsObject;
+					var value	= CDTables.rootJson[table][chk["id"].Value].AsObject;
 					var cardJs	= FB2ID2CardDisplay.Key2Card(chk, value, true);
 					cardJs["table"] = table.Substring(0, table.Length-1);
 					FB2ID2CardDisplay.CardFormats(cardJs.AsObject, keys, formats);

@@ -149,7 +149,7 @@ namespace HutongGames.PlayMaker.Actions
                 }
 
                 //이벤트 시작이후에만 체크한다.
-                if (eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP_TYPE.eventStep0)
+                if (eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.STEP0)
                 {
                     totalFormerCount++;
                     eventMgr.instance.eventStep1CompleteCheck(eventMgr.EEVENTSTEP1_TYPE.former, totalFormerCount, 0, false);

@@ -54,7 +54,7 @@ namespace HutongGames.PlayMaker.Actions
 			if (onTheRelic)
 			{
 				//이벤트 - 이벤트스텝1
-				if (eventMgr.instance.currentEventStep == eventMgr.enumEventStep.event1)
+				if (eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep1)
 				{
 					int relicCount = 1;
 					if (relicUserClass != null)

@@ -24,7 +24,7 @@ namespace HutongGames.PlayMaker.Actions
             JSONNode dungeonNode = CDTables.instance.GetData(rootJsonStr.Substring(4));
             int currentPage = dungeonNode["currentStage"].AsInt;
 
-            rootJsonStr = "/DB/tables/user/histroy/stoneDefence";
+            rootJsonStr = "/DB/tables/user/history/stoneDefence";
             JSONNode defenceNode = CDTables.instance.GetData(rootJsonStr.Substring(4));
             int currentPageDefence = dungeonNode["currentStage"].AsInt;
 

@@ -1,0 +1,5 @@
+public class FellowObj {
+	public int level;
+	public int grade;
+	public int upgradeValue;
+}
