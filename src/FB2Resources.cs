@@ -12,4 +12,9 @@ public static class FB2Resources
 			return text.text;
 		}
 	}
+
+	public static void LoadTexture(string path, UITexture target)
+	{
+		target.mainTexture = Resources.Load(path, typeof(Texture)) as Texture;
+	}
 }
