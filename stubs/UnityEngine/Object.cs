@@ -41,6 +41,14 @@ namespace UnityEngine
 				go.transform.root.gameObject.dontDestroyOnLoad = true;
 		}
 
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			var found = new List<Object>();
+			foreach (GameObject root in StandInLoop.roots.ToArray())
+				found.AddRange(root.GetComponentsInChildren(type));
+			return found.ToArray();
+		}
+
 		public static Object Instantiate(Object original) { return Clone(original, null, null); }
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
