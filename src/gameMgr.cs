@@ -393,7 +393,10 @@ public partial class gameMgr : MonoBehaviour {
 		relicTr.gameObject.SetActive(relicIcon != string.Empty);
 		fellowTr.gameObject.SetActive(fellowPrefab != string.Empty);
 		gameObjectSetMgr.instance.setGameObjectSprite(relicTr, relicIcon);
-		gameObjectSetMgr.instance.setGameObjectSprite(fellowTr, fellowPrefab);
+		gameObjectSetMgr.instance.setGameObjectSprite(fellowTr.FindChild("icon"), fellowPrefab);
+		if(fellowPrefab != string.Empty) {
+			setCharacterGradeFrameImg(fellowGrade, fellowTr.FindChild("bg").GetComponent<UISprite>(), fellowTr.FindChild("edge").GetComponent<UISprite>());
+		}
 		gameObjectSetMgr.instance.setGameObjectLabel(_takeMessageObj.transform.FindChild("label"), msg);
 
 		_takeMessageObj.SetActive(true);
@@ -438,6 +441,16 @@ public partial class gameMgr : MonoBehaviour {
 
 	#region 서버
 
+	//백그라운드 진입 시 접속 시간 기록, 복귀 시 서버 시간 요청 (-> currentTimeReStart, noConnectResult)
+	void OnApplicationPause(bool pause) {
+		if(pause) {
+			CDTables.rootJson["tables"]["user"]["lastConnectTime"].AsInt = LOCAL_SECOND;
+			fileMgr.instance.fileSave();
+		} else {
+			CDnetworkMgr.instance.requsetGetServerTime(true);
+		}
+	}
+
 	public void networkError() {
 		isGamePause = false;
 	}
@@ -452,6 +465,14 @@ public partial class gameMgr : MonoBehaviour {
 			if(System.Enum.TryParse(key, out type)) {
 				payRise(type, items[key].AsLong, items[key].Value, false, 3);
 				msg += string.Format("\n{0} +{1}", stringMgr.instance.getJsonToStringData(key), items[key].Value);
+			} else if(key == "fellow") {
+				string charName = CDTables.rootJson["baseStateFellowList"]["arrayFellow"][items[key].Value]["charName"].Value;
+				addTakeFellow(items[key].Value);
+				msg += "\n" + CDTables.rootJson["language"]["arrayTranslation"][charName][globalGameData.getLanguage()].Value + stringMgr.instance.getJsonToStringData("fellowTakeMsg");
+			} else if(key == "relic") {
+				string relicName = CDTables.rootJson["relicInfo"]["relicArray"][items[key].AsInt]["name"].Value;
+				relicAddAndLevelup(items[key].AsInt);
+				msg += "\n" + CDTables.rootJson["language"]["arrayTranslation"][relicName][globalGameData.getLanguage()].Value + stringMgr.instance.getJsonToStringData("relicTakeMsg");
 			}
 		}
 		fileMgr.instance.fileSave();
