@@ -394,7 +394,7 @@ public class dungeonManager : MonoBehaviour {
 	}//startDungeon
 
     //캐릭터 생성 및 위치 변경
-	private void createDungeonPlayer(){
+	public void createDungeonPlayer(){
 		playerDungeonPoints = GameObject.Find("/root/game Root/gameMap/DungeonPlayerSpawnPoint").GetComponentsInChildren<Transform>();
         int randomPoint = Random.Range(1, playerDungeonPoints.Length);
         GameObject player = resourceLoadMgr.instance.player;

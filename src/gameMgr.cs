@@ -77,6 +77,18 @@ public partial class gameMgr : MonoBehaviour {
 	Coroutine _systemMessageCo;
 	Coroutine _takeMessageCo;
 
+	//스테이지 젠, 동료
+	JSONArray _zenEnemyGroup;
+	JSONArray _zenArrayEnemy;
+	int _zenPage;
+	int _fellowCount;
+	int _fellowDieCount;
+
+	//자동 진행, 속도, 카메라
+	Coroutine _autoGameCo;
+	Coroutine _speedGameCo;
+	float _cameraBaseSize;
+
 	public int LOCAL_SECOND {
 		get {
 			return _localTimeBase + (int)(Time.realtimeSinceStartup - _localTimeStart);
