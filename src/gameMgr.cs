@@ -84,10 +84,9 @@ public partial class gameMgr : MonoBehaviour {
 	int _fellowCount;
 	int _fellowDieCount;
 
-	//자동 진행, 속도, 카메라
+	//자동 진행, 속도
 	Coroutine _autoGameCo;
 	Coroutine _speedGameCo;
-	float _cameraBaseSize;
 
 	public int LOCAL_SECOND {
 		get {

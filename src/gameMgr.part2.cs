@@ -589,11 +589,7 @@ public partial class gameMgr : MonoBehaviour {
 	}
 
 	public void cameraSizeChanging(float scale) {
-		Camera cam = followCam.instance.GetComponent<Camera>();
-		if(_cameraBaseSize == 0) {
-			_cameraBaseSize = cam.orthographicSize;
-		}
-		cam.orthographicSize = _cameraBaseSize * scale;
+		followCam.instance.size = scale;
 	}
 
 	//언어 변경 후 재시작
