@@ -89,6 +89,10 @@ public partial class gameMgr : MonoBehaviour {
 	Coroutine _speedGameCo;
 	float _cameraBaseSize;
 
+	//유물, 결제
+	string _relicIndex = string.Empty;
+	bool _iapInit;
+
 	public int LOCAL_SECOND {
 		get {
 			return _localTimeBase + (int)(Time.realtimeSinceStartup - _localTimeStart);
