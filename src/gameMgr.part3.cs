@@ -190,7 +190,13 @@ public partial class gameMgr : MonoBehaviour {
 	//등급 글자 (C B A S R U)
 	public string setCharacterGradeText(UILabel label, int grade) {
 		string[] gradeTexts = { "[FFFFFF]C", "[5CFF5C]B", "[00C0FF]A", "[FF57C2]S", "[FF7D2E]R", "[FFDE00]U" };
-		string gradeText = gradeTexts[Mathf.Clamp(grade, 1, gradeTexts.Length) - 1] + " ";
+		int index = grade - 1;
+		if(index < 0) {
+			index = 0;
+		} else if(index >= gradeTexts.Length) {
+			index = gradeTexts.Length - 1;
+		}
+		string gradeText = gradeTexts[index] + " ";
 		if(label != null) {
 			label.text = gradeText;
 		}
@@ -690,7 +696,10 @@ public partial class gameMgr : MonoBehaviour {
 
 		JSONNode saintDungeon = CDTables.rootJson["tables"]["user"]["cartoonSaintDungeon"][CDTables.rootJson["selectDungeonInfo"]["name"].Value];
 		int stat = saintDungeon[statKeys[statIndex]].AsInt;
-		int count = Mathf.Min(quick ? 5 : 1, statMax[statIndex] - stat);
+		int count = quick ? 5 : 1;
+		if(count > statMax[statIndex] - stat) {
+			count = statMax[statIndex] - stat;
+		}
 		if(count <= 0 || !payment(globalGameData.payType.jungsu, count)) {
 			return;
 		}
@@ -803,7 +812,7 @@ public partial class gameMgr : MonoBehaviour {
 		Transform payBtn = popup.FindChild(hardMode ? "hardBtn" : "btn");
 		freeBtn.gameObject.SetActive(payCount < 0);
 		payBtn.gameObject.SetActive(payCount >= 0);
-		gameObjectSetMgr.instance.setGameObjectLabel(freeBtn.FindChild("enterText"), string.Format("{0} {1}/{2}", stringMgr.instance.getJsonToStringData("freeText"), Mathf.Max(0, -payCount), freeCount));
+		gameObjectSetMgr.instance.setGameObjectLabel(freeBtn.FindChild("enterText"), string.Format("{0} {1}/{2}", stringMgr.instance.getJsonToStringData("freeText"), payCount < 0 ? -payCount : 0, freeCount));
 		gameObjectSetMgr.instance.setGameObjectLabel(payBtn.FindChild("value"), cash.ToString());
 	}
 
