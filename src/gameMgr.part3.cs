@@ -402,7 +402,9 @@ public partial class gameMgr : MonoBehaviour {
 	}
 
 	public void playerCosFreeViewUpdate(int cosIndex) {
-		GameObject.Find(COSTUME_PANEL_PATH + "/freeView/player").GetComponent<playerCtrl>().playerCos(cosIndex);
+		playerCtrl freeView = GameObject.Find(COSTUME_PANEL_PATH + "/freeView/player").GetComponent<playerCtrl>();
+		freeView._characterCtrl = freeView.GetComponent<characterCtrl>();
+		freeView.playerCos(cosIndex);
 	}
 
 	#endregion
