@@ -88,6 +88,10 @@ public partial class gameMgr : MonoBehaviour {
 	Coroutine _autoGameCo;
 	Coroutine _speedGameCo;
 
+	//유물, 결제
+	string _relicIndex = string.Empty;
+	bool _iapInit;
+
 	public int LOCAL_SECOND {
 		get {
 			return _localTimeBase + (int)(Time.realtimeSinceStartup - _localTimeStart);
