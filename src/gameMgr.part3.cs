@@ -1049,6 +1049,143 @@ public partial class gameMgr : MonoBehaviour {
 		fixedChargeStart("free");
 	}
 
+	//이벤트 팝업: 해당 단계 패널만 보인다
+	Transform eventPopPanel(int step) {
+		Transform popup = GameObject.Find("eventPopup").transform;
+		for(int i = 0; i < 4; i++) {
+			popup.FindChild("step" + i).gameObject.SetActive(i == step);
+		}
+		return popup.FindChild("step" + step);
+	}
+
+	//보상 한 칸: 아이콘, 수량, 받기 버튼, 완료
+	void setEventRewardItem(Transform item, string buttonName, JSONNode reward, string progress, bool rewardAble, bool rewarded) {
+		gameObjectSetMgr.instance.setGameObjectLabel(item.FindChild("value"), progress);
+		gameObjectSetMgr.instance.setGameObjectSprite(item.FindChild("pay/icon"), getPayIcon(reward["payType"].AsInt));
+		gameObjectSetMgr.instance.setGameObjectLabel(item.FindChild("pay/label"), reward["payValue"].Value);
+		item.FindChild(buttonName).gameObject.SetActive(rewardAble && !rewarded);
+		item.FindChild("completeIcon").gameObject.SetActive(rewarded);
+	}
+
+	void eventReward(JSONNode reward) {
+		payRise((globalGameData.payType)reward["payType"].AsInt, reward["payValue"].AsLong, reward["payValue"].Value, true, 3);
+		fileMgr.instance.fileSave();
+	}
+
+	//임무 진행값 (유저 데이터에서)
+	int getEventMissionValue(eventMgr.EEVENTSTEP1_TYPE type) {
+		JSONNode user = CDTables.rootJson["tables"]["user"];
+		int value = 0;
+		switch(type) {
+		case eventMgr.EEVENTSTEP1_TYPE.fellowUpgrade:
+			JSONArray fellowList = user["fellowInfo"]["fellowList"].AsArray;
+			for(int i = 0; i < fellowList.Count; i++) {
+				if(value < fellowList[i]["level"].AsInt) {
+					value = fellowList[i]["level"].AsInt;
+				}
+			}
+			break;
+		case eventMgr.EEVENTSTEP1_TYPE.stoneDungeon:
+			value = user["dungeon"]["bestStage"].AsInt;
+			break;
+		case eventMgr.EEVENTSTEP1_TYPE.saintLevel:
+			value = user["history"]["saintBestLevel"].AsInt;
+			break;
+		case eventMgr.EEVENTSTEP1_TYPE.former:
+			value = user["formerLife"]["normalFormerLifeCount"].AsInt + user["formerLife"]["cashFormerLifeCount"].AsInt + user["formerLife"]["transcendFormerLifeCount"].AsInt;
+			break;
+		case eventMgr.EEVENTSTEP1_TYPE.relic:
+			value = user["relic"].Count;
+			break;
+		}
+		return value;
+	}
+
+	//이벤트 0: 임무 보상 (eventInfo/eventStep0[임무], 받으면 reward<임무>)
+	public void updateEventPopStep0() {
+		Transform panel = eventPopPanel(0);
+		JSONArray missionList = CDTables.rootJson["eventInfo"]["eventStep0"].AsArray;
+		JSONNode eventJson = CDTables.rootJson["tables"]["user"]["eventInfo"]["eventStep0"];
+		for(int i = 0; i < missionList.Count; i++) {
+			int value = getEventMissionValue((eventMgr.EEVENTSTEP1_TYPE)i);
+			int goal = missionList[i]["value"].AsInt;
+			setEventRewardItem(panel.FindChild("mission" + i), i.ToString(), missionList[i], string.Format("{0}/{1}", value < goal ? value : goal, goal), value >= goal, eventJson["reward" + i].AsBool);
+		}
+	}
+
+	public void eventPopStep0Reward(eventMgr.EEVENTSTEP1_TYPE type) {
+		int index = (int)type;
+		JSONNode mission = CDTables.rootJson["eventInfo"]["eventStep0"][index];
+		JSONNode eventJson = CDTables.rootJson["tables"]["user"]["eventInfo"]["eventStep0"];
+		if(eventJson["reward" + index].AsBool || getEventMissionValue(type) < mission["value"].AsInt) {
+			return;
+		}
+		eventJson["reward" + index].AsBool = true;
+		eventReward(mission);
+		updateEventPopStep0();
+	}
+
+	//이벤트 1: 7일 출석, 4일째와 6일째 보상
+	public void updateEventPopStep1() {
+		Transform panel = eventPopPanel(1);
+		JSONNode eventJson = CDTables.rootJson["tables"]["user"]["eventInfo"]["eventStep1"];
+		int day = (LOCAL_SECOND - eventJson["eventStartDaySec"].AsInt) / globalGameData.dayTime24Hour + 1;
+		for(int i = 1; i <= 7; i++) {
+			panel.FindChild("day" + i + "/nowIcon").gameObject.SetActive(i == day);
+			panel.FindChild("day" + i + "/completeIcon").gameObject.SetActive(i < day);
+		}
+		foreach(int rewardDay in new int[] { 4, 6 }) {
+			string key = string.Format("day{0}reward", rewardDay);
+			if(day >= rewardDay && !eventJson[key].AsBool) {
+				eventJson[key].AsBool = true;
+				eventReward(CDTables.rootJson["eventInfo"]["eventStep1"]["day" + rewardDay]);
+			}
+		}
+	}
+
+	//이벤트 2: 사흘, 날마다 남은 시간
+	public void updateEventPopStep2() {
+		Transform panel = eventPopPanel(2);
+		JSONNode eventJson = CDTables.rootJson["tables"]["user"]["eventInfo"]["eventStep2"];
+		for(int i = 1; i <= 3; i++) {
+			Transform item = panel.FindChild("day" + i);
+			int remainTime = eventJson["eventEndDay" + i + "Sec"].AsInt - LOCAL_SECOND;
+			item.FindChild("nowIcon").gameObject.SetActive(remainTime > 0 && remainTime <= globalGameData.eventTimeDay);
+			item.FindChild("completeIcon").gameObject.SetActive(remainTime <= 0);
+			gameObjectSetMgr.instance.setGameObjectLabel(item.FindChild("time"), getStringTime3(remainTime));
+			gameObjectSetMgr.instance.setGameObjectLabel(item.FindChild("count"), eventJson["dayCount" + i].Value);
+		}
+	}
+
+	//이벤트 3: 캐시, 마일리지 목표 보상 (State 1 달성, 2 받음)
+	public void updateEventPopStep3() {
+		Transform panel = eventPopPanel(3);
+		JSONArray rewardList = CDTables.rootJson["eventInfo"]["eventStep3"].AsArray;
+		JSONNode eventJson = CDTables.rootJson["tables"]["user"]["eventInfo"]["eventStep3"];
+		gameObjectSetMgr.instance.setGameObjectLabel(panel.FindChild("time"), getStringTime4(eventJson["eventEndDaySec"].AsInt - LOCAL_SECOND));
+		for(int i = 0; i < rewardList.Count; i++) {
+			string key = i == 0 ? "cash" : "mileage";
+			int value = eventJson[key].AsInt;
+			int goal = rewardList[i]["value"].AsInt;
+			if(value >= goal && eventJson[key + "State"].AsInt == 0) {
+				eventJson[key + "State"].AsInt = 1;
+			}
+			setEventRewardItem(panel.FindChild("reward" + i), i.ToString(), rewardList[i], string.Format("{0}/{1}", value < goal ? value : goal, goal), value >= goal, eventJson[key + "State"].AsInt == 2);
+		}
+	}
+
+	public void eventPopStep3Reward(int index) {
+		string key = index == 0 ? "cash" : "mileage";
+		JSONNode reward = CDTables.rootJson["eventInfo"]["eventStep3"][index];
+		JSONNode eventJson = CDTables.rootJson["tables"]["user"]["eventInfo"]["eventStep3"];
+		if(eventJson[key + "State"].AsInt == 2 || eventJson[key].AsInt < reward["value"].AsInt) {
+			return;
+		}
+		eventJson[key + "State"].AsInt = 2;
+		eventReward(reward);
+		updateEventPopStep3();
+	}
+
 	//업적 버튼의 new 표시
 	public void achievementBtnNewImgCheck() {
 		JSONNode achievement = CDTables.rootJson["tables"]["user"]["achievement"];
