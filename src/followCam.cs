@@ -13,7 +13,7 @@ public class followCam : MonoBehaviour {
 	}
 
 	public float size = 1f;
-	public float shakeAmount = 5f;
+	const float shakeAmount = 5f;
 
 	GameObject target;
 	Vector3 startPos;
