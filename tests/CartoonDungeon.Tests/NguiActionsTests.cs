@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using DMSimpleJSON;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 using UnityEngine;
@@ -23,6 +24,41 @@ public class NguiActionsTests
 	static FsmOwnerDefault Target(GameObject go)
 	{
 		return new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = go };
+	}
+
+	[Fact]
+	public void SerializeFillsWidgetsFromADbNode()
+	{
+		CDTables.rootJson["tables"]["user"]["fellow"] = JSON.Parse("{\"name\":\"Ogre\",\"lv\":\"12\",\"icon\":\"ogre_icon\",\"hp\":\"0.25\",\"boss\":\"false\"}");
+		var card = new GameObject("card");
+		UILabel name = Child(card, "name").AddComponent<UILabel>();
+		UILabel lv = Child(card, "lv").AddComponent<UILabel>();
+		UISprite icon = Child(card, "icon").AddComponent<UISprite>();
+		UIProgressBar hp = Child(card, "hp").AddComponent<UIProgressBar>();
+		GameObject boss = Child(card, "boss");
+		var fsm = NewFsm("card");
+		JsonPlaymaker.SetStringFromKey(fsm.Fsm, "/JS/lvFormat", "Lv.{0}");
+
+		var action = new NguiSerialize();
+		action.Reset();
+		action.wiget = card;
+		action.jsName = "/DB/tables/user/fellow";
+		action.keys = new FsmString[] { "lv" };
+		action.formatJs = new FsmString[] { "/JS/lvFormat" };
+		fsm.Fsm.EnterState(action);
+
+		Assert.Equal("Ogre", name.text);
+		Assert.Equal("Lv.12", lv.text);
+		Assert.Equal("ogre_icon", icon.spriteName);
+		Assert.Equal(0.25f, hp.value);
+		Assert.False(boss.activeSelf);
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		var child = new GameObject(name);
+		child.transform.SetParent(parent.transform);
+		return child;
 	}
 
 	[Fact]
