@@ -1,5 +1,7 @@
 // Stands in for PlayMaker's Fsm: runs one state of actions and records the events it sends.
+using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 namespace HutongGames.PlayMaker
@@ -34,6 +36,7 @@ namespace HutongGames.PlayMaker
 				action.Fsm = this;
 				action.Owner = GameObject;
 				action.Finished = false;
+				FillUnsetFields(action);
 			}
 			inAction = true;
 			foreach (var action in actions)
@@ -57,6 +60,17 @@ namespace HutongGames.PlayMaker
 			}
 			inAction = false;
 			CheckDone();
+		}
+
+		// As PlayMaker's saved actions have them: an unset variable field is an empty variable, an unset array is empty.
+		private static void FillUnsetFields(FsmStateAction action)
+		{
+			foreach (FieldInfo field in action.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				Type type = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType;
+				if (field.GetValue(action) != null || !(typeof(NamedVariable).IsAssignableFrom(type) || type == typeof(FsmOwnerDefault))) continue;
+				field.SetValue(action, field.FieldType.IsArray ? Array.CreateInstance(type, 0) : Activator.CreateInstance(type));
+			}
 		}
 
 		private void CheckDone()

@@ -3,7 +3,7 @@ namespace HutongGames.PlayMaker
 {
 	public class FsmString : NamedVariable
 	{
-		public string Value { get; set; }
+		public string Value { get; set; } = "";
 
 		public static implicit operator FsmString(string value)
 		{
