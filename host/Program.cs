@@ -10,8 +10,11 @@ using UnityEngine;
 // The part Unity, the main scene and PlayMaker play: the scene's managers, the frame loop, and one FSM state per command.
 public static class Program
 {
-	static readonly string[] sceneManagers = { "CDTables", "CDnetworkMgr", "resourceLoadMgr", "characterStateDataMgr", "relicManager", "gameMgr" };
-	static readonly Assembly game = typeof(UILabel).Assembly;
+	// The managers the main scene holds, in the order their Awake runs.
+	static readonly Type[] sceneManagers = { typeof(CDTables), typeof(CDnetworkMgr), typeof(resourceLoadMgr), typeof(characterStateDataMgr), typeof(relicManager), typeof(gameMgr) };
+	// The map's spawn points as the main scene places them: the hero's side on the left, the enemies' on the right.
+	static readonly string[] spawnPoints = { "DungeonPlayerSpawnPoint -4 -3 -2 -1", "SpawnPoint 1 2 3 4", "DungeonPotalSpawnPoint -5 5", "stoneDefenceSpawnPoint -5 -3" };
+	static readonly Assembly game = typeof(gameMgr).Assembly;
 	static PlayMakerFSM fsm;
 
 	public static int Main(string[] args)
@@ -22,18 +25,21 @@ public static class Program
 
 	public static void Run(TextReader input, TextWriter output)
 	{
-		foreach (string name in sceneManagers)
+		foreach (string points in spawnPoints)
 		{
-			Type type = game.GetType(name);
-			if (type != null)
-				new GameObject(name, type);
+			string[] x = points.Split(' ');
+			for (int i = 1; i < x.Length; i++)
+				GameObject.Find("/root/game Root/gameMap/" + x[0] + "/point" + i).transform.localPosition = new Vector3(float.Parse(x[i]), 0, 0);
 		}
+		foreach (Type manager in sceneManagers)
+			new GameObject(manager.Name, manager);
 		fsm = new GameObject("host").AddComponent<PlayMakerFSM>();
 		fsm.FsmName = "host";
 		StandInLoop.Run(1);
-		JSONNode user = Db("/DB/tables/user");
-		output.WriteLine(user == null ? "tables not loaded" : string.Format("stage {0}-{1}, hero lv {2}, gold {3}, cash {4}",
-			user["currentMission"].AsInt + 1, user["currentStage"].AsInt + 1, user["player"]["lv"].Value, user["gold"].Value, user["cash"].Value));
+		JSONNode user = CDTables.rootJson["tables"]["user"];
+		gameMgr gm = gameMgr.instance;
+		output.WriteLine("stage {0}-{1}, hero {2} lv {3}, {4} on our side, {5} enemies, gold {6}, cash {7}", gm.currentMission + 1, gm.currentStage + 1,
+			gm.playerCharacterObj ? gm.playerCharacterObj.name : "none", user["player"]["lv"].Value, gm.playerPool.Count, gm.monsterPool.Count, user["gold"].Value, user["cash"].Value);
 
 		Dictionary<string, string> labels = Labels(), values = UserValues();
 		string line;
@@ -41,7 +47,7 @@ public static class Program
 		{
 			try
 			{
-				Command(line.Trim(), output);
+				Command(line.Trim().Split(' '), output);
 			}
 			catch (Exception e)
 			{
@@ -55,10 +61,9 @@ public static class Program
 		}
 	}
 
-	static void Command(string line, TextWriter output)
+	static void Command(string[] words, TextWriter output)
 	{
-		string[] words = line.Split(' ');
-		string rest = line.Substring(words[0].Length).Trim();
+		string rest = string.Join(" ", words, 1, words.Length - 1);
 		switch (words[0])
 		{
 			case "":
@@ -67,15 +72,14 @@ public static class Program
 				StandInLoop.Run(float.Parse(rest, CultureInfo.InvariantCulture));
 				return;
 			case "click":
-				GameObject button = GameObject.Find(rest);
-				if (button == null)
+				if (GameObject.Find(rest) == null)
 					output.WriteLine("error: no active object " + rest);
-				UICamera.Notify(button, "OnClick", null);
+				UICamera.Notify(GameObject.Find(rest), "OnClick", null);
 				StandInLoop.Tick(1f / 30);
 				return;
 			case "show":
 				if (rest.StartsWith("/DB/") || rest.StartsWith("/JS/"))
-					output.WriteLine(rest + " = " + Db(rest));
+					output.WriteLine(rest + " = " + JsonPlaymaker.GetJsonFromKey(rest, fsm.Fsm));
 				else if (GameObject.Find(rest) == null)
 					output.WriteLine("error: no active object " + rest);
 				else
@@ -95,16 +99,15 @@ public static class Program
 		}
 		var action = (FsmStateAction)Activator.CreateInstance(type);
 		action.Reset();
-		var fields = new List<string>();
+		// field=value pairs; a word without '=' continues the value before it (scene paths hold spaces)
+		var pairs = new List<string>();
 		for (int i = 1; i < words.Length; i++)
-			if (words[i].Contains("=") || fields.Count == 0)
-				fields.Add(words[i]);
+			if (words[i].Contains("=") || pairs.Count == 0)
+				pairs.Add(words[i]);
 			else
-				fields[fields.Count - 1] += " " + words[i];
-		foreach (string pair in fields)
+				pairs[pairs.Count - 1] += " " + words[i];
+		foreach (string pair in pairs)
 		{
-			if (pair.Length == 0)
-				continue;
 			int eq = pair.IndexOf('=');
 			FieldInfo field = eq < 0 ? null : type.GetField(pair.Substring(0, eq));
 			if (field == null)
@@ -123,22 +126,27 @@ public static class Program
 			output.WriteLine("finished, no event");
 	}
 
+	// A scene component's public method; a component the scene holds elsewhere (e.g. che on the developer panel) is
+	// placed on a placeholder object with placeholders for its inspector references.
 	static void Call(string[] words, TextWriter output)
 	{
 		Type type = words.Length < 3 ? null : game.GetType(words[1]);
-		if (type == null || !typeof(Component).IsAssignableFrom(type))
+		MethodInfo method = type == null ? null : Array.Find(type.GetMethods(), m => m.Name == words[2] && m.GetParameters().Length == words.Length - 3);
+		if (method == null || !typeof(Component).IsAssignableFrom(type))
 		{
-			output.WriteLine("error: call <Component> <method> [args]: unknown component");
-			return;
-		}
-		MethodInfo method = Array.Find(type.GetMethods(), m => m.Name == words[2] && m.GetParameters().Length == words.Length - 3);
-		if (method == null)
-		{
-			output.WriteLine("error: " + words[1] + " has no public method " + words[2] + " with " + (words.Length - 3) + " arguments");
+			output.WriteLine("error: no component " + (words.Length < 2 ? "" : words[1]) + " with a public method " + (words.Length < 3 ? "" : words[2]) + " taking " + Math.Max(0, words.Length - 3) + " arguments");
 			return;
 		}
 		var found = GameObject.FindObjectsOfType(type);
-		Component target = found.Length > 0 ? (Component)found[0] : new GameObject(words[1]).AddComponent(type);
+		Component target = found.Length > 0 ? (Component)found[0] : null;
+		if (target == null)
+		{
+			target = GameObject.Find("/" + words[1]).GetComponent(type);
+			foreach (FieldInfo field in type.GetFields())
+				if (typeof(Component).IsAssignableFrom(field.FieldType) && field.GetValue(target) == null)
+					field.SetValue(target, GameObject.Find("/" + words[1] + "/" + field.Name).GetComponent(field.FieldType));
+			StandInLoop.Tick(1f / 30);
+		}
 		ParameterInfo[] parameters = method.GetParameters();
 		var args = new object[parameters.Length];
 		for (int i = 0; i < args.Length; i++)
@@ -170,12 +178,6 @@ public static class Program
 		return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
 	}
 
-	static JSONNode Db(string key)
-	{
-		MethodInfo get = game.GetType("JsonPlaymaker")?.GetMethod("GetJsonFromKey");
-		return get == null ? null : (JSONNode)get.Invoke(null, new object[] { key, fsm.Fsm });
-	}
-
 	static string PathOf(Transform t)
 	{
 		return (t.parent == null ? "" : PathOf(t.parent)) + "/" + t.name;
@@ -192,7 +194,7 @@ public static class Program
 	static Dictionary<string, string> UserValues()
 	{
 		var values = new Dictionary<string, string>();
-		Flatten(Db("/DB/tables/user"), "/DB/tables/user", values);
+		Flatten(CDTables.rootJson["tables"]["user"], "/DB/tables/user", values);
 		return values;
 	}
 
@@ -204,7 +206,7 @@ public static class Program
 		else if (node is JSONArray array)
 			for (int i = 0; i < array.Count; i++)
 				Flatten(array[i], path + "/" + i, values);
-		else if (node != null)
+		else
 			values[path] = node.Value;
 	}
 
