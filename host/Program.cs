@@ -11,6 +11,9 @@ using UnityEngine;
 public static class Program
 {
 	static readonly string[] sceneManagers = { "CDTables", "CDnetworkMgr", "resourceLoadMgr", "characterStateDataMgr", "relicManager", "gameMgr" };
+	// The battle map's spawn points (x of the numbered points under each): heroes on the left, enemies on the right.
+	static readonly string[] spawnPoints = { "DungeonPlayerSpawnPoint", "SpawnPoint", "DungeonPotalSpawnPoint", "stoneDefenceSpawnPoint" };
+	static readonly float[] spawnX = { -300, 300, 400, -400 };
 	static readonly Assembly game = typeof(UILabel).Assembly;
 	static PlayMakerFSM fsm;
 
@@ -22,6 +25,9 @@ public static class Program
 
 	public static void Run(TextReader input, TextWriter output)
 	{
+		for (int i = 0; i < spawnPoints.Length; i++)
+			for (int n = 1; n <= 5; n++)
+				GameObject.Find("/root/game Root/gameMap/" + spawnPoints[i] + "/" + n).transform.localPosition = new Vector3(n == 1 && i == 2 ? -400 : spawnX[i], 0, 0);
 		foreach (string name in sceneManagers)
 		{
 			Type type = game.GetType(name);

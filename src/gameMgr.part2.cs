@@ -64,12 +64,13 @@ public partial class gameMgr : MonoBehaviour {
 		foreach(Transform tr in uiMainFind("topUi/topTextBg/titleLabel")) {
 			gameObjectSetMgr.instance.setGameObjectLabel(tr, title);
 		}
-		foreach(Transform tr in uiMainFind("topUi/topTextBg/stageLabel")) {
+		foreach(Transform tr in uiMainFind("topUi/topTextBg/missionLabel")) {
 			tr.gameObject.SetActive(true);
 			gameObjectSetMgr.instance.setGameObjectLabel(tr, page);
 		}
-		foreach(Transform tr in uiMainFind("topUi/topTextBg/missionLabel")) {
-			tr.gameObject.SetActive(false);
+		foreach(Transform tr in uiMainFind("topUi/topTextBg/stageLabel")) {
+			tr.gameObject.SetActive(true);
+			gameObjectSetMgr.instance.setGameObjectLabel(tr, string.Empty);
 		}
 		stageClearRewardUpdate(globalGameData.payType.gold, 0, stageJson["clearGold"].Value);
 
