@@ -11,7 +11,7 @@ using UnityEngine;
 public static class Program
 {
 	// The managers the main scene holds, in the order their Awake runs.
-	static readonly Type[] sceneManagers = { typeof(CDTables), typeof(CDnetworkMgr), typeof(resourceLoadMgr), typeof(characterStateDataMgr), typeof(relicManager), typeof(gameMgr) };
+	static readonly Type[] sceneManagers = { typeof(CDTables), typeof(CDnetworkMgr), typeof(resourceLoadMgr), typeof(characterStateDataMgr), typeof(relicManager), typeof(popupMgr), typeof(resolutionCam), typeof(gameMgr) };
 	// The map's spawn points as the main scene places them: the hero's side on the left, the enemies' on the right.
 	static readonly string[] spawnPoints = { "DungeonPlayerSpawnPoint -4 -3 -2 -1", "SpawnPoint 1 2 3 4", "DungeonPotalSpawnPoint -5 5", "stoneDefenceSpawnPoint -5 -3" };
 	static readonly Assembly game = typeof(gameMgr).Assembly;
@@ -33,6 +33,18 @@ public static class Program
 		}
 		foreach (Type manager in sceneManagers)
 			new GameObject(manager.Name, manager);
+		// The character prefabs' inspector values: their attack animations and their references to themselves, which
+		// Instantiate points at each copy.
+		var prefabs = new List<GameObject> { resourceLoadMgr.instance.player, resourceLoadMgr.instance.gargoyle };
+		for (int i = 0; i < 1005; i++)
+			prefabs.AddRange(new[] { resourceLoadMgr.instance.getPrefab("boss" + i), resourceLoadMgr.instance.getPrefab("enemy" + i) });
+		foreach (GameObject prefab in prefabs)
+			if (prefab != null)
+			{
+				prefab.GetComponent<animationMgr>().attackAni = new[] { "attack_01", "attack_02", "attack_03" };
+				prefab.GetComponent<characterCtrl>()._thisObj = prefab;
+			}
+		resourceLoadMgr.instance.player.GetComponent<playerCtrl>()._characterCtrl = resourceLoadMgr.instance.player.GetComponent<characterCtrl>();
 		fsm = new GameObject("host").AddComponent<PlayMakerFSM>();
 		fsm.FsmName = "host";
 		StandInLoop.Run(1);

@@ -17,6 +17,14 @@ public partial class gameMgr : MonoBehaviour {
 		default:	cameraSizeChanging(1.0f);	break;
 		}
 
+		userGoldUpdate();
+		userCashUpdate();
+		userMapaeUpdate();
+		userHighMapaeUpdate();
+		userEventPayUpdate();
+		userLevelUpdate();
+		userStatPointUpdate();
+
 		StartCoroutine("skillCoolTimeCount");
 		stageInit();
 	}
@@ -376,14 +384,13 @@ public partial class gameMgr : MonoBehaviour {
 		return new Vector3(100, 100, 100);
 	}
 
-	//캐릭터 생성: 프리팹이 가진 자기 참조(_thisObj)까지 연결
+	//캐릭터 생성
 	characterCtrl createCharacter(GameObject prefab, Vector3 position, characterCtrl.ECHARACTERTYPE type, int orderPos) {
 		GameObject obj = (GameObject)Instantiate(prefab, position, Quaternion.identity);
 		obj.transform.parent = GameObject.Find("game Root").transform;
 		obj.transform.localScale = getCharacterSize(prefab.name);
 		obj.name = prefab.name;
 		characterCtrl character = obj.GetComponent<characterCtrl>();
-		character._thisObj = obj;
 		character.characterType(type, orderPos);
 		character.oderSort(orderPos);
 		character._aniMgr._skeletonAni.timeScale = gameSpeed;
@@ -393,9 +400,8 @@ public partial class gameMgr : MonoBehaviour {
 	public void createPlayer() {
 		StopCoroutine("playerAutoZen");
 		dungeonManager.instance.createDungeonPlayer();
-		characterCtrl character = playerCharacterObj.GetComponent<characterCtrl>();
-		character._thisObj = character.gameObject;
-		playerCharacterObj._characterCtrl = character;
+		skillSilinceLock.SetActive(false);
+		skillSilinceLock_width.SetActive(false);
 	}
 
 	//석상 생성: 내 석상과 적 석상

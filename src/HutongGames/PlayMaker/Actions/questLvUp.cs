@@ -92,11 +92,7 @@ namespace HutongGames.PlayMaker.Actions
 					}
 					userQuestLvValue += 10;
 					
-					tempNum = new numUnitAlphabet ("0");
-					for (int i=0; i<10; i++)
-					{
-						tempNum += questValueNum * (userQuestLvValue + i);
-					}
+					tempNum = questValueNum * userQuestLvValue;
 					
 					numUnitAlphabet upgradeNum = (questValueGoldNum + tempNum) * relicManager.instance.questGoldPlusPer;
 					goldValue = upgradeNum.getNumToString ();
