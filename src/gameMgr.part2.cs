@@ -26,7 +26,33 @@ public partial class gameMgr : MonoBehaviour {
 		userStatPointUpdate();
 
 		StartCoroutine("skillCoolTimeCount");
+		StartCoroutine("questTimeCount");
 		stageInit();
+	}
+
+	//퀘스트: remainTime 이 끝나면 rewardGold 지급, 다시 time 부터
+	IEnumerator questTimeCount() {
+		while(true) {
+			yield return new WaitForSeconds(1.0f);
+			JSONArray userQuest = CDTables.rootJson["tables"]["user"]["quest"].AsArray;
+			JSONArray questArray = CDTables.rootJson["quest"]["questArray"].AsArray;
+			for(int i = 0; i < userQuest.Count; i++) {
+				if(userQuest[i]["lv"].AsInt <= 0) {
+					continue;
+				}
+				int time = questArray[i]["time"].AsInt;
+				int remain = userQuest[i]["remainTime"].AsInt - 1;
+				if(remain <= 0) {
+					payRise(globalGameData.payType.gold, 0, userQuest[i]["rewardGold"].Value, false, 3);
+					remain = time;
+				}
+				userQuest[i]["remainTime"].AsInt = remain;
+
+				Transform quest = uiMainFind("ui/questPanel/questScroll/" + i)[0];
+				gameObjectSetMgr.instance.setGameObjectLabel(quest.FindChild("time"), string.Format("{0:00}:{1:00}:{2:00}", remain / 3600, remain % 3600 / 60, remain % 60));
+				quest.FindChild("barBg").GetComponent<UISlider>().value = 1.0f - (float)remain / time;
+			}
+		}
 	}
 
 	#region 스테이지

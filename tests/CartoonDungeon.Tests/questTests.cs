@@ -1,4 +1,5 @@
 using HutongGames.PlayMaker.Actions;
+using UnityEngine;
 using Xunit;
 using static gameMgrStageTests;
 
@@ -10,7 +11,7 @@ public class questTests
 	}
 
 	[Fact]
-	public void AQuestLevelCostsItsPriceAndTenLevelsGiveTheRewardTheQuestShows()
+	public void AQuestLevelCostsItsPriceThenPaysEachRoundAndTenLevelsGiveTheRewardTheQuestShows()
 	{
 		startGame();
 		user["gold"] = "1000";
@@ -18,8 +19,10 @@ public class questTests
 		enter(levelUp(false));
 		Assert.Equal("950", user["gold"].Value);
 		Assert.Equal(1, user["quest"][0]["lv"].AsInt);
-		Assert.Equal(10, user["quest"][0]["remainTime"].AsInt);
+		Assert.InRange(user["quest"][0]["remainTime"].AsInt, 9, 10);
 		Assert.Equal("60", user["quest"][0]["rewardGold"].Value);
+		StandInLoop.Run(10.5f);
+		Assert.Equal("1010", user["gold"].Value);
 
 		enter(levelUp(true));
 		Assert.Equal(11, user["quest"][0]["lv"].AsInt);
