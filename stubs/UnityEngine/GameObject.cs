@@ -230,9 +230,10 @@ namespace UnityEngine
 						break;
 			if (cur == null)
 				cur = MakePlaceholder(parts[0], null);
+			GameObject first = cur;
 			for (int i = 1; i < parts.Length; i++)
 				cur = (cur.transform.FindDirect(parts[i]) ?? MakePlaceholder(parts[i], cur.transform).transform).gameObject;
-			return cur.activeInHierarchy ? cur : null;
+			return first.activeInHierarchy ? cur : null;
 		}
 
 		static GameObject FindActive(GameObject go, string name)
