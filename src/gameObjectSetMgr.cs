@@ -17,6 +17,9 @@ public class gameObjectSetMgr : MonoBehaviour {
 	}
 
 	public void setGameObjectLabel(Transform tr, string text){
+		if (tr == null) {
+			return;
+		}
 		tr.GetComponent<UILabel> ().text = text;
 	}
 
