@@ -1101,15 +1101,23 @@ public partial class gameMgr : MonoBehaviour {
 		return value;
 	}
 
+	//임무 달성: eventMgr 가 기록했거나 진행값이 목표에 닿았으면
+	bool eventMissionComplete(eventMgr.EEVENTSTEP1_TYPE type) {
+		int index = (int)type;
+		return CDTables.rootJson["tables"]["user"]["eventInfo"]["eventStep0"]["complete" + index].AsBool
+			|| getEventMissionValue(type) >= CDTables.rootJson["eventInfo"]["eventStep0"][index]["value"].AsInt;
+	}
+
 	//이벤트 0: 임무 보상 (eventInfo/eventStep0[임무], 받으면 reward<임무>)
 	public void updateEventPopStep0() {
 		Transform panel = eventPopPanel(0);
 		JSONArray missionList = CDTables.rootJson["eventInfo"]["eventStep0"].AsArray;
 		JSONNode eventJson = CDTables.rootJson["tables"]["user"]["eventInfo"]["eventStep0"];
 		for(int i = 0; i < missionList.Count; i++) {
-			int value = getEventMissionValue((eventMgr.EEVENTSTEP1_TYPE)i);
+			eventMgr.EEVENTSTEP1_TYPE type = (eventMgr.EEVENTSTEP1_TYPE)i;
+			int value = getEventMissionValue(type);
 			int goal = missionList[i]["value"].AsInt;
-			setEventRewardItem(panel.FindChild("mission" + i), i.ToString(), missionList[i], string.Format("{0}/{1}", value < goal ? value : goal, goal), value >= goal, eventJson["reward" + i].AsBool);
+			setEventRewardItem(panel.FindChild("mission" + i), i.ToString(), missionList[i], string.Format("{0}/{1}", value < goal ? value : goal, goal), eventMissionComplete(type), eventJson["reward" + i].AsBool);
 		}
 	}
 
@@ -1117,7 +1125,7 @@ public partial class gameMgr : MonoBehaviour {
 		int index = (int)type;
 		JSONNode mission = CDTables.rootJson["eventInfo"]["eventStep0"][index];
 		JSONNode eventJson = CDTables.rootJson["tables"]["user"]["eventInfo"]["eventStep0"];
-		if(eventJson["reward" + index].AsBool || getEventMissionValue(type) < mission["value"].AsInt) {
+		if(eventJson["reward" + index].AsBool || !eventMissionComplete(type)) {
 			return;
 		}
 		eventJson["reward" + index].AsBool = true;

@@ -1,0 +1,202 @@
+using System;
+using System.IO;
+using DMSimpleJSON;
+using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
+using UnityEngine;
+using Xunit;
+
+// Jobs 14-24 through their actions as an FSM state runs them, on a new player's save.
+public class gameMgrPart3Tests
+{
+	public gameMgrPart3Tests()
+	{
+		Environment.SetEnvironmentVariable("CARTOON_DUNGEON_DATA", Path.Combine(Path.GetTempPath(), "cd-tests-" + Guid.NewGuid()));
+		StandInLoop.Reset();
+		Program.Run(new StringReader(""), TextWriter.Null);
+	}
+
+	static JSONNode user { get { return CDTables.rootJson["tables"]["user"]; } }
+
+	static Fsm Run(FsmStateAction action)
+	{
+		Fsm fsm = new GameObject("fsm").AddComponent<PlayMakerFSM>().Fsm;
+		fsm.EnterState(action);
+		return fsm;
+	}
+
+	[Fact]
+	public void CharacterBuyAddsTheFellowThenUpgradesItAndChargesEachTime()
+	{
+		GameObject shopItem = GameObject.Find("/fellowShopPopup/panel/scroll/0");
+		shopItem.transform.FindChild("fellowIcon").GetComponent<UISprite>().spriteName = "boss2";
+		for (int i = 0; i < 2; i++)
+		{
+			var buy = new characterBuy();
+			buy.Reset();
+			buy.jsSelectObj = shopItem;
+			buy.jsRandom = false;
+			buy.jsFreeRandom = false;
+			Run(buy);
+		}
+
+		JSONNode fellow = gameMgr.instance.findMyFellowInfo("boss2");
+		Assert.Equal(1, user["fellowInfo"]["fellowList"].Count);
+		Assert.Equal(1, fellow["upgradeValue"].AsInt);
+		Assert.Equal(100 - 2 * 30, user["cash"].AsInt);
+		Assert.Equal(1, gameMgr.instance.getMyFellowObj("boss2").upgradeValue);
+	}
+
+	[Fact]
+	public void RelicLevelUpgradeRaisesTheLevelAndStopsAtMaxLevel()
+	{
+		gameMgr.instance.relicAddAndLevelup(0);
+		user["relic"]["0"]["lv"].AsInt = 9;
+		user["gold"] = "5000";
+		Fsm[] runs = new Fsm[2];
+		for (int i = 0; i < 2; i++)
+		{
+			var upgrade = new relicLevelUpgrade();
+			upgrade.Reset();
+			upgrade.selectObjName = "0";
+			runs[i] = Run(upgrade);
+		}
+
+		Assert.Equal(10, user["relic"]["0"]["lv"].AsInt);
+		Assert.Equal("4500", user["gold"].Value);
+		Assert.Empty(runs[0].SentEvents);
+		Assert.Equal(new[] { "떼기" }, runs[1].SentEvents);
+	}
+
+	[Fact]
+	public void CostumeIsBoughtOnlyWithTheCashThenWorn()
+	{
+		GameObject costume = GameObject.Find("/root/UI Root/uiCamera/main/ui/heroPanel/costumePanel/scroll/animalDungeon");
+		var buy = new costumeBuyBtn { selectObj = costume };
+		Run(buy);
+		Assert.False(user["cartoonNormalDungeon"]["animalDungeon"]["costumeBuy"].AsBool);
+
+		user["cash"].AsInt = 500;
+		Run(new costumeBuyBtn { selectObj = costume });
+		Run(new costumeApplyBtn { selectObj = costume });
+
+		Assert.True(user["cartoonNormalDungeon"]["animalDungeon"]["costumeBuy"].AsBool);
+		Assert.Equal(200, user["cash"].AsInt);
+		Assert.True(gameMgr.instance.checkBouCostum(100));
+	}
+
+	[Theory]
+	[InlineData(10, 0, 10)]
+	[InlineData(100, 1, 80)]
+	public void StoneDungeonEntryIsChargedOnlyWhenTheCashIsThere(int cash, int enterCount, int cashAfter)
+	{
+		user["cash"].AsInt = cash;
+		Run(new dungeonEnter { dungeonType = 0, selectObj = new GameObject("stoneDestroy"), freeEnter = false });
+
+		Assert.Equal(enterCount, user["dungeon"]["currentEnterCount"].AsInt);
+		Assert.Equal(cashAfter, user["cash"].AsInt);
+	}
+
+	[Fact]
+	public void UsedFreeEntryIsRefusedUntilTheDungeonBookAddsOneAndGivesTheGuardian()
+	{
+		CDTables.rootJson["selectDungeonInfo"]["name"] = "animalDungeon";
+		JSONNode dungeon = user["cartoonNormalDungeon"]["animalDungeon"];
+		dungeon["currentEnterCount"].AsInt = 1;
+		Fsm refused = Run(new packageDungeonOneFreeEnter { freeEnter = true, hardMode = false });
+		Run(new dungeonOpenComplete { jsSelectObj = "animalDungeon" });
+
+		Assert.Equal(new[] { "dungeonEnterFail" }, refused.SentEvents);
+		Assert.True(dungeon["thisPackageBuy"].AsBool);
+		Assert.Equal(2, dungeon["freeEnterCount"].AsInt);
+		Assert.NotNull(gameMgr.instance.getMyFellowObj("boss1000"));
+	}
+
+	[Fact]
+	public void SaintUpgradeSpendsEssenceAndIsRefusedWithoutIt()
+	{
+		CDTables.rootJson["selectDungeonInfo"]["name"] = "animalDungeon";
+		Run(new saintUpgradeBtn { selectStat = 0, quickLevelUp = true });
+		Assert.Equal(0, user["cartoonSaintDungeon"]["animalDungeon"]["statHp"].AsInt);
+
+		user["jungsu"].AsInt = 7;
+		Run(new saintUpgradeBtn { selectStat = 0, quickLevelUp = true });
+		Assert.Equal(5, user["cartoonSaintDungeon"]["animalDungeon"]["statHp"].AsInt);
+		Assert.Equal(2, user["jungsu"].AsInt);
+	}
+
+	[Fact]
+	public void LeagueEntryPitsMyGuardianAgainstTheOpponentsSavedOne()
+	{
+		foreach (string id in new[] { "rival", "me" })
+		{
+			user["id"] = user["nickname"] = id;
+			user["player"]["saintEquip"] = id == "me" ? "animalDungeon" : "religiousBodyDungeon";
+			CDnetworkMgr.instance.requsetSetUserData();
+			StandInLoop.Run(1f);
+		}
+		Run(new saintLeageEnter());
+		StandInLoop.Run(5f);
+
+		Assert.Equal(5, user["history"]["saintLeage"]["enterTicket"].AsInt);
+		Assert.Equal("boss1000", gameMgr.instance.playerPool[0].name);
+		Assert.Equal("boss1001", gameMgr.instance.monsterPool[0].name);
+		Assert.True(gameMgr.instance.monsterPool[0].GetComponent<characterCtrl>()._isSaint);
+	}
+
+	[Fact]
+	public void SmugglerShopSellsForTokensOnlyWhenTheyAreEnough()
+	{
+		gameMgr.instance.setSmugglerShopUpdate(0);
+		JSONArray shopList = user["history"]["smugglerShop"]["smugglerShopList"].AsArray;
+		int index = 0;
+		while (shopList[index]["type"].AsInt != 2)
+			index++;
+		GameObject shopItem = GameObject.Find("/smugglerShopPopup/panel/scroll/" + index);
+		var payType = (globalGameData.payType)shopList[index]["payType"].AsInt;
+		long before = user[payType.ToString()].AsLong;
+
+		Run(new smugglerShopBuy { jsSelectObj = shopItem, jsSelectObjName = index.ToString() });
+		Assert.False(shopList[index]["buy"].AsBool);
+
+		user["mapae"].AsInt = 1000;
+		Run(new smugglerShopBuy { jsSelectObj = shopItem, jsSelectObjName = index.ToString() });
+		Assert.True(shopList[index]["buy"].AsBool);
+		Assert.Equal(1000 - shopList[index]["buyValue"].AsInt, user["mapae"].AsInt);
+		Assert.Equal(before + shopList[index]["payValue"].AsInt, user[payType.ToString()].AsLong);
+	}
+
+	[Fact]
+	public void ConnectRewardIsGivenOnceThenWaitsForTheNextDay()
+	{
+		Run(new connectRewardBtn());
+		Run(new connectRewardBtn());
+
+		Assert.Equal(110, user["cash"].AsInt);
+		Assert.Equal(1, user["dayConnect"].AsInt);
+		Assert.True(user["dayConnectCoolTime"].AsInt > 0);
+	}
+
+	[Fact]
+	public void WatchedVideoAdTurnsTheRewardBoosterOn()
+	{
+		Run(new nowCfView());
+		StandInLoop.Run(0.1f);
+
+		Assert.Equal(globalGameData.cfBufValue, gameMgr.instance.gameCfBuf);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void FixedChargePurchaseGrantsNothingWhenTheStoreAnswersUnpaid()
+	{
+		GameObject buyBtn = GameObject.Find("/fixedChargePopup/panelPackage/bg2/buyBtn");
+		Run(new fixedChargeInitialize());
+		StandInLoop.Run(0.5f);
+		EventDelegate.Execute(buyBtn.GetComponent<UIButton>().onClick);
+		StandInLoop.Run(0.5f);
+
+		Assert.Equal(100, user["cash"].AsInt);
+		Assert.Equal(0, user["history"]["iapFixedChargeDayTime"].AsInt);
+	}
+}
