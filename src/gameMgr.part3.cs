@@ -273,8 +273,9 @@ public partial class gameMgr : MonoBehaviour {
 		JSONArray shopList = user["fellowInfo"]["fellowShopList"].AsArray;
 		JSONNode tableFellow = CDTables.rootJson["baseStateFellowList"]["arrayFellow"];
 
-		GameObject popup = GameObject.Find("fellowShopPopup");
-		Transform dummy = clearListItem(popup.transform.FindChild("panel/scroll"), "dummy");
+		Transform scroll = GameObject.Find("fellowShopPopup/panel/scroll").transform;
+		Transform popup = scroll.root;
+		Transform dummy = clearListItem(scroll, "dummy");
 		for(int i = 0; i < shopList.Count; i++) {
 			Transform item = addListItem(dummy, i.ToString(), i);
 			string prefab = shopList[i]["prefab"].Value;
@@ -294,10 +295,10 @@ public partial class gameMgr : MonoBehaviour {
 
 		int freeMax = CDTables.rootJson["playData"]["freeItem"]["freeFellowShopRandom"].AsInt;
 		int freeRemain = freeMax - user["history"]["freeFellowShopRandom"].AsInt;
-		Transform freeRandomBtn = popup.transform.FindChild("freeRandomBtn");
+		Transform freeRandomBtn = popup.FindChild("freeRandomBtn");
 		freeRandomBtn.gameObject.SetActive(freeRemain > 0);
 		gameObjectSetMgr.instance.setGameObjectLabel(freeRandomBtn.FindChild("value"), string.Format("{0}/{1}", freeRemain, freeMax));
-		gameObjectSetMgr.instance.setGameObjectLabel(popup.transform.FindChild("randomBtn/value"), CDTables.rootJson["playData"]["buyCash"]["fellowShopRandomBtnCash"].Value);
+		gameObjectSetMgr.instance.setGameObjectLabel(popup.FindChild("randomBtn/value"), CDTables.rootJson["playData"]["buyCash"]["fellowShopRandomBtnCash"].Value);
 
 		fellowShopPayUpdate();
 	}
@@ -498,17 +499,15 @@ public partial class gameMgr : MonoBehaviour {
 
 	//유물 정보 팝업
 	public void relicInfoPopupInit(int index) {
-		Transform popup = GameObject.Find("relicInfoPopup").transform;
-		JSONNode relic = CDTables.rootJson["relicInfo"]["relicArray"][index];
-		setRelicItem(popup.FindChild("panel"), index, CDTables.rootJson["tables"]["user"]["relic"][index.ToString()]);
-		gameObjectSetMgr.instance.setGameObjectLabel(popup.FindChild("panel/dropText"), getTranslation(relic["dropText"].Value));
+		Transform panel = GameObject.Find("relicInfoPopup/panel").transform;
+		setRelicItem(panel, index, CDTables.rootJson["tables"]["user"]["relic"][index.ToString()]);
+		gameObjectSetMgr.instance.setGameObjectLabel(panel.FindChild("dropText"), getTranslation(CDTables.rootJson["relicInfo"]["relicArray"][index]["dropText"].Value));
 	}
 
 	//보유 유물 목록 팝업
 	public void relicUserListPopupInitializeInit() {
-		GameObject popup = GameObject.Find("relicUserListPopup");
 		JSONNode userRelic = CDTables.rootJson["tables"]["user"]["relic"];
-		gameObjectSetMgr.instance.setGameObjectLabel(popup.transform.FindChild("countLabel"), string.Format("{0}/{1}", userRelic.Count, CDTables.rootJson["relicInfo"]["relicArray"].Count));
+		gameObjectSetMgr.instance.setGameObjectLabel(GameObject.Find("relicUserListPopup/countLabel").transform, string.Format("{0}/{1}", userRelic.Count, CDTables.rootJson["relicInfo"]["relicArray"].Count));
 		relicSort();
 	}
 
@@ -529,7 +528,7 @@ public partial class gameMgr : MonoBehaviour {
 			});
 		}
 
-		Transform dummy = clearListItem(GameObject.Find("relicUserListPopup").transform.FindChild("scroll"), "dummy");
+		Transform dummy = clearListItem(GameObject.Find("relicUserListPopup/scroll").transform, "dummy");
 		for(int i = 0; i < keyList.Count; i++) {
 			setRelicItem(addListItem(dummy, keyList[i], i), int.Parse(keyList[i]), userRelic[keyList[i]]);
 		}
@@ -940,7 +939,7 @@ public partial class gameMgr : MonoBehaviour {
 		JSONNode tableFellow = CDTables.rootJson["baseStateFellowList"]["arrayFellow"];
 		JSONArray relicTable = CDTables.rootJson["relicInfo"]["relicArray"].AsArray;
 
-		Transform dummy = clearListItem(GameObject.Find("smugglerShopPopup").transform.FindChild("panel/scroll"), "dummy");
+		Transform dummy = clearListItem(GameObject.Find("smugglerShopPopup/panel/scroll").transform, "dummy");
 		for(int i = 0; i < shopList.Count; i++) {
 			JSONNode shopItem = shopList[i];
 			Transform item = addListItem(dummy, i.ToString(), i);
@@ -1051,7 +1050,7 @@ public partial class gameMgr : MonoBehaviour {
 
 	//이벤트 팝업: 해당 단계 패널만 보인다
 	Transform eventPopPanel(int step) {
-		Transform popup = GameObject.Find("eventPopup").transform;
+		Transform popup = GameObject.Find("eventPopup/step" + step).transform.parent;
 		for(int i = 0; i < 4; i++) {
 			popup.FindChild("step" + i).gameObject.SetActive(i == step);
 		}
