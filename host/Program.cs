@@ -25,22 +25,7 @@ public static class Program
 
 	public static void Run(TextReader input, TextWriter output)
 	{
-		foreach (string points in spawnPoints)
-		{
-			string[] x = points.Split(' ');
-			for (int i = 1; i < x.Length; i++)
-				GameObject.Find("/root/game Root/gameMap/" + x[0] + "/point" + i).transform.localPosition = new Vector3(float.Parse(x[i]), 0, 0);
-		}
-		foreach (Type manager in sceneManagers)
-			new GameObject(manager.Name, manager);
-		fsm = new GameObject("host").AddComponent<PlayMakerFSM>();
-		fsm.FsmName = "host";
-		StandInLoop.Run(1);
-		JSONNode user = CDTables.rootJson["tables"]["user"];
-		gameMgr gm = gameMgr.instance;
-		output.WriteLine("stage {0}-{1}, hero {2} lv {3}, {4} on our side, {5} enemies, gold {6}, cash {7}", gm.currentMission + 1, gm.currentStage + 1,
-			gm.playerCharacterObj ? gm.playerCharacterObj.name : "none", user["player"]["lv"].Value, gm.playerPool.Count, gm.monsterPool.Count, user["gold"].Value, user["cash"].Value);
-
+		LoadMainScene(output);
 		Dictionary<string, string> labels = Labels(), values = UserValues();
 		string line;
 		while ((line = input.ReadLine()) != null && line.Trim() != "quit")
@@ -56,9 +41,33 @@ public static class Program
 			if (fsm.Fsm.SentEvents.Count > 0)
 				output.WriteLine("events: " + string.Join(", ", fsm.Fsm.SentEvents));
 			fsm.Fsm.SentEvents.Clear();
+			// a scene load (e.g. mainTitle after a cloud load) ended the main scene: the title passes on to it again
+			if (!fsm)
+				LoadMainScene(output);
 			labels = PrintChanges(labels, Labels(), output);
 			values = PrintChanges(values, UserValues(), output);
 		}
+	}
+
+	// The main scene: the map's spawn points, the managers not kept from an earlier scene, one second of frames.
+	static void LoadMainScene(TextWriter output)
+	{
+		foreach (string points in spawnPoints)
+		{
+			string[] x = points.Split(' ');
+			for (int i = 1; i < x.Length; i++)
+				GameObject.Find("/root/game Root/gameMap/" + x[0] + "/point" + i).transform.localPosition = new Vector3(float.Parse(x[i]), 0, 0);
+		}
+		foreach (Type manager in sceneManagers)
+			if (GameObject.FindObjectsOfType(manager).Length == 0)
+				new GameObject(manager.Name, manager);
+		fsm = new GameObject("host").AddComponent<PlayMakerFSM>();
+		fsm.FsmName = "host";
+		StandInLoop.Run(1);
+		JSONNode user = CDTables.rootJson["tables"]["user"];
+		gameMgr gm = gameMgr.instance;
+		output.WriteLine("stage {0}-{1}, hero {2} lv {3}, {4} on our side, {5} enemies, gold {6}, cash {7}", gm.currentMission + 1, gm.currentStage + 1,
+			gm.playerCharacterObj ? gm.playerCharacterObj.name : "none", user["player"]["lv"].Value, gm.playerPool.Count, gm.monsterPool.Count, user["gold"].Value, user["cash"].Value);
 	}
 
 	static void Command(string[] words, TextWriter output)

@@ -41,12 +41,22 @@ public class achievementMgr : MonoBehaviour {
 	}
 
 	public void levelAchievmentCheck(int lv){
-		JSONNode achNode = CDTables.rootJson ["achievement"] ["level"];
-		JSONNode userNode = CDTables.rootJson ["tables"] ["user"] ["achievement"] ["level"];
+		achievmentCheck ("level", lv);
+	}
+
+	//최고 도달 페이지(1부터)
+	public void pageAchievmentCheck(int page){
+		achievmentCheck ("page", page);
+	}
+
+	void achievmentCheck(string kind, int value){
+		JSONNode achNode = CDTables.rootJson ["achievement"] [kind];
+		JSONNode userNode = CDTables.rootJson ["tables"] ["user"] ["achievement"] [kind];
 		for (int i = 0; i < achNode.Count; i++) {
-			if (lv >= achNode [i] ["value"].AsInt && !userNode [i] ["complete"].AsBool) {
+			if (value >= achNode [i] ["value"].AsInt && !userNode [i] ["complete"].AsBool) {
 				userNode [i] ["complete"].AsBool = true;
-				send ("level", i);
+				send (kind, i);
+				gameMgr.instance.achievementBtnNewImgCheck ();
 			}
 		}
 	}

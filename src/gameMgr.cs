@@ -456,12 +456,12 @@ public partial class gameMgr : MonoBehaviour {
 
 	#region 서버
 
-	//백그라운드 진입 시 접속 시간 기록, 복귀 시 서버 시간 요청 (-> currentTimeReStart, noConnectResult)
+	//백그라운드 진입 시 접속 시간 기록, 복귀 시(시작 포함, 접속 기록이 있을 때) 서버 시간 요청 (-> currentTimeReStart, noConnectResult)
 	void OnApplicationPause(bool pause) {
 		if(pause) {
 			CDTables.rootJson["tables"]["user"]["lastConnectTime"].AsInt = LOCAL_SECOND;
 			fileMgr.instance.fileSave();
-		} else {
+		} else if(CDTables.rootJson["tables"]["user"]["lastConnectTime"].AsInt > 0) {
 			CDnetworkMgr.instance.requsetGetServerTime(true);
 		}
 	}

@@ -164,6 +164,7 @@ public partial class gameMgr : MonoBehaviour {
 		if(bestStage < getCurrentStageStep()) {
 			bestStage = getCurrentStageStep();
 			CDsocial.instance.onSendLeaderboardBestStage(bestStage);
+			achievementMgr.instance.pageAchievmentCheck(bestStage + 1);
 		}
 		saveStageProgress();
 		StartCoroutine(stageChange());

@@ -235,7 +235,7 @@ public class DsHttpsObject : MonoBehaviour
                 break;
 
             case "getBannedUser":
-                res["info"] = 1;
+                res["info"] = (db["banned"] as JArray ?? new JArray()).Any(id => (string)id == userId) ? 0 : 1;
                 break;
 
             case "getAttackTarget":

@@ -1,27 +1,96 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
+using DMSimpleJSON;
+using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
 using UnityEngine;
 using Xunit;
 
 public class CDnetworkMgrTests
 {
-	[Fact]
-	public void UserDataSavedToTheServerComesBackOnLoad()
+	static JSONNode user { get { return CDTables.rootJson["tables"]["user"]; } }
+
+	public CDnetworkMgrTests()
 	{
 		Environment.SetEnvironmentVariable("CARTOON_DUNGEON_DATA", Path.Combine(Path.GetTempPath(), "cd-tests-" + Guid.NewGuid()));
 		StandInLoop.Reset();
+	}
+
+	// the main scene's tables and gameMgr, without building the stage
+	static void startManagers(string serverStore = null)
+	{
+		if (serverStore != null)
+			File.WriteAllText(Path.Combine(Application.persistentDataPath, "ralvaren.json"), serverStore);
 		new GameObject("CDTables", typeof(CDTables));
-		CDTables.rootJson["tables"]["user"]["id"] = "user-1";
-		CDTables.rootJson["tables"]["user"]["cash"].AsInt = 321;
-		CDnetworkMgr.instance.requsetSetUserData(false);
-		StandInLoop.Run(0.5f);
+		new GameObject("gameMgr").AddComponent<gameMgr>().enabled = false;
+	}
 
-		CDTables.rootJson["tables"]["user"]["cash"].AsInt = 0;
-		CDnetworkMgr.instance.requsetGetUserData(false, false);
-		StandInLoop.Run(0.5f);
+	static void Run(FsmStateAction action)
+	{
+		new GameObject("fsm").AddComponent<PlayMakerFSM>().Fsm.EnterState(action);
+		StandInLoop.Run(1f);
+	}
 
-		Assert.Equal("user-1", CDTables.rootJson["tables"]["user"]["id"].Value);
-		Assert.Equal(321, CDTables.rootJson["tables"]["user"]["cash"].AsInt);
-		Assert.True(CDTables.rootJson["tables"]["user"]["startGame"].AsBool);
+	static string label(string path)
+	{
+		return GameObject.Find(path).GetComponent<UILabel>().text;
+	}
+
+	[Fact]
+	public void CloudSaveThenLoadRestoresTheUserAndALoadTooSoonOnlyTellsTheWait()
+	{
+		var output = new StringWriter();
+		Program.Run(new StringReader("call CDnetworkMgr requestGetGuestID\nwait 1\ngameSaveRequest\nwait 1\ncall che cashup\n"
+			+ "gameLoadRequest\nclick /noticePopup/okBtn\nwait 1\ngameLoadRequest\n"), output);
+
+		Assert.Equal(2, Regex.Matches(output.ToString(), "^stage 1-1", RegexOptions.Multiline).Count);
+		Assert.Equal(JSON.Parse(FB2Resources.assetMng.aaaa("Json/tables"))["user"]["cash"].AsInt, user["cash"].AsInt);
+		string wait = Regex.Escape(stringMgr.instance.getJsonToStringData("dataLoadCoolTime")).Replace("\\{0}", "[01]:[0-5][0-9]:[0-5][0-9]");
+		Assert.Matches(wait, label("/root/UI Root/uiCamera/systemMessage/label"));
+	}
+
+	[Fact]
+	public void TheNextStartRewardsTheTimeAwayButANewPlayersFirstStartDoesNot()
+	{
+		Program.Run(new StringReader(""), TextWriter.Null);
+		Assert.Null(GameObject.Find("notConnectResultPopup"));
+		user["lastConnectTime"].AsInt = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 300;
+		fileMgr.instance.fileSave();
+
+		StandInLoop.Reset();
+		Program.Run(new StringReader(""), TextWriter.Null);
+		Assert.NotNull(GameObject.Find("notConnectResultPopup"));
+		Run(new notConnectResultPopupInitialize());
+		Assert.Equal("5" + stringMgr.instance.getJsonToStringData("zzog"), label("notConnectResultPopup/panel/bg/pay/0/label"));
+		Assert.Equal(4, gameMgr.instance.currentStage);
+		Assert.Equal(4, user["currentStage"].AsInt);
+	}
+
+	[Fact]
+	public void TheAdminNoticeFillsTheDevnotePopup()
+	{
+		startManagers("{\"notices\":[\"Maintenance at 4\",\"New dungeon\"]}");
+		GameObject.Find("/devnotePopup");
+		Run(new devnotePopupInitialize());
+		Assert.Equal("Maintenance at 4\nNew dungeon\n", label("devnotePopup/comment"));
+	}
+
+	[Fact]
+	public void OnlyABannedUserIsToldToQuit()
+	{
+		globalGameData.banGame = false;
+		startManagers("{\"banned\":[\"cheater\"]}");
+		user["id"] = "player";
+		CDnetworkMgr.instance.requsetGetMailList();
+		StandInLoop.Run(1f);
+		Assert.False(globalGameData.banGame);
+		Assert.Null(GameObject.Find("noticePopup"));
+
+		user["id"] = "cheater";
+		CDnetworkMgr.instance.requsetGetMailList();
+		StandInLoop.Run(1f);
+		Assert.True(globalGameData.banGame);
+		Assert.Equal(stringMgr.instance.getJsonToStringData("banError"), label("noticePopup/comment"));
 	}
 }

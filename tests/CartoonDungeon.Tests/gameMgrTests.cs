@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Text.RegularExpressions;
 using DMSimpleJSON;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
@@ -54,46 +53,6 @@ public class gameMgrTests
 		Assert.Equal("2000000000000000000000", user["gold"].Value);
 		Assert.Equal(new[] { "short" }, Run(pay));
 		Assert.Equal("2000000000000000000000", user["gold"].Value);
-	}
-
-	[Fact]
-	public void CloudSaveThenLoadRestoresTheUserAndALoadTooSoonOnlyTellsTheWait()
-	{
-		CDnetworkMgr.instance.requestGetGuestID();
-		StandInLoop.Run(1f);
-		user["gold"] = "777";
-		Run(new gameSaveRequest());
-		user["gold"] = "1";
-
-		Run(new gameLoadRequest());
-		GameObject.Find("noticePopup").transform.FindChild("okBtn").GetComponent<UIButton>().OnClick();
-		StandInLoop.Run(1f);
-		Assert.Equal("777", user["gold"].Value);
-
-		new GameObject("gameMgr").AddComponent<gameMgr>().enabled = false;
-		Run(new gameLoadRequest());
-		Assert.Null(GameObject.Find("noticePopup"));
-		string wait = Regex.Escape(stringMgr.instance.getJsonToStringData("dataLoadCoolTime")).Replace("\\{0}", "[01]:[0-5][0-9]:[0-5][0-9]");
-		Assert.Matches(wait, GameObject.Find("/root/UI Root/uiCamera/systemMessage/label").GetComponent<UILabel>().text);
-	}
-
-	[Fact]
-	public void AValidCouponGrantsItsItemsAndAnUnknownOneGrantsNothing()
-	{
-		UILabel input = GameObject.Find("/optionPopup/info/coupon/textInput/Input/Label").GetComponent<UILabel>();
-		int cash = user["cash"].AsInt;
-
-		input.text = "CARTOONDUNGEON";
-		Run(new couponInput());
-		Assert.Equal(cash + 100, user["cash"].AsInt);
-		UnityEngine.Object.Destroy(GameObject.Find("noticePopup"));
-		StandInLoop.Tick(0.1f);
-
-		input.text = "NOSUCHCOUPON";
-		Run(new couponInput());
-		Assert.Equal(cash + 100, user["cash"].AsInt);
-		Assert.Equal(stringMgr.instance.getJsonToStringData("couponFail1"),
-			GameObject.Find("noticePopup").transform.FindChild("comment").GetComponent<UILabel>().text);
 	}
 
 	[Fact]
