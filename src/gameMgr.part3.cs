@@ -1197,8 +1197,8 @@ public partial class gameMgr : MonoBehaviour {
 				}
 			}
 		}
-		GameObject.Find("/root/UI Root/uiCamera/main/topUi/achievementBtn/newImg").SetActive(isNew);
-		GameObject.Find("/root/UI Root_width/uiCamera/main/topUi/achievementBtn/newImg").SetActive(isNew);
+		GameObject.Find("/root/UI Root/uiCamera/main/topUi/achievementBtn").transform.FindChild("newImg").gameObject.SetActive(isNew);
+		GameObject.Find("/root/UI Root_width/uiCamera/main/topUi/achievementBtn").transform.FindChild("newImg").gameObject.SetActive(isNew);
 	}
 
 	#endregion

@@ -38,8 +38,14 @@ public class CDsocialTests
 	[Fact]
 	public void ReachingAPageCompletesItsAchievementWhoseRewardIsPaidOnce()
 	{
-		Program.Run(new StringReader(string.Concat(System.Linq.Enumerable.Repeat("call gameMgr nextStageClear\nwait 3\n", 10))), TextWriter.Null);
+		Program.Run(new StringReader(""), TextWriter.Null);
 		GameObject newImg = GameObject.Find("/root/UI Root/uiCamera/main/topUi/achievementBtn/newImg");
+		newImg.SetActive(false);
+		for (int i = 0; i < 10; i++)
+		{
+			gameMgr.instance.nextStageClear();
+			StandInLoop.Run(3f);
+		}
 		Assert.True(CDTables.rootJson["tables"]["user"]["achievement"]["page"][0]["complete"].AsBool);
 		Assert.False(CDTables.rootJson["tables"]["user"]["achievement"]["page"][1]["complete"].AsBool);
 		Assert.True(newImg.activeSelf);
