@@ -86,6 +86,11 @@ public static class Program
 				UICamera.Notify(GameObject.Find(rest), "OnClick", null);
 				StandInLoop.Tick(1f / 30);
 				return;
+			case "type":
+				// typing into an NGUI input: `type <label path>=<text>` sets the text its label shows
+				int eq = rest.IndexOf('=');
+				GameObject.Find(rest.Substring(0, Math.Max(eq, 0))).GetComponent<UILabel>().text = rest.Substring(eq + 1);
+				return;
 			case "show":
 				if (rest.StartsWith("/DB/") || rest.StartsWith("/JS/"))
 					output.WriteLine(rest + " = " + JsonPlaymaker.GetJsonFromKey(rest, fsm.Fsm));
