@@ -25,6 +25,33 @@ public static class Program
 
 	public static void Run(TextReader input, TextWriter output)
 	{
+		LoadMainScene(output);
+		Dictionary<string, string> labels = Labels(), values = UserValues();
+		string line;
+		while ((line = input.ReadLine()) != null && line.Trim() != "quit")
+		{
+			try
+			{
+				Command(line.Trim().Split(' '), output);
+			}
+			catch (Exception e)
+			{
+				output.WriteLine("error: " + (e.InnerException ?? e).Message);
+			}
+			if (fsm.Fsm.SentEvents.Count > 0)
+				output.WriteLine("events: " + string.Join(", ", fsm.Fsm.SentEvents));
+			fsm.Fsm.SentEvents.Clear();
+			// a scene load (e.g. mainTitle after a cloud load) ended the main scene: the title passes on to it again
+			if (!fsm)
+				LoadMainScene(output);
+			labels = PrintChanges(labels, Labels(), output);
+			values = PrintChanges(values, UserValues(), output);
+		}
+	}
+
+	// The main scene: the map's spawn points, the managers not kept from an earlier scene, one second of frames.
+	static void LoadMainScene(TextWriter output)
+	{
 		foreach (string points in spawnPoints)
 		{
 			string[] x = points.Split(' ');
@@ -32,7 +59,8 @@ public static class Program
 				GameObject.Find("/root/game Root/gameMap/" + x[0] + "/point" + i).transform.localPosition = new Vector3(float.Parse(x[i]), 0, 0);
 		}
 		foreach (Type manager in sceneManagers)
-			new GameObject(manager.Name, manager);
+			if (GameObject.FindObjectsOfType(manager).Length == 0)
+				new GameObject(manager.Name, manager);
 		// The character prefabs' inspector values: their attack animations and their references to themselves, which
 		// Instantiate points at each copy.
 		var prefabs = new List<GameObject> { resourceLoadMgr.instance.player, resourceLoadMgr.instance.gargoyle };
@@ -52,25 +80,6 @@ public static class Program
 		gameMgr gm = gameMgr.instance;
 		output.WriteLine("stage {0}-{1}, hero {2} lv {3}, {4} on our side, {5} enemies, gold {6}, cash {7}", gm.currentMission + 1, gm.currentStage + 1,
 			gm.playerCharacterObj ? gm.playerCharacterObj.name : "none", user["player"]["lv"].Value, gm.playerPool.Count, gm.monsterPool.Count, user["gold"].Value, user["cash"].Value);
-
-		Dictionary<string, string> labels = Labels(), values = UserValues();
-		string line;
-		while ((line = input.ReadLine()) != null && line.Trim() != "quit")
-		{
-			try
-			{
-				Command(line.Trim().Split(' '), output);
-			}
-			catch (Exception e)
-			{
-				output.WriteLine("error: " + (e.InnerException ?? e).Message);
-			}
-			if (fsm.Fsm.SentEvents.Count > 0)
-				output.WriteLine("events: " + string.Join(", ", fsm.Fsm.SentEvents));
-			fsm.Fsm.SentEvents.Clear();
-			labels = PrintChanges(labels, Labels(), output);
-			values = PrintChanges(values, UserValues(), output);
-		}
 	}
 
 	static void Command(string[] words, TextWriter output)
@@ -88,6 +97,11 @@ public static class Program
 					output.WriteLine("error: no active object " + rest);
 				UICamera.Notify(GameObject.Find(rest), "OnClick", null);
 				StandInLoop.Tick(1f / 30);
+				return;
+			case "type":
+				// typing into an NGUI input: `type <label path>=<text>` sets the text its label shows
+				int eq = rest.IndexOf('=');
+				GameObject.Find(rest.Substring(0, Math.Max(eq, 0))).GetComponent<UILabel>().text = rest.Substring(eq + 1);
 				return;
 			case "show":
 				if (rest.StartsWith("/DB/") || rest.StartsWith("/JS/"))
