@@ -74,7 +74,7 @@ public static class globalGameData
 	public static bool oneCheck = false;
 	public static languageType gameLanguageType = languageType.kr;
 
-	public const int maxStageCount = 10;
+	public const int maxStageCount = 100;
 	public const int dayTime24Hour = 86400;
 	public const int eventTimeDay = 86400;
 	public const int dataLoadCoolTime = 3600;

@@ -55,16 +55,19 @@ public class CDnetworkMgrTests
 	{
 		Program.Run(new StringReader(""), TextWriter.Null);
 		Assert.Null(GameObject.Find("notConnectResultPopup"));
-		user["lastConnectTime"].AsInt = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 300;
+		user["lastConnectTime"].AsInt = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 1200;
+		user["currentStage"].AsInt = 90;
+		user["bestStage"].AsInt = 200;
 		fileMgr.instance.fileSave();
 
 		StandInLoop.Reset();
 		Program.Run(new StringReader(""), TextWriter.Null);
 		Assert.NotNull(GameObject.Find("notConnectResultPopup"));
 		Run(new notConnectResultPopupInitialize());
-		Assert.Equal("5" + stringMgr.instance.getJsonToStringData("zzog"), label("notConnectResultPopup/panel/bg/pay/0/label"));
-		Assert.Equal(4, gameMgr.instance.currentStage);
-		Assert.Equal(4, user["currentStage"].AsInt);
+		Assert.Equal("20" + stringMgr.instance.getJsonToStringData("zzog"), label("notConnectResultPopup/panel/bg/pay/0/label"));
+		Assert.Equal(1, gameMgr.instance.currentMission);
+		Assert.Equal(9, gameMgr.instance.currentStage);
+		Assert.Equal(9, user["currentStage"].AsInt);
 	}
 
 	[Fact]

@@ -16,14 +16,14 @@ public class stageFlowTests
 		Assert.Equal(0, game.currentStage);
 		Assert.Equal(globalGameData.maxStageCount, game.bestStage);
 		StandInLoop.Run(1f);
-		Assert.Contains("boss10", names(game.monsterPool));
+		Assert.Contains("boss12", names(game.monsterPool));
 		Assert.Equal(1, user["currentMission"].AsInt);
 
 		enter(new nowPrevStage());
 		Assert.Equal(0, game.currentMission);
 		Assert.Equal(globalGameData.maxStageCount - 1, game.currentStage);
 		StandInLoop.Run(1f);
-		Assert.Contains("boss9", names(game.monsterPool));
+		Assert.Contains("boss11", names(game.monsterPool));
 	}
 
 	[Fact]
@@ -64,17 +64,17 @@ public class stageFlowTests
 	public void CashFormerLifeIsRefusedWithoutTheCashAndOtherwiseRestartsWithItsReward()
 	{
 		gameMgr game = startGame();
-		game.currentMission = 2;
+		game.currentStage = 20;
 
 		formerLife(2);
-		Assert.Equal(2, game.currentMission);
+		Assert.Equal(20, game.currentStage);
 		Assert.Equal(100, user["cash"].AsInt);
 		Assert.Equal(0, user["formerLife"]["cashFormerLifeCount"].AsInt);
 
 		user["cash"].AsInt = 500;
 		formerLife(2);
 		Assert.Equal(0, game.getCurrentStageStep());
-		Assert.Equal(0, user["currentMission"].AsInt);
+		Assert.Equal(0, user["currentStage"].AsInt);
 		Assert.Equal(40, user["mapae"].AsLong);
 		Assert.Equal(500 - 300 + 4, user["cash"].AsInt);
 		Assert.Equal(1, user["formerLife"]["cashFormerLifeCount"].AsInt);
