@@ -79,7 +79,10 @@ public static class Program
 				return;
 			case "show":
 				if (rest.StartsWith("/DB/") || rest.StartsWith("/JS/"))
-					output.WriteLine(rest + " = " + JsonPlaymaker.GetJsonFromKey(rest, fsm.Fsm));
+				{
+					JSONNode node = JsonPlaymaker.GetJsonFromKey(rest, fsm.Fsm);
+					output.WriteLine(rest + " = " + (node is JSONClass || node is JSONArray ? node.ToString() : (string)node));
+				}
 				else if (GameObject.Find(rest) == null)
 					output.WriteLine("error: no active object " + rest);
 				else
@@ -157,7 +160,7 @@ public static class Program
 		StandInLoop.Tick(1f / 30);
 	}
 
-	// A field or argument as written: Fsm variables by their Value, objects by scene path, events by name.
+	// A field or argument as written: Fsm variables by their Value, objects by scene path, events by name, vectors and arrays split at commas.
 	static object Value(string text, Type type)
 	{
 		if (type == typeof(FsmOwnerDefault))
@@ -168,6 +171,19 @@ public static class Program
 			return GameObject.Find(text);
 		if (type.IsEnum)
 			return Enum.Parse(type, text);
+		if (type == typeof(Vector3))
+		{
+			float[] v = Array.ConvertAll(text.Split(','), x => float.Parse(x, CultureInfo.InvariantCulture));
+			return new Vector3(v[0], v[1], v[2]);
+		}
+		if (type.IsArray)
+		{
+			string[] parts = text.Split(',');
+			Array array = Array.CreateInstance(type.GetElementType(), parts.Length);
+			for (int i = 0; i < parts.Length; i++)
+				array.SetValue(Value(parts[i], type.GetElementType()), i);
+			return array;
+		}
 		if (typeof(NamedVariable).IsAssignableFrom(type))
 		{
 			object variable = Activator.CreateInstance(type);

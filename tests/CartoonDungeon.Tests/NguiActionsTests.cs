@@ -129,4 +129,21 @@ public class NguiActionsTests
 		Assert.Equal(0.5f, fade.delay);
 		Assert.Equal(0f, move.delay);
 	}
+
+	[Fact]
+	public void SerializeListAndScrollViewPositionRunFromTheHostOnSceneObjects()
+	{
+		var top = new GameObject("top");
+		UILabel gold = Child(top, "gold").AddComponent<UILabel>();
+		UILabel cash = Child(top, "cash").AddComponent<UILabel>();
+		var output = new StringWriter();
+
+		Program.Run(new StringReader("NguiSerializeList wigets=/top/gold,/top/cash jsNames=/DB/tables/user/gold,/DB/tables/user/cash\n"
+			+ "NguiScrollViewPosition gameObject=/root/UI Root/uiCamera/main/ui/fellowPanel/scroll verticalValue=0.25\n"), output);
+
+		Assert.DoesNotContain("error:", output.ToString());
+		Assert.Equal("1000", gold.text);
+		Assert.Equal("100", cash.text);
+		Assert.Equal(0.25f, GameObject.Find("/root/UI Root/uiCamera/main/ui/fellowPanel/scroll").GetComponent<UIScrollView>().verticalScrollBar.value);
+	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 using UnityEngine;
@@ -50,5 +51,44 @@ public class SceneObjectActionsTests
 
 		byte[] png = File.ReadAllBytes(Assert.Single(Directory.GetFiles(dir, "screen_*.png")));
 		Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png[..4]);
+	}
+
+	[Fact]
+	public void CreateObjectArrayLaysOutRowsNamedAfterTheKeysFromTheHost()
+	{
+		var output = new StringWriter();
+		Program.Run(new StringReader("CreateObjectArray gameObject=/root/UI Root/prefabs/slot parent=/list createCount=3 maxLine=2"
+			+ " localOffset=150,0,0 lineOffset=0,-200,0 nameMatchKeyJS=/DB/tables/user/cartoonNormalDungeon\n"), output);
+
+		Assert.DoesNotContain("error:", output.ToString());
+		Transform list = GameObject.Find("/list").transform;
+		Assert.Equal(new[] { "animalDungeon", "religiousBodyDungeon", "indieDungeon" }, list.Cast<Transform>().Select(t => t.name));
+		Assert.Equal(new[] { new Vector3(0, 0, 0), new Vector3(150, 0, 0), new Vector3(0, -200, 0) }, list.Cast<Transform>().Select(t => t.localPosition));
+	}
+
+	[Fact]
+	public void TransformPlayFollowsTheRecordedPathAndSendsFinish()
+	{
+		GameObject mover = new GameObject("mover", typeof(PlayMakerFSM));
+		mover.GetComponent<PlayMakerFSM>().Fsm.EnterState(new TransformRecord { gameObject = new FsmOwnerDefault(), worldPosition = true, worldRotation = true, clear = true, key = "walk" });
+		for (int i = 1; i <= 3; i++)
+		{
+			mover.transform.position = new Vector3(10 * i, 0, 0);
+			StandInLoop.Tick(0.1f);
+		}
+		UnityEngine.Object.Destroy(mover);
+		StandInLoop.Tick(0.1f);
+
+		GameObject ghost = new GameObject("ghost", typeof(PlayMakerFSM));
+		Fsm fsm = ghost.GetComponent<PlayMakerFSM>().Fsm;
+		fsm.EnterState(new TransformPlay { gameObject = new FsmOwnerDefault(), worldPosition = true, worldRotation = true, key = "walk", speed = 1f, finish = new FsmEvent("done") });
+		Assert.Equal(0f, ghost.transform.position.x);
+
+		StandInLoop.Tick(0.15f);
+		Assert.Equal(15f, ghost.transform.position.x, 3);
+
+		StandInLoop.Run(1f);
+		Assert.Equal(30f, ghost.transform.position.x);
+		Assert.Contains("done", fsm.SentEvents);
 	}
 }
