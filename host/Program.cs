@@ -11,7 +11,7 @@ using UnityEngine;
 public static class Program
 {
 	// The managers the main scene holds, in the order their Awake runs.
-	static readonly Type[] sceneManagers = { typeof(CDTables), typeof(CDnetworkMgr), typeof(resourceLoadMgr), typeof(characterStateDataMgr), typeof(relicManager), typeof(gameMgr) };
+	static readonly Type[] sceneManagers = { typeof(CDTables), typeof(CDnetworkMgr), typeof(resourceLoadMgr), typeof(characterStateDataMgr), typeof(relicManager), typeof(popupMgr), typeof(resolutionCam), typeof(gameMgr) };
 	// The map's spawn points as the main scene places them: the hero's side on the left, the enemies' on the right.
 	static readonly string[] spawnPoints = { "DungeonPlayerSpawnPoint -4 -3 -2 -1", "SpawnPoint 1 2 3 4", "DungeonPotalSpawnPoint -5 5", "stoneDefenceSpawnPoint -5 -3" };
 	static readonly Assembly game = typeof(gameMgr).Assembly;
@@ -25,22 +25,7 @@ public static class Program
 
 	public static void Run(TextReader input, TextWriter output)
 	{
-		foreach (string points in spawnPoints)
-		{
-			string[] x = points.Split(' ');
-			for (int i = 1; i < x.Length; i++)
-				GameObject.Find("/root/game Root/gameMap/" + x[0] + "/point" + i).transform.localPosition = new Vector3(float.Parse(x[i]), 0, 0);
-		}
-		foreach (Type manager in sceneManagers)
-			new GameObject(manager.Name, manager);
-		fsm = new GameObject("host").AddComponent<PlayMakerFSM>();
-		fsm.FsmName = "host";
-		StandInLoop.Run(1);
-		JSONNode user = CDTables.rootJson["tables"]["user"];
-		gameMgr gm = gameMgr.instance;
-		output.WriteLine("stage {0}-{1}, hero {2} lv {3}, {4} on our side, {5} enemies, gold {6}, cash {7}", gm.currentMission + 1, gm.currentStage + 1,
-			gm.playerCharacterObj ? gm.playerCharacterObj.name : "none", user["player"]["lv"].Value, gm.playerPool.Count, gm.monsterPool.Count, user["gold"].Value, user["cash"].Value);
-
+		LoadMainScene(output);
 		Dictionary<string, string> labels = Labels(), values = UserValues();
 		string line;
 		while ((line = input.ReadLine()) != null && line.Trim() != "quit")
@@ -56,9 +41,45 @@ public static class Program
 			if (fsm.Fsm.SentEvents.Count > 0)
 				output.WriteLine("events: " + string.Join(", ", fsm.Fsm.SentEvents));
 			fsm.Fsm.SentEvents.Clear();
+			// a scene load (e.g. mainTitle after a cloud load) ended the main scene: the title passes on to it again
+			if (!fsm)
+				LoadMainScene(output);
 			labels = PrintChanges(labels, Labels(), output);
 			values = PrintChanges(values, UserValues(), output);
 		}
+	}
+
+	// The main scene: the map's spawn points, the managers not kept from an earlier scene, one second of frames.
+	static void LoadMainScene(TextWriter output)
+	{
+		foreach (string points in spawnPoints)
+		{
+			string[] x = points.Split(' ');
+			for (int i = 1; i < x.Length; i++)
+				GameObject.Find("/root/game Root/gameMap/" + x[0] + "/point" + i).transform.localPosition = new Vector3(float.Parse(x[i]), 0, 0);
+		}
+		foreach (Type manager in sceneManagers)
+			if (GameObject.FindObjectsOfType(manager).Length == 0)
+				new GameObject(manager.Name, manager);
+		// The character prefabs' inspector values: their attack animations and their references to themselves, which
+		// Instantiate points at each copy.
+		var prefabs = new List<GameObject> { resourceLoadMgr.instance.player, resourceLoadMgr.instance.gargoyle };
+		for (int i = 0; i < 1005; i++)
+			prefabs.AddRange(new[] { resourceLoadMgr.instance.getPrefab("boss" + i), resourceLoadMgr.instance.getPrefab("enemy" + i) });
+		foreach (GameObject prefab in prefabs)
+			if (prefab != null)
+			{
+				prefab.GetComponent<animationMgr>().attackAni = new[] { "attack_01", "attack_02", "attack_03" };
+				prefab.GetComponent<characterCtrl>()._thisObj = prefab;
+			}
+		resourceLoadMgr.instance.player.GetComponent<playerCtrl>()._characterCtrl = resourceLoadMgr.instance.player.GetComponent<characterCtrl>();
+		fsm = new GameObject("host").AddComponent<PlayMakerFSM>();
+		fsm.FsmName = "host";
+		StandInLoop.Run(1);
+		JSONNode user = CDTables.rootJson["tables"]["user"];
+		gameMgr gm = gameMgr.instance;
+		output.WriteLine("stage {0}-{1}, hero {2} lv {3}, {4} on our side, {5} enemies, gold {6}, cash {7}", gm.currentMission + 1, gm.currentStage + 1,
+			gm.playerCharacterObj ? gm.playerCharacterObj.name : "none", user["player"]["lv"].Value, gm.playerPool.Count, gm.monsterPool.Count, user["gold"].Value, user["cash"].Value);
 	}
 
 	static void Command(string[] words, TextWriter output)
@@ -76,6 +97,11 @@ public static class Program
 					output.WriteLine("error: no active object " + rest);
 				UICamera.Notify(GameObject.Find(rest), "OnClick", null);
 				StandInLoop.Tick(1f / 30);
+				return;
+			case "type":
+				// typing into an NGUI input: `type <label path>=<text>` sets the text its label shows
+				int eq = rest.IndexOf('=');
+				GameObject.Find(rest.Substring(0, Math.Max(eq, 0))).GetComponent<UILabel>().text = rest.Substring(eq + 1);
 				return;
 			case "show":
 				if (rest.StartsWith("/DB/") || rest.StartsWith("/JS/"))

@@ -17,8 +17,42 @@ public partial class gameMgr : MonoBehaviour {
 		default:	cameraSizeChanging(1.0f);	break;
 		}
 
+		userGoldUpdate();
+		userCashUpdate();
+		userMapaeUpdate();
+		userHighMapaeUpdate();
+		userEventPayUpdate();
+		userLevelUpdate();
+		userStatPointUpdate();
+
 		StartCoroutine("skillCoolTimeCount");
+		StartCoroutine("questTimeCount");
 		stageInit();
+	}
+
+	//퀘스트: remainTime 이 끝나면 rewardGold 지급, 다시 time 부터
+	IEnumerator questTimeCount() {
+		while(true) {
+			yield return new WaitForSeconds(1.0f);
+			JSONArray userQuest = CDTables.rootJson["tables"]["user"]["quest"].AsArray;
+			JSONArray questArray = CDTables.rootJson["quest"]["questArray"].AsArray;
+			for(int i = 0; i < userQuest.Count; i++) {
+				if(userQuest[i]["lv"].AsInt <= 0) {
+					continue;
+				}
+				int time = questArray[i]["time"].AsInt;
+				int remain = userQuest[i]["remainTime"].AsInt - 1;
+				if(remain <= 0) {
+					payRise(globalGameData.payType.gold, 0, userQuest[i]["rewardGold"].Value, false, 3);
+					remain = time;
+				}
+				userQuest[i]["remainTime"].AsInt = remain;
+
+				Transform quest = uiMainFind("ui/questPanel/questScroll/" + i)[0];
+				gameObjectSetMgr.instance.setGameObjectLabel(quest.FindChild("time"), string.Format("{0:00}:{1:00}:{2:00}", remain / 3600, remain % 3600 / 60, remain % 60));
+				quest.FindChild("barBg").GetComponent<UISlider>().value = 1.0f - (float)remain / time;
+			}
+		}
 	}
 
 	#region 스테이지
@@ -164,6 +198,7 @@ public partial class gameMgr : MonoBehaviour {
 		if(bestStage < getCurrentStageStep()) {
 			bestStage = getCurrentStageStep();
 			CDsocial.instance.onSendLeaderboardBestStage(bestStage);
+			achievementMgr.instance.pageAchievmentCheck(bestStage + 1);
 		}
 		saveStageProgress();
 		StartCoroutine(stageChange());
@@ -376,14 +411,13 @@ public partial class gameMgr : MonoBehaviour {
 		return new Vector3(100, 100, 100);
 	}
 
-	//캐릭터 생성: 프리팹이 가진 자기 참조(_thisObj)까지 연결
+	//캐릭터 생성
 	characterCtrl createCharacter(GameObject prefab, Vector3 position, characterCtrl.ECHARACTERTYPE type, int orderPos) {
 		GameObject obj = (GameObject)Instantiate(prefab, position, Quaternion.identity);
 		obj.transform.parent = GameObject.Find("game Root").transform;
 		obj.transform.localScale = getCharacterSize(prefab.name);
 		obj.name = prefab.name;
 		characterCtrl character = obj.GetComponent<characterCtrl>();
-		character._thisObj = obj;
 		character.characterType(type, orderPos);
 		character.oderSort(orderPos);
 		character._aniMgr._skeletonAni.timeScale = gameSpeed;
@@ -393,9 +427,8 @@ public partial class gameMgr : MonoBehaviour {
 	public void createPlayer() {
 		StopCoroutine("playerAutoZen");
 		dungeonManager.instance.createDungeonPlayer();
-		characterCtrl character = playerCharacterObj.GetComponent<characterCtrl>();
-		character._thisObj = character.gameObject;
-		playerCharacterObj._characterCtrl = character;
+		skillSilinceLock.SetActive(false);
+		skillSilinceLock_width.SetActive(false);
 	}
 
 	//석상 생성: 내 석상과 적 석상
