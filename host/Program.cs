@@ -14,6 +14,8 @@ public static class Program
 	static readonly Type[] sceneManagers = { typeof(CDTables), typeof(CDnetworkMgr), typeof(resourceLoadMgr), typeof(characterStateDataMgr), typeof(relicManager), typeof(popupMgr), typeof(resolutionCam), typeof(gameMgr) };
 	// The map's spawn points as the main scene places them: the hero's side on the left, the enemies' on the right.
 	static readonly string[] spawnPoints = { "DungeonPlayerSpawnPoint -4 -3 -2 -1", "SpawnPoint 1 2 3 4", "DungeonPotalSpawnPoint -5 5", "stoneDefenceSpawnPoint -5 -3" };
+	// The popups' objects that the code finds by their name alone, which finds only what exists.
+	static readonly string[] namedObjects = { "/optionPopup/fbBtn", "/optionPopup/gpgPanel", "/optionPopup/gcPanel", "/optionPopup/soundBtn", "/optionPopup/soundBtnText", "/optionPopup/musicBtn", "/optionPopup/musicBtnText", "/devnotePopup" };
 	static readonly Assembly game = typeof(gameMgr).Assembly;
 	static PlayMakerFSM fsm;
 
@@ -58,6 +60,8 @@ public static class Program
 			for (int i = 1; i < x.Length; i++)
 				GameObject.Find("/root/game Root/gameMap/" + x[0] + "/point" + i).transform.localPosition = new Vector3(float.Parse(x[i]), 0, 0);
 		}
+		foreach (string path in namedObjects)
+			GameObject.Find(path);
 		foreach (Type manager in sceneManagers)
 			if (GameObject.FindObjectsOfType(manager).Length == 0)
 				new GameObject(manager.Name, manager);

@@ -323,6 +323,8 @@ namespace DMSimpleJSON
 
 		public string GetKey(int aIndex)
 		{
+			if (aIndex < 0 || aIndex >= m_Dict.Count)
+				return string.Empty;
 			return m_Dict.GetAt(aIndex).Key;
 		}
 

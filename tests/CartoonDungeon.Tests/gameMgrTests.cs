@@ -56,6 +56,21 @@ public class gameMgrTests
 	}
 
 	[Fact]
+	public void MileageCalculationSpendsMileageNotGold()
+	{
+		user["mileage"].AsLong = 50;
+		CDTables.rootJson["price"].AsInt = 30;
+		string gold = user["gold"].Value;
+		var pay = new CDmileageCalculation { useMileageStr = "/DB/price", mileageSuccessEvent = new FsmEvent("paid"), mileageFailEvent = new FsmEvent("short") };
+
+		Assert.Equal(new[] { "paid" }, Run(pay));
+		Assert.Equal(20, user["mileage"].AsInt);
+		Assert.Equal(gold, user["gold"].Value);
+		Assert.Equal(new[] { "short" }, Run(pay));
+		Assert.Equal(20, user["mileage"].AsInt);
+	}
+
+	[Fact]
 	public void TimeStringsShowMinutesHoursAndDays()
 	{
 		Assert.Equal("01:30", gm.getStringTime2(90));

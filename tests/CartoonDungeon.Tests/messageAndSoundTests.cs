@@ -4,9 +4,9 @@ using HutongGames.PlayMaker.Actions;
 using UnityEngine;
 using Xunit;
 
-public class soundMgrTests
+public class messageAndSoundTests
 {
-	public soundMgrTests()
+	public messageAndSoundTests()
 	{
 		Environment.SetEnvironmentVariable("CARTOON_DUNGEON_DATA", Path.Combine(Path.GetTempPath(), "cd-tests-" + Guid.NewGuid()));
 		StandInLoop.Reset();
@@ -48,8 +48,14 @@ public class soundMgrTests
 	public void MusicPlaysMutedAndStopsWhenTheMusicOptionIsOff()
 	{
 		PlayerPrefs.SetInt(globalGameData.musicOption, 1);
+		CDTables.rootJson["stageBgm"] = "Stage";
 		var fsm = new GameObject("fsm").AddComponent<PlayMakerFSM>();
-		AudioSource bgm = Play(fsm, "bgmStage");
+		var play = new FB2SoundPlayEx();
+		play.Reset();
+		play.soundFormat = "bgm{0}";
+		play.valueJs = "/DB/stageBgm";
+		fsm.Fsm.EnterState(play);
+		AudioSource bgm = soundMgr.instance.transform.Find("bgmStage").GetComponent<AudioSource>();
 		Assert.True(bgm.isPlaying);
 		Assert.True(bgm.mute);
 
@@ -64,5 +70,21 @@ public class soundMgrTests
 		Assert.True(bgm.isPlaying);
 		StandInLoop.Run(0.6f);
 		Assert.False(bgm.isPlaying);
+	}
+
+	[Fact]
+	public void SystemMessageShowsTheTextForASecond()
+	{
+		CDTables.instance.GetData("tables");
+		new GameObject("gameMgr").AddComponent<gameMgr>().enabled = false;
+		var fsm = new GameObject("fsm").AddComponent<PlayMakerFSM>();
+		GameObject message = GameObject.Find("/root/UI Root/uiCamera/systemMessage");
+
+		fsm.Fsm.EnterState(new CDSystemMessage { messageStr = "goldFail" });
+		StandInLoop.Run(0.9f);
+		Assert.True(message.activeSelf);
+		Assert.Equal(stringMgr.instance.getJsonToStringData("goldFail"), message.transform.FindChild("label").GetComponent<UILabel>().text);
+		StandInLoop.Run(0.2f);
+		Assert.False(message.activeSelf);
 	}
 }
