@@ -77,6 +77,9 @@ public static class Program
 				prefab.GetComponent<characterCtrl>()._thisObj = prefab;
 			}
 		resourceLoadMgr.instance.player.GetComponent<playerCtrl>()._characterCtrl = resourceLoadMgr.instance.player.GetComponent<characterCtrl>();
+		// the title scene's part: a new device gets its guest id
+		if (CDTables.rootJson["tables"]["user"]["id"].Value.Length == 0)
+			CDnetworkMgr.instance.requestGetGuestID();
 		fsm = new GameObject("host").AddComponent<PlayMakerFSM>();
 		fsm.FsmName = "host";
 		StandInLoop.Run(1);
