@@ -88,9 +88,8 @@ public partial class gameMgr : MonoBehaviour {
 	Coroutine _autoGameCo;
 	Coroutine _speedGameCo;
 
-	//유물, 결제
+	//유물
 	string _relicIndex = string.Empty;
-	bool _iapInit;
 
 	public int LOCAL_SECOND {
 		get {
@@ -170,6 +169,10 @@ public partial class gameMgr : MonoBehaviour {
 				return false;
 			}
 			node[key].AsLong = balance - value;
+		}
+		//이벤트 4단계: 쓴 캐시, 마일리지
+		if(eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep4 && (type == globalGameData.payType.cash || type == globalGameData.payType.mileage)) {
+			CDTables.rootJson["tables"]["user"]["eventInfo"]["eventStep3"][key].AsInt += value;
 		}
 
 		payLabelUpdate(type);

@@ -28,6 +28,7 @@ public partial class gameMgr : MonoBehaviour {
 		StartCoroutine("skillCoolTimeCount");
 		StartCoroutine("questTimeCount");
 		stageInit();
+		iapInit();
 	}
 
 	//퀘스트: remainTime 이 끝나면 rewardGold 지급, 다시 time 부터

@@ -1244,25 +1244,15 @@ public partial class gameMgr : MonoBehaviour {
 
 	#region 결제
 
-	//상품 키 (characterPackage1 …) 의 상품 ID
-	string getIapProductId(string key) {
-		return "cartoondungeon." + key.ToLower();
-	}
-
-	//상품 등록 (한 번)
+	//상품 등록 (상품 ID 는 키: characterPackage1 …)
 	void iapInit() {
-		if(_iapInit) {
-			return;
-		}
-		_iapInit = true;
-
 		MadIAP.PurchaseProductInfo consumable = new MadIAP.PurchaseProductInfo(UnityEngine.Purchasing.ProductType.Consumable);
 		foreach(string key in new string[] { "characterPackage1", "characterPackage2", "characterPackage3", "mileagePackage", "fixedCharge" }) {
-			consumable.addProductInfo(getIapProductId(key), getIapProductId(key), MadIAP.StoreType.GOOGLE);
+			consumable.addProductInfo(key, key, MadIAP.StoreType.GOOGLE);
 		}
 		MadIAP.PurchaseProductInfo nonConsumable = new MadIAP.PurchaseProductInfo(UnityEngine.Purchasing.ProductType.NonConsumable);
 		foreach(string key in new string[] { "indieBook", "driftingBook" }) {
-			nonConsumable.addProductInfo(getIapProductId(key), getIapProductId(key), MadIAP.StoreType.GOOGLE);
+			nonConsumable.addProductInfo(key, key, MadIAP.StoreType.GOOGLE);
 		}
 
 		Dictionary<UnityEngine.Purchasing.ProductType, MadIAP.PurchaseProductInfo> products = new Dictionary<UnityEngine.Purchasing.ProductType, MadIAP.PurchaseProductInfo>();
@@ -1273,16 +1263,13 @@ public partial class gameMgr : MonoBehaviour {
 
 	//상품 가격과 ID
 	public void getIapData(string key, out string price, out string productId) {
-		iapInit();
-		productId = getIapProductId(key);
+		productId = key;
 		price = MadIAP.instance.getProductInfo(productId).localizedPriceString;
 	}
 
 	//구매: 결제가 확인되면 onPaid
 	void iapBuy(string key, EventDelegate.Callback onPaid) {
-		string price, productId;
-		getIapData(key, out price, out productId);
-		if(!MadIAP.instance.buyProduct(productId, delegate(bool success) {
+		if(!MadIAP.instance.buyProduct(key, delegate(bool success) {
 			if(success) {
 				onPaid();
 				fileMgr.instance.fileSave();

@@ -178,6 +178,56 @@ public class gameMgrPart3Tests
 	}
 
 	[Fact]
+	public void EventMissionRewardIsGivenOnceAndOnlyWhenTheMissionIsDone()
+	{
+		GameObject.Find("/eventPopup");
+		Run(new eventPopupInitialize());
+		GameObject button = GameObject.Find("/eventPopup/step0/mission0/0");
+
+		Run(new eventPopStep0RewardBtn { selectObj = button });
+		Assert.Equal(100, user["cash"].AsInt);
+
+		user["fellowInfo"]["fellowList"].Add(JSON.Parse("{\"prefab\":\"boss4\",\"level\":10}"));
+		Run(new eventPopStep0RewardBtn { selectObj = button });
+		Run(new eventPopStep0RewardBtn { selectObj = button });
+		Assert.Equal(130, user["cash"].AsInt);
+	}
+
+	[Fact]
+	public void EventCashGoalCountsCashSpentDuringItsStep()
+	{
+		user["cash"].AsInt = 400;
+		gameMgr.instance.payment(globalGameData.payType.cash, 100);
+		eventMgr.instance.currentEventStep = eventMgr.EEVENTSTEP.eventStep4;
+		GameObject.Find("/eventPopup");
+		Run(new eventPopupInitialize());
+		GameObject button = GameObject.Find("/eventPopup/step3/reward0/0");
+
+		gameMgr.instance.payment(globalGameData.payType.cash, 200);
+		Run(new eventPopStep3RewardBtn { selectObj = button });
+		Assert.Equal(100, user["cash"].AsInt);
+
+		gameMgr.instance.payment(globalGameData.payType.cash, 100);
+		Run(new eventPopStep3RewardBtn { selectObj = button });
+		Run(new eventPopStep3RewardBtn { selectObj = button });
+		Assert.Equal(100, user["cash"].AsInt);
+	}
+
+	[Fact]
+	public void FreeFixedChargeGivesTheDayCashOncePerDay()
+	{
+		GameObject bg1 = GameObject.Find("/fixedChargePopup/panelPackage/bg1");
+		Run(new fixedChargeInitialize());
+		UICamera.Notify(bg1.transform.FindChild("buyBtn").gameObject, "OnClick", null);
+		StandInLoop.Run(1f);
+		UICamera.Notify(bg1.transform.FindChild("rewardBtn").gameObject, "OnClick", null);
+		UICamera.Notify(bg1.transform.FindChild("rewardBtn").gameObject, "OnClick", null);
+
+		Assert.Equal(110, user["cash"].AsInt);
+		Assert.True(bg1.transform.FindChild("remainTimeBtn").gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void WatchedVideoAdTurnsTheRewardBoosterOn()
 	{
 		Run(new nowCfView());
@@ -188,15 +238,16 @@ public class gameMgrPart3Tests
 	}
 
 	[Fact]
-	public void FixedChargePurchaseGrantsNothingWhenTheStoreAnswersUnpaid()
+	public void PackagePurchaseGrantsNothingWhenTheStoreAnswersUnpaid()
 	{
-		GameObject buyBtn = GameObject.Find("/fixedChargePopup/panelPackage/bg2/buyBtn");
-		Run(new fixedChargeInitialize());
-		StandInLoop.Run(0.5f);
-		EventDelegate.Execute(buyBtn.GetComponent<UIButton>().onClick);
+		gameMgr.instance.loadIapPackagePopupPrefab(1);
+		Run(new packagePopupInitialize());
+		UICamera.Notify(GameObject.Find("/packagePopup/buyBtn"), "OnClick", null);
 		StandInLoop.Run(0.5f);
 
 		Assert.Equal(100, user["cash"].AsInt);
-		Assert.Equal(0, user["history"]["iapFixedChargeDayTime"].AsInt);
+		Assert.Equal(0, user["iapBuy"]["package1"].AsInt);
+		Assert.Equal(0, user["fellowInfo"]["fellowList"].Count);
+		Assert.NotNull(GameObject.Find("packagePopup"));
 	}
 }
