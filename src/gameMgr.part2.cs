@@ -29,6 +29,7 @@ public partial class gameMgr : MonoBehaviour {
 		StartCoroutine("questTimeCount");
 		stageInit();
 		iapInit();
+		dayInit(false);
 	}
 
 	//퀘스트: remainTime 이 끝나면 rewardGold 지급, 다시 time 부터

@@ -167,14 +167,20 @@ public class gameMgrPart3Tests
 	}
 
 	[Fact]
-	public void ConnectRewardIsGivenOnceThenWaitsForTheNextDay()
+	public void ConnectRewardIsGivenOnceADay()
 	{
 		Run(new connectRewardBtn());
 		Run(new connectRewardBtn());
 
 		Assert.Equal(110, user["cash"].AsInt);
 		Assert.Equal(1, user["dayConnect"].AsInt);
-		Assert.True(user["dayConnectCoolTime"].AsInt > 0);
+
+		user["history"]["dayInitDay"].AsInt -= 1;
+		fileMgr.instance.fileSave();
+		StandInLoop.Reset();
+		Program.Run(new StringReader(""), TextWriter.Null);
+		Run(new connectRewardBtn());
+		Assert.Equal(5, user["soulStone"].AsInt);
 	}
 
 	[Fact]
