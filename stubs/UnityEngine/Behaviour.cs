@@ -17,7 +17,5 @@ namespace UnityEngine
 					StandInLoop.Send(mb, value ? "OnEnable" : "OnDisable");
 			}
 		}
-
-		public bool isActiveAndEnabled { get { return m_enabled && gameObject.activeInHierarchy; } }
 	}
 }

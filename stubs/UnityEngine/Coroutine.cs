@@ -7,7 +7,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour owner;
-		internal readonly IEnumerator routine;
 		internal readonly string methodName;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal bool done;
@@ -18,7 +17,6 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
 		{
 			this.owner = owner;
-			this.routine = routine;
 			this.methodName = methodName;
 			stack.Push(routine);
 		}

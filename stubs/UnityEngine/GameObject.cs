@@ -14,8 +14,6 @@ namespace UnityEngine
 		public int layer;
 		public bool activeSelf { get; internal set; }
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) : this(name, false)
 		{
 			StandInLoop.roots.Add(this);
@@ -68,7 +66,6 @@ namespace UnityEngine
 				Deactivate();
 		}
 
-		// Awake (first time) and OnEnable for this object and its active children, as Unity does when they become active.
 		internal void Activate()
 		{
 			foreach (Component c in components.ToArray())
@@ -189,20 +186,8 @@ namespace UnityEngine
 			return placeholder && CanAdd(typeof(T)) ? (T)(object)AddComponent(typeof(T)) : default(T);
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = m_transform; t != null; t = t.parent)
-				if (t.gameObject.activeInHierarchy)
-					foreach (Component c in t.gameObject.components)
-						if (c is T && !c.destroyed)
-							return (T)(object)c;
-			return default(T);
-		}
-
 		public bool CompareTag(string tag) { return this.tag == tag; }
 
-		// A plain name finds an active object that exists; a path ("/a/b" from the root, "a/b" from any "a") creates
-		// each missing step as a blank placeholder, standing for the scene that is not written.
 		public static GameObject Find(string name)
 		{
 			if (name.IndexOf('/') < 0)

@@ -7,13 +7,5 @@ namespace UnityEngine
 		public float value { get; set; }
 		public float inTangent { get; set; }
 		public float outTangent { get; set; }
-
-		public Keyframe(float time, float value, float inTangent, float outTangent)
-		{
-			this.time = time;
-			this.value = value;
-			this.inTangent = inTangent;
-			this.outTangent = outTangent;
-		}
 	}
 }

@@ -45,8 +45,6 @@ namespace UnityEngine
 		}
 
 		public void StopCoroutine(string methodName) { StandInLoop.StopCoroutines(this, co => co.methodName == methodName); }
-		public void StopCoroutine(IEnumerator routine) { StandInLoop.StopCoroutines(this, co => co.routine == routine); }
 		public void StopCoroutine(Coroutine routine) { StandInLoop.StopCoroutines(this, co => co == routine); }
-		public void StopAllCoroutines() { StandInLoop.StopCoroutines(this, null); }
 	}
 }

@@ -31,7 +31,6 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue) { return all.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
 
 		public static void SetInt(string key, int value) { all[key] = value; Save(); }
-		public static void SetString(string key, string value) { all[key] = value; Save(); }
 
 		public static void DeleteAll() { all.Clear(); Save(); }
 

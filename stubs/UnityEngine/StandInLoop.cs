@@ -16,11 +16,9 @@ namespace UnityEngine
 		internal static int frame;
 		static readonly Dictionary<string, MethodInfo> messages = new Dictionary<string, MethodInfo>();
 
-		// One frame of `seconds` (Time.deltaTime = seconds * Time.timeScale).
 		public static void Tick(float seconds)
 		{
 			frame++;
-			Time.unscaledDeltaTime = seconds;
 			Time.deltaTime = seconds * Time.timeScale;
 			time += Time.deltaTime;
 			realtime += seconds;
@@ -51,7 +49,6 @@ namespace UnityEngine
 			}
 		}
 
-		// Ticks of 1/30 s until `seconds` have been played.
 		public static void Run(float seconds)
 		{
 			double left = seconds;
@@ -63,7 +60,6 @@ namespace UnityEngine
 			}
 		}
 
-		// Destroys every object and starts a fresh scene at time 0; PlayerPrefs are read again from the data folder.
 		public static void Reset()
 		{
 			for (int round = 0; round < 10 && roots.Count > 0; round++)
@@ -76,7 +72,7 @@ namespace UnityEngine
 			time = realtime = 0;
 			frame = 0;
 			Time.timeScale = 1;
-			Time.deltaTime = Time.unscaledDeltaTime = 0;
+			Time.deltaTime = 0;
 			Resources.cache.Clear();
 			PlayerPrefs.values = null;
 		}

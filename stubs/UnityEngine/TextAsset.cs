@@ -7,8 +7,6 @@ namespace UnityEngine
 
 		internal TextAsset(byte[] bytes) { m_bytes = bytes; }
 
-		public byte[] bytes { get { return m_bytes; } }
-
 		public string text { get { return new System.IO.StreamReader(new System.IO.MemoryStream(m_bytes), true).ReadToEnd(); } }
 	}
 }

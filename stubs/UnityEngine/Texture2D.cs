@@ -46,7 +46,6 @@ namespace UnityEngine
 
 		public void Apply(bool updateMipmaps) { }
 
-		// Lays the textures out in an even grid over this texture (scaled to fit) and returns their UV rectangles.
 		public Rect[] PackTextures(Texture2D[] textures, int padding)
 		{
 			int cols = (int)Math.Ceiling(Math.Sqrt(textures.Length)), rows = cols == 0 ? 0 : (textures.Length + cols - 1) / cols;

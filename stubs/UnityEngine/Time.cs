@@ -5,7 +5,6 @@ namespace UnityEngine
 	{
 		public static float time { get { return (float)StandInLoop.time; } }
 		public static float deltaTime { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; }
 		public static float timeScale { get; set; } = 1f;
 		public static float realtimeSinceStartup { get { return (float)StandInLoop.realtime; } }
 	}

@@ -61,8 +61,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SetParent(Transform parent) { SetParent(parent, true); }
-
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
 			Vector3 p = position, s = lossyScale;
@@ -117,7 +115,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		// "a/b" walks down the children; under a placeholder each missing step is made as a blank placeholder.
 		public Transform Find(string name)
 		{
 			Transform cur = this;

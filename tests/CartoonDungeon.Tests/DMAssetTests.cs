@@ -15,7 +15,7 @@ public class DMAssetTests
 		GameObject hero = new GameObject("hero", typeof(Renderer), typeof(Animation), typeof(Animator));
 		hero.GetComponent<Renderer>().sharedMaterials = new Material[] { new Material(Shader.Find("Unlit")) };
 		GameObject sword = new GameObject("sword", typeof(Renderer));
-		sword.transform.SetParent(hero.transform);
+		sword.transform.parent = hero.transform;
 		sword.GetComponent<Renderer>().sharedMaterials = new Material[] { new Material(Shader.Find("Unlit")) };
 
 		DMGameObject dmGo = DMGameObject.CreateGameObject(heroGuid, hero);
@@ -62,11 +62,11 @@ public class DMAssetTests
 		StandInLoop.Reset();
 		GameObject hero = new GameObject("hero");
 		Transform root = new GameObject("Bip001").transform;
-		root.SetParent(hero.transform);
+		root.parent = hero.transform;
 		Transform spine = new GameObject("spine").transform;
-		spine.SetParent(root);
+		spine.parent = root;
 		Transform head = new GameObject("head").transform;
-		head.SetParent(spine);
+		head.parent = spine;
 
 		BoneWeight toSpine = new BoneWeight { boneIndex0 = 1, weight0 = 1 };
 		BoneWeight toHead = new BoneWeight { boneIndex0 = 0, weight0 = 1 };

@@ -57,7 +57,7 @@ public class NguiActionsTests
 	static GameObject Child(GameObject parent, string name)
 	{
 		var child = new GameObject(name);
-		child.transform.SetParent(parent.transform);
+		child.transform.parent = parent.transform;
 		return child;
 	}
 
@@ -66,7 +66,7 @@ public class NguiActionsTests
 	{
 		var popup = new GameObject("popup");
 		var ok = new GameObject("ok");
-		ok.transform.SetParent(popup.transform);
+		ok.transform.parent = popup.transform;
 		ok.AddComponent<NGuiPlaymakerEvent>();
 		var fsm = NewFsm("popupFsm");
 

@@ -22,7 +22,7 @@ public class SceneObjectActionsTests
 		for (int i = 0; i < 3; i++)
 		{
 			slots[i] = new GameObject(i.ToString()).transform;
-			slots[i].SetParent(list);
+			slots[i].parent = list;
 			slots[i].localPosition = new Vector3(0, -100 * i, 0);
 		}
 		var card = new GameObject("card");
