@@ -14,7 +14,7 @@ namespace Spine
 
 		public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
 		{
-			var entry = new TrackEntry(animationName, loop);
+			var entry = new TrackEntry(animationName);
 			while (tracks.Count <= trackIndex) tracks.Add(null);
 			tracks[trackIndex] = entry;
 			return entry;
@@ -25,7 +25,7 @@ namespace Spine
 			TrackEntry last = GetCurrent(trackIndex);
 			if (last == null) return SetAnimation(trackIndex, animationName, loop);
 			while (last.next != null) last = last.next;
-			var entry = new TrackEntry(animationName, loop);
+			var entry = new TrackEntry(animationName);
 			entry.delay = delay <= 0 ? delay + last.endTime : delay;
 			last.next = entry;
 			return entry;

@@ -6,14 +6,12 @@ namespace Spine
 		public const float PlaceholderLength = 1f;
 
 		public float delay, time, endTime = PlaceholderLength;
-		public bool loop;
 		internal TrackEntry next;
 		private readonly string animationName;
 
-		public TrackEntry(string animationName, bool loop)
+		public TrackEntry(string animationName)
 		{
 			this.animationName = animationName;
-			this.loop = loop;
 		}
 
 		public float EndTime { get { return endTime; } set { endTime = value; } }
