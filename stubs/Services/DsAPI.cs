@@ -10,12 +10,6 @@ public class DsAPI : MonoBehaviour
 
     private static DsAPI _instance;
 
-    private string _url;
-    private string _serviceName;
-    private string _daeriKey;
-    private bool _checkApply;
-    private string _testKey;
-    private ErrorDelegate _errorDelegate;
     private int _lastRequestId;
 
     public static DsAPI instance
@@ -34,20 +28,14 @@ public class DsAPI : MonoBehaviour
 
     public void setDaeriService(string url, string serviceName, string daeriKey)
     {
-        _url = url;
-        _serviceName = serviceName;
-        _daeriKey = daeriKey;
     }
 
     public void setCheckApply(bool apply, string testKey)
     {
-        _checkApply = apply;
-        _testKey = testKey;
     }
 
     public void setErrorDelegate(ErrorDelegate errorDelegate)
     {
-        _errorDelegate = errorDelegate;
     }
 
     public int requestGooglePayLoad(string userId, int serviceCode, double price, ResponseDelegate callback)

@@ -33,11 +33,6 @@ public class DsHttpsObject : MonoBehaviour
 
     private static DsHttpsObject _instance;
 
-    private string _url;
-    private string _serviceName;
-    private string _key;
-    private bool _checkApply;
-    private string _testCheckKey;
     private int _lastId;
     private Dictionary<int, HttpRequestError> _errors = new Dictionary<int, HttpRequestError>();
 
@@ -57,19 +52,14 @@ public class DsHttpsObject : MonoBehaviour
 
     public void setRalvarenService(string url, string serviceName, string key)
     {
-        _url = url;
-        _serviceName = serviceName;
-        _key = key;
     }
 
     public void setCheckApply(bool apply)
     {
-        _checkApply = apply;
     }
 
     public void setTestCheckKey(string key)
     {
-        _testCheckKey = key;
     }
 
     public void post(string funcName, string reqData, ResponseDelegate responseDelegate)

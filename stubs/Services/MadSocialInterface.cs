@@ -39,7 +39,7 @@ namespace Mad
             List<IAchievement> list = new List<IAchievement>();
             foreach (KeyValuePair<string, double> achievement in _achievements)
             {
-                list.Add(new Achievement(achievement.Key, achievement.Value));
+                list.Add(new Achievement());
             }
             StartCoroutine(nextFrame(() => callback(list.ToArray())));
         }
@@ -84,14 +84,6 @@ namespace Mad
 
         private class Achievement : IAchievement
         {
-            public string id;
-            public double percentCompleted;
-
-            public Achievement(string id, double percentCompleted)
-            {
-                this.id = id;
-                this.percentCompleted = percentCompleted;
-            }
         }
     }
 }

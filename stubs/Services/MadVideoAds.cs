@@ -7,7 +7,6 @@ public class MadVideoAds : MonoBehaviour
     private static MadVideoAds _instance;
 
     private string _propertyId;
-    private string _userId;
 
     public static MadVideoAds instance
     {
@@ -26,7 +25,6 @@ public class MadVideoAds : MonoBehaviour
     public void initAds(string propertyId, string userId, MadVideoAdsInterface.OnReady onReady)
     {
         _propertyId = propertyId;
-        _userId = userId;
         StartCoroutine(ready(onReady));
     }
 
