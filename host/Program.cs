@@ -73,6 +73,12 @@ public static class Program
 				prefab.GetComponent<characterCtrl>()._thisObj = prefab;
 			}
 		resourceLoadMgr.instance.player.GetComponent<playerCtrl>()._characterCtrl = resourceLoadMgr.instance.player.GetComponent<characterCtrl>();
+		// The enemy prefabs are enemies (the stone defence spawns them as they are); the guardians carry bossExtend.
+		for (int i = 0; i < 1005; i++)
+			if (resourceLoadMgr.instance.getPrefab("enemy" + i) != null)
+				resourceLoadMgr.instance.getPrefab("enemy" + i).GetComponent<characterCtrl>()._cType = characterCtrl.ECHARACTERTYPE.enemy;
+		foreach (GameObject saint in new[] { resourceLoadMgr.instance.boss1000, resourceLoadMgr.instance.boss1001, resourceLoadMgr.instance.boss1002, resourceLoadMgr.instance.boss1003, resourceLoadMgr.instance.boss1004 })
+			saint.AddComponent<bossExtend>();
 		fsm = new GameObject("host").AddComponent<PlayMakerFSM>();
 		fsm.FsmName = "host";
 		StandInLoop.Run(1);

@@ -1465,6 +1465,7 @@ public class dungeonManager : MonoBehaviour {
 			string errorStr = stringMgr.instance.getJsonToStringData("dungeonClearEnd");
             gameMgr.instance.systemMessage( errorStr, 1.0f );
 			
+            gameMgr.instance.formerBtnLock.SetActive(false);
             return false;
         }//if
 
@@ -1474,6 +1475,7 @@ public class dungeonManager : MonoBehaviour {
 			string errorStr = stringMgr.instance.getJsonToStringData("normalDunugeonClear");
             gameMgr.instance.systemMessage( errorStr, 3.0f );
 			
+            gameMgr.instance.formerBtnLock.SetActive(false);
             return false;
         }//if
 
@@ -1494,6 +1496,7 @@ public class dungeonManager : MonoBehaviour {
             }//if
             
             if(gameMgr.instance.payment(globalGameData.payType.cash, cash)==false){
+                gameMgr.instance.formerBtnLock.SetActive(false);
                 return false;
             }//if
         }//if

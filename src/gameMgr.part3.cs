@@ -815,6 +815,11 @@ public partial class gameMgr : MonoBehaviour {
 		payBtn.gameObject.SetActive(payCount >= 0);
 		gameObjectSetMgr.instance.setGameObjectLabel(freeBtn.FindChild("enterText"), string.Format("{0} {1}/{2}", stringMgr.instance.getJsonToStringData("freeText"), payCount < 0 ? -payCount : 0, freeCount));
 		gameObjectSetMgr.instance.setGameObjectLabel(payBtn.FindChild("value"), cash.ToString());
+
+		//하드 모드가 있는 던전은 하드 버튼도
+		if(!hardMode && userDungeon["hardFreeEnterCount"] != null) {
+			dungeonEnterBtnInit(userDungeon, playDataDungeon, popup, flatPrice, true, doublePrice);
+		}
 	}
 
 	public string getNormalDungeonTableName(string dungeonName) {

@@ -19,8 +19,8 @@ public class DsHttpsObject : MonoBehaviour
     }
 
     private const string STORE_FILE = "ralvaren.json";
-    private const int WIN_SCORE = 10;
-    private const int LOSE_SCORE = 5;
+    private const int WIN_SCORE = 20;
+    private const int LOSE_SCORE = 10;
     private const int WINWIN_BONUS_MAX = 5;
     private const int SEASON_SECONDS = 7 * 24 * 3600;
 

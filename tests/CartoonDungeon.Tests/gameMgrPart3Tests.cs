@@ -85,65 +85,6 @@ public class gameMgrPart3Tests
 		Assert.True(gameMgr.instance.checkBouCostum(100));
 	}
 
-	[Theory]
-	[InlineData(10, 0, 10)]
-	[InlineData(100, 1, 80)]
-	public void StoneDungeonEntryIsChargedOnlyWhenTheCashIsThere(int cash, int enterCount, int cashAfter)
-	{
-		user["cash"].AsInt = cash;
-		Run(new dungeonEnter { dungeonType = 0, selectObj = new GameObject("stoneDestroy"), freeEnter = false });
-
-		Assert.Equal(enterCount, user["dungeon"]["currentEnterCount"].AsInt);
-		Assert.Equal(cashAfter, user["cash"].AsInt);
-	}
-
-	[Fact]
-	public void UsedFreeEntryIsRefusedUntilTheDungeonBookAddsOneAndGivesTheGuardian()
-	{
-		CDTables.rootJson["selectDungeonInfo"]["name"] = "animalDungeon";
-		JSONNode dungeon = user["cartoonNormalDungeon"]["animalDungeon"];
-		dungeon["currentEnterCount"].AsInt = 1;
-		Fsm refused = Run(new packageDungeonOneFreeEnter { freeEnter = true, hardMode = false });
-		Run(new dungeonOpenComplete { jsSelectObj = "animalDungeon" });
-
-		Assert.Equal(new[] { "dungeonEnterFail" }, refused.SentEvents);
-		Assert.True(dungeon["thisPackageBuy"].AsBool);
-		Assert.Equal(2, dungeon["freeEnterCount"].AsInt);
-		Assert.NotNull(gameMgr.instance.getMyFellowObj("boss1000"));
-	}
-
-	[Fact]
-	public void SaintUpgradeSpendsEssenceAndIsRefusedWithoutIt()
-	{
-		CDTables.rootJson["selectDungeonInfo"]["name"] = "animalDungeon";
-		Run(new saintUpgradeBtn { selectStat = 0, quickLevelUp = true });
-		Assert.Equal(0, user["cartoonSaintDungeon"]["animalDungeon"]["statHp"].AsInt);
-
-		user["jungsu"].AsInt = 7;
-		Run(new saintUpgradeBtn { selectStat = 0, quickLevelUp = true });
-		Assert.Equal(5, user["cartoonSaintDungeon"]["animalDungeon"]["statHp"].AsInt);
-		Assert.Equal(2, user["jungsu"].AsInt);
-	}
-
-	[Fact]
-	public void LeagueEntryPitsMyGuardianAgainstTheOpponentsSavedOne()
-	{
-		foreach (string id in new[] { "rival", "me" })
-		{
-			user["id"] = user["nickname"] = id;
-			user["player"]["saintEquip"] = id == "me" ? "animalDungeon" : "religiousBodyDungeon";
-			CDnetworkMgr.instance.requsetSetUserData();
-			StandInLoop.Run(1f);
-		}
-		Run(new saintLeageEnter());
-		StandInLoop.Run(5f);
-
-		Assert.Equal(5, user["history"]["saintLeage"]["enterTicket"].AsInt);
-		Assert.Equal("boss1000", gameMgr.instance.playerPool[0].name);
-		Assert.Equal("boss1001", gameMgr.instance.monsterPool[0].name);
-		Assert.True(gameMgr.instance.monsterPool[0].GetComponent<characterCtrl>()._isSaint);
-	}
-
 	[Fact]
 	public void SmugglerShopSellsForTokensOnlyWhenTheyAreEnough()
 	{

@@ -1,0 +1,74 @@
+using DMSimpleJSON;
+using HutongGames.PlayMaker.Actions;
+using UnityEngine;
+using Xunit;
+using static gameMgrStageTests;
+
+// Job 18: the package (cartoon) dungeons, page by page, their popups and the dungeon book.
+public class packageDungeonTests
+{
+	static JSONNode animal { get { return user["cartoonNormalDungeon"]["animalDungeon"]; } }
+
+	static gameMgr startInAnimalDungeon()
+	{
+		gameMgr game = startGame();
+		CDTables.rootJson["selectDungeonInfo"]["name"] = "animalDungeon";
+		return game;
+	}
+
+	[Fact]
+	public void EachFallenGateTurnsThePageWithItsRewardAndTheLastPageOpensHardMode()
+	{
+		gameMgr game = startInAnimalDungeon();
+		int pages = CDTables.rootJson["packageDungeon1"]["stageDataArray"].Count;
+		animal["currentPage"].AsInt = pages - 2;
+		Assert.Equal(new[] { "dungeonEnterFail" }, enter(new packageDungeonOneFreeEnter { freeEnter = true, hardMode = true }));
+		Assert.False(game.formerBtnLock.activeSelf);
+		Assert.Empty(enter(new packageDungeonOneFreeEnter { freeEnter = true, hardMode = false }));
+		StandInLoop.Run(3f);
+		Assert.Contains("boss1000", names(game.monsterPool));
+
+		game.enemyPotalObj._hp.setZero();
+		StandInLoop.Run(3f);
+		Assert.Equal(pages - 1, animal["currentPage"].AsInt);
+		Assert.Equal(20, user["mileage"].AsInt);
+		Assert.Equal(1, user["soulStone"].AsInt);
+		Assert.Contains("gargoyle", names(game.monsterPool));
+
+		game.enemyPotalObj._hp.setZero();
+		StandInLoop.Run(3f);
+		Assert.False(game.isDungeon);
+		Assert.Equal(pages, animal["bestPage"].AsInt);
+		Assert.Single(dungeonManager.instance.takeRelicList);
+		enter(new packageDungeonResultPopup());
+		Assert.True(GameObject.Find("/packageDungeonResultPopup/panel/middleBg/pay/0").activeSelf);
+
+		Assert.Empty(enter(new packageDungeonOneFreeEnter { freeEnter = true, hardMode = true }));
+		Assert.Equal(1, animal["hardCurrentEnterCount"].AsInt);
+	}
+
+	[Fact]
+	public void AUsedFreeEntryIsRefusedUntilTheBookAndThePopupThenOffersTheNextFreeEntryOrThePrice()
+	{
+		startGame();
+		CDTables.rootJson["selectDungeonInfo"]["name"] = "religiousBodyDungeon";
+		JSONNode dungeon = user["cartoonNormalDungeon"]["religiousBodyDungeon"];
+		dungeon["currentEnterCount"].AsInt = 1;
+		Assert.Equal(new[] { "dungeonEnterFail" }, enter(new packageDungeonOneFreeEnter { freeEnter = true, hardMode = false }));
+
+		enter(new dungeonOpenComplete { jsSelectObj = "religiousBodyDungeon" });
+		Assert.True(dungeon["thisPackageBuy"].AsBool);
+		Assert.NotNull(gameMgr.instance.getMyFellowObj("boss1001"));
+
+		dungeon["hardCurrentEnterCount"].AsInt = 2;
+		GameObject popup = GameObject.Find("/openDungeonPopup");
+		var init = new openDungeonPopupInitialize();
+		init.Reset();
+		enter(init);
+		Assert.True(popup.transform.FindChild("freeBtn").gameObject.activeSelf);
+		Assert.Equal("무료 1/2", label("/openDungeonPopup/freeBtn/enterText"));
+		Assert.False(popup.transform.FindChild("hardFreeBtn").gameObject.activeSelf);
+		Assert.True(popup.transform.FindChild("hardBtn").gameObject.activeSelf);
+		Assert.Equal("20", popup.transform.FindChild("hardBtn/value").GetComponent<UILabel>().text);
+	}
+}
