@@ -14,6 +14,8 @@ public static class Program
 	static readonly Type[] sceneManagers = { typeof(CDTables), typeof(CDnetworkMgr), typeof(resourceLoadMgr), typeof(characterStateDataMgr), typeof(relicManager), typeof(popupMgr), typeof(resolutionCam), typeof(gameMgr) };
 	// The map's spawn points as the main scene places them: the hero's side on the left, the enemies' on the right.
 	static readonly string[] spawnPoints = { "DungeonPlayerSpawnPoint -4 -3 -2 -1", "SpawnPoint 1 2 3 4", "DungeonPotalSpawnPoint -5 5", "stoneDefenceSpawnPoint -5 -3" };
+	// The popups' objects that the code finds by their name alone, which finds only what exists.
+	static readonly string[] namedObjects = { "/optionPopup/fbBtn", "/optionPopup/gpgPanel", "/optionPopup/gcPanel", "/optionPopup/soundBtn", "/optionPopup/soundBtnText", "/optionPopup/musicBtn", "/optionPopup/musicBtnText", "/devnotePopup" };
 	static readonly Assembly game = typeof(gameMgr).Assembly;
 	static PlayMakerFSM fsm;
 
@@ -58,6 +60,8 @@ public static class Program
 			for (int i = 1; i < x.Length; i++)
 				GameObject.Find("/root/game Root/gameMap/" + x[0] + "/point" + i).transform.localPosition = new Vector3(float.Parse(x[i]), 0, 0);
 		}
+		foreach (string path in namedObjects)
+			GameObject.Find(path);
 		foreach (Type manager in sceneManagers)
 			if (GameObject.FindObjectsOfType(manager).Length == 0)
 				new GameObject(manager.Name, manager);
@@ -79,6 +83,9 @@ public static class Program
 				resourceLoadMgr.instance.getPrefab("enemy" + i).GetComponent<characterCtrl>()._cType = characterCtrl.ECHARACTERTYPE.enemy;
 		foreach (GameObject saint in new[] { resourceLoadMgr.instance.boss1000, resourceLoadMgr.instance.boss1001, resourceLoadMgr.instance.boss1002, resourceLoadMgr.instance.boss1003, resourceLoadMgr.instance.boss1004 })
 			saint.AddComponent<bossExtend>();
+		// the title scene's part: a new device gets its guest id
+		if (CDTables.rootJson["tables"]["user"]["id"].Value.Length == 0)
+			CDnetworkMgr.instance.requestGetGuestID();
 		fsm = new GameObject("host").AddComponent<PlayMakerFSM>();
 		fsm.FsmName = "host";
 		StandInLoop.Run(1);
@@ -111,7 +118,10 @@ public static class Program
 				return;
 			case "show":
 				if (rest.StartsWith("/DB/") || rest.StartsWith("/JS/"))
-					output.WriteLine(rest + " = " + JsonPlaymaker.GetJsonFromKey(rest, fsm.Fsm));
+				{
+					JSONNode node = JsonPlaymaker.GetJsonFromKey(rest, fsm.Fsm);
+					output.WriteLine(rest + " = " + (node is JSONClass || node is JSONArray ? node.ToString() : (string)node));
+				}
 				else if (GameObject.Find(rest) == null)
 					output.WriteLine("error: no active object " + rest);
 				else
@@ -189,7 +199,7 @@ public static class Program
 		StandInLoop.Tick(1f / 30);
 	}
 
-	// A field or argument as written: Fsm variables by their Value, objects by scene path, events by name.
+	// A field or argument as written: Fsm variables by their Value, objects by scene path, events by name, vectors and arrays split at commas.
 	static object Value(string text, Type type)
 	{
 		if (type == typeof(FsmOwnerDefault))
@@ -200,6 +210,19 @@ public static class Program
 			return GameObject.Find(text);
 		if (type.IsEnum)
 			return Enum.Parse(type, text);
+		if (type == typeof(Vector3))
+		{
+			float[] v = Array.ConvertAll(text.Split(','), x => float.Parse(x, CultureInfo.InvariantCulture));
+			return new Vector3(v[0], v[1], v[2]);
+		}
+		if (type.IsArray)
+		{
+			string[] parts = text.Split(',');
+			Array array = Array.CreateInstance(type.GetElementType(), parts.Length);
+			for (int i = 0; i < parts.Length; i++)
+				array.SetValue(Value(parts[i], type.GetElementType()), i);
+			return array;
+		}
 		if (typeof(NamedVariable).IsAssignableFrom(type))
 		{
 			object variable = Activator.CreateInstance(type);

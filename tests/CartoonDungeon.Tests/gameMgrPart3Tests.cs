@@ -6,7 +6,7 @@ using HutongGames.PlayMaker.Actions;
 using UnityEngine;
 using Xunit;
 
-// Jobs 14-24 through their actions as an FSM state runs them, on a new player's save.
+// Jobs 17-24 through their actions as an FSM state runs them, on a new player's save.
 public class gameMgrPart3Tests
 {
 	public gameMgrPart3Tests()
@@ -23,66 +23,6 @@ public class gameMgrPart3Tests
 		Fsm fsm = new GameObject("fsm").AddComponent<PlayMakerFSM>().Fsm;
 		fsm.EnterState(action);
 		return fsm;
-	}
-
-	[Fact]
-	public void CharacterBuyAddsTheFellowThenUpgradesItAndChargesEachTime()
-	{
-		GameObject shopItem = GameObject.Find("/fellowShopPopup/panel/scroll/0");
-		shopItem.transform.FindChild("fellowIcon").GetComponent<UISprite>().spriteName = "boss2";
-		for (int i = 0; i < 2; i++)
-		{
-			var buy = new characterBuy();
-			buy.Reset();
-			buy.jsSelectObj = shopItem;
-			buy.jsRandom = false;
-			buy.jsFreeRandom = false;
-			Run(buy);
-		}
-
-		JSONNode fellow = gameMgr.instance.findMyFellowInfo("boss2");
-		Assert.Equal(1, user["fellowInfo"]["fellowList"].Count);
-		Assert.Equal(1, fellow["upgradeValue"].AsInt);
-		Assert.Equal(100 - 2 * 30, user["cash"].AsInt);
-		Assert.Equal(1, gameMgr.instance.getMyFellowObj("boss2").upgradeValue);
-	}
-
-	[Fact]
-	public void RelicLevelUpgradeRaisesTheLevelAndStopsAtMaxLevel()
-	{
-		gameMgr.instance.relicAddAndLevelup(0);
-		user["relic"]["0"]["lv"].AsInt = 9;
-		user["gold"] = "5000";
-		Fsm[] runs = new Fsm[2];
-		for (int i = 0; i < 2; i++)
-		{
-			var upgrade = new relicLevelUpgrade();
-			upgrade.Reset();
-			upgrade.selectObjName = "0";
-			runs[i] = Run(upgrade);
-		}
-
-		Assert.Equal(10, user["relic"]["0"]["lv"].AsInt);
-		Assert.Equal("4500", user["gold"].Value);
-		Assert.Empty(runs[0].SentEvents);
-		Assert.Equal(new[] { "떼기" }, runs[1].SentEvents);
-	}
-
-	[Fact]
-	public void CostumeIsBoughtOnlyWithTheCashThenWorn()
-	{
-		GameObject costume = GameObject.Find("/root/UI Root/uiCamera/main/ui/heroPanel/costumePanel/scroll/animalDungeon");
-		var buy = new costumeBuyBtn { selectObj = costume };
-		Run(buy);
-		Assert.False(user["cartoonNormalDungeon"]["animalDungeon"]["costumeBuy"].AsBool);
-
-		user["cash"].AsInt = 500;
-		Run(new costumeBuyBtn { selectObj = costume });
-		Run(new costumeApplyBtn { selectObj = costume });
-
-		Assert.True(user["cartoonNormalDungeon"]["animalDungeon"]["costumeBuy"].AsBool);
-		Assert.Equal(200, user["cash"].AsInt);
-		Assert.True(gameMgr.instance.checkBouCostum(100));
 	}
 
 	[Fact]
@@ -108,14 +48,70 @@ public class gameMgrPart3Tests
 	}
 
 	[Fact]
-	public void ConnectRewardIsGivenOnceThenWaitsForTheNextDay()
+	public void ConnectRewardIsGivenOnceADay()
 	{
 		Run(new connectRewardBtn());
 		Run(new connectRewardBtn());
 
 		Assert.Equal(110, user["cash"].AsInt);
 		Assert.Equal(1, user["dayConnect"].AsInt);
-		Assert.True(user["dayConnectCoolTime"].AsInt > 0);
+
+		user["history"]["dayInitDay"].AsInt -= 1;
+		fileMgr.instance.fileSave();
+		StandInLoop.Reset();
+		Program.Run(new StringReader(""), TextWriter.Null);
+		Run(new connectRewardBtn());
+		Assert.Equal(5, user["soulStone"].AsInt);
+	}
+
+	[Fact]
+	public void EventMissionRewardIsGivenOnceAndOnlyWhenTheMissionIsDone()
+	{
+		GameObject.Find("/eventPopup");
+		Run(new eventPopupInitialize());
+		GameObject button = GameObject.Find("/eventPopup/step0/mission0/0");
+
+		Run(new eventPopStep0RewardBtn { selectObj = button });
+		Assert.Equal(100, user["cash"].AsInt);
+
+		user["fellowInfo"]["fellowList"].Add(JSON.Parse("{\"prefab\":\"boss4\",\"level\":10}"));
+		Run(new eventPopStep0RewardBtn { selectObj = button });
+		Run(new eventPopStep0RewardBtn { selectObj = button });
+		Assert.Equal(130, user["cash"].AsInt);
+	}
+
+	[Fact]
+	public void EventCashGoalCountsCashSpentDuringItsStep()
+	{
+		user["cash"].AsInt = 400;
+		gameMgr.instance.payment(globalGameData.payType.cash, 100);
+		eventMgr.instance.currentEventStep = eventMgr.EEVENTSTEP.eventStep4;
+		GameObject.Find("/eventPopup");
+		Run(new eventPopupInitialize());
+		GameObject button = GameObject.Find("/eventPopup/step3/reward0/0");
+
+		gameMgr.instance.payment(globalGameData.payType.cash, 200);
+		Run(new eventPopStep3RewardBtn { selectObj = button });
+		Assert.Equal(100, user["cash"].AsInt);
+
+		gameMgr.instance.payment(globalGameData.payType.cash, 100);
+		Run(new eventPopStep3RewardBtn { selectObj = button });
+		Run(new eventPopStep3RewardBtn { selectObj = button });
+		Assert.Equal(100, user["cash"].AsInt);
+	}
+
+	[Fact]
+	public void FreeFixedChargeGivesTheDayCashOncePerDay()
+	{
+		GameObject bg1 = GameObject.Find("/fixedChargePopup/panelPackage/bg1");
+		Run(new fixedChargeInitialize());
+		UICamera.Notify(bg1.transform.FindChild("buyBtn").gameObject, "OnClick", null);
+		StandInLoop.Run(1f);
+		UICamera.Notify(bg1.transform.FindChild("rewardBtn").gameObject, "OnClick", null);
+		UICamera.Notify(bg1.transform.FindChild("rewardBtn").gameObject, "OnClick", null);
+
+		Assert.Equal(110, user["cash"].AsInt);
+		Assert.True(bg1.transform.FindChild("remainTimeBtn").gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -129,15 +125,16 @@ public class gameMgrPart3Tests
 	}
 
 	[Fact]
-	public void FixedChargePurchaseGrantsNothingWhenTheStoreAnswersUnpaid()
+	public void PackagePurchaseGrantsNothingWhenTheStoreAnswersUnpaid()
 	{
-		GameObject buyBtn = GameObject.Find("/fixedChargePopup/panelPackage/bg2/buyBtn");
-		Run(new fixedChargeInitialize());
-		StandInLoop.Run(0.5f);
-		EventDelegate.Execute(buyBtn.GetComponent<UIButton>().onClick);
+		gameMgr.instance.loadIapPackagePopupPrefab(1);
+		Run(new packagePopupInitialize());
+		UICamera.Notify(GameObject.Find("/packagePopup/buyBtn"), "OnClick", null);
 		StandInLoop.Run(0.5f);
 
 		Assert.Equal(100, user["cash"].AsInt);
-		Assert.Equal(0, user["history"]["iapFixedChargeDayTime"].AsInt);
+		Assert.Equal(0, user["iapBuy"]["package1"].AsInt);
+		Assert.Equal(0, user["fellowInfo"]["fellowList"].Count);
+		Assert.NotNull(GameObject.Find("packagePopup"));
 	}
 }
