@@ -94,4 +94,18 @@ public class saintLeagueTests
 		Assert.Equal(3, league["enterTicket"].AsInt);
 		Assert.Equal(50, user["cash"].AsInt);
 	}
+
+	[Fact]
+	public void TheSeasonRewardPopupListsTheRewardsRelicsThenItsCash()
+	{
+		startGame();
+		CDTables.rootJson["SaintLeageSeasonReward"] = JSON.Parse("{\"relic\":[0,1],\"cash\":100}");
+		Transform list = GameObject.Find("/saintLeageSeasonRewardPopup/panel/rewardScroll").transform;
+		enter(new saintLeageSeasonRewardInitialize());
+		JSONNode relic = CDTables.rootJson["relicInfo"]["relicArray"][1];
+		Assert.Equal(CDTables.rootJson["language"]["arrayTranslation"][relic["name"].Value][globalGameData.getLanguage()].Value, label("/saintLeageSeasonRewardPopup/panel/rewardScroll/1/relic/text"));
+		Assert.Equal(relic["icon"].Value, list.FindChild("1/relic/relicIcon").GetComponent<UISprite>().spriteName);
+		Assert.Equal("100", label("/saintLeageSeasonRewardPopup/panel/rewardScroll/2/pay/reward"));
+		Assert.False(list.FindChild("3").gameObject.activeSelf);
+	}
 }

@@ -72,6 +72,12 @@ public class stoneDungeonTests
 		enter(new stoneDefenceResultPopup());
 		Assert.Equal("X 150", label("/stoneDefenceResultPopup/panel/twoPay/topBg/pay/0/label"));
 		Assert.Equal("X 20", label("/stoneDefenceResultPopup/panel/twoPay/bottomBg/pay/0/label"));
+
+		Transform lists = GameObject.Find("/stoneDungeonRewardInfoPopup/panel").transform;
+		enter(new stoneDungeonRewardInfoPopupInitilize());
+		Assert.True(lists.FindChild("stoneDestroyScroll/0/nowIcon").gameObject.activeSelf);
+		Assert.True(lists.FindChild("stoneDefenceScroll/3/completeIcon").gameObject.activeSelf);
+		Assert.True(lists.FindChild("stoneDefenceScroll/4/nowIcon").gameObject.activeSelf);
 	}
 
 	[Fact]

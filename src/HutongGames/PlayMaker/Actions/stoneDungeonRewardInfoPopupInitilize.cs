@@ -26,7 +26,7 @@ namespace HutongGames.PlayMaker.Actions
 
             rootJsonStr = "/DB/tables/user/history/stoneDefence";
             JSONNode defenceNode = CDTables.instance.GetData(rootJsonStr.Substring(4));
-            int currentPageDefence = dungeonNode["currentStage"].AsInt;
+            int currentPageDefence = defenceNode["currentStage"].AsInt;
 
             findObj = ob.transform.FindChild("panel/stoneDestroyScroll");
 
