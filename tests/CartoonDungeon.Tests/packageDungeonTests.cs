@@ -9,17 +9,11 @@ public class packageDungeonTests
 {
 	static JSONNode animal { get { return user["cartoonNormalDungeon"]["animalDungeon"]; } }
 
-	static gameMgr startInAnimalDungeon()
-	{
-		gameMgr game = startGame();
-		CDTables.rootJson["selectDungeonInfo"]["name"] = "animalDungeon";
-		return game;
-	}
-
 	[Fact]
 	public void EachFallenGateTurnsThePageWithItsRewardAndTheLastPageOpensHardMode()
 	{
-		gameMgr game = startInAnimalDungeon();
+		gameMgr game = startGame();
+		CDTables.rootJson["selectDungeonInfo"]["name"] = "animalDungeon";
 		int pages = CDTables.rootJson["packageDungeon1"]["stageDataArray"].Count;
 		animal["currentPage"].AsInt = pages - 2;
 		Assert.Equal(new[] { "dungeonEnterFail" }, enter(new packageDungeonOneFreeEnter { freeEnter = true, hardMode = true }));
