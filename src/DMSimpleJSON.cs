@@ -68,16 +68,6 @@ namespace DMSimpleJSON
 			return !(a == b);
 		}
 
-		public override bool Equals(object obj)
-		{
-			return object.ReferenceEquals(this, obj);
-		}
-
-		public override int GetHashCode()
-		{
-			return base.GetHashCode();
-		}
-
 		internal abstract void Write(StringBuilder sb);
 
 		public override string ToString()
