@@ -7,9 +7,9 @@ using UnityEngine;
 using Xunit;
 
 // Jobs 17-24 through their actions as an FSM state runs them, on a new player's save.
-public class gameMgrPart3Tests
+public class shopEventAdPurchaseTests
 {
-	public gameMgrPart3Tests()
+	public shopEventAdPurchaseTests()
 	{
 		Environment.SetEnvironmentVariable("CARTOON_DUNGEON_DATA", Path.Combine(Path.GetTempPath(), "cd-tests-" + Guid.NewGuid()));
 		StandInLoop.Reset();
