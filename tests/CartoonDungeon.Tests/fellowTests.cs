@@ -8,12 +8,6 @@ using static gameMgrStageTests;
 // Job 14: fellows through their actions on the started game.
 public class fellowTests
 {
-	static T reset<T>(T action) where T : FsmStateAction
-	{
-		action.Reset();
-		return action;
-	}
-
 	// What the fellow panel's FSM does on a click: the fellow's table entry with its prefab as /DB/selectCharacterInfo, the info popup opened.
 	static void selectFellow(string prefab)
 	{

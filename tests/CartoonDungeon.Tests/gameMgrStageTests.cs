@@ -18,6 +18,12 @@ public class gameMgrStageTests
 		return gameMgr.instance;
 	}
 
+	internal static T reset<T>(T action) where T : FsmStateAction
+	{
+		action.Reset();
+		return action;
+	}
+
 	internal static string[] enter(FsmStateAction action)
 	{
 		PlayMakerFSM fsm = new GameObject("fsm").AddComponent<PlayMakerFSM>();

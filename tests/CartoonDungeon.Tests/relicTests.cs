@@ -8,12 +8,6 @@ using static gameMgrStageTests;
 // Job 15: relics through their actions on the started game.
 public class relicTests
 {
-	static T reset<T>(T action) where T : FsmStateAction
-	{
-		action.Reset();
-		return action;
-	}
-
 	static string[] upgrade(string relic)
 	{
 		var upgrade = reset(new relicLevelUpgrade());
