@@ -502,7 +502,7 @@ public class dungeonManager : MonoBehaviour {
 			gameMgr.instance.stoneDestoryRewardViewUiUpdate( currentDungeonStage, jsonDungeonList.AsArray );
 			
 			gameMgr.instance.stageClear();	//스테이지 초기화
-			gameMgr.instance.createPlayer();
+			createDungeonPlayer();
 			createDungeonPotal();
 			startStoneDestroyDungeon();
 			followCam.instance.setStartPos();
