@@ -16,6 +16,7 @@ public static class Program
 	static readonly string[] spawnPoints = { "DungeonPlayerSpawnPoint -4 -3 -2 -1", "SpawnPoint 1 2 3 4", "DungeonPotalSpawnPoint -5 5", "stoneDefenceSpawnPoint -5 -3" };
 	// The popups' objects that the code finds by their name alone, which finds only what exists.
 	static readonly string[] namedObjects = { "/optionPopup/fbBtn", "/optionPopup/gpgPanel", "/optionPopup/gcPanel", "/optionPopup/soundBtn", "/optionPopup/soundBtnText", "/optionPopup/musicBtn", "/optionPopup/musicBtnText", "/devnotePopup" };
+	static readonly string[] popupPrefabs = { "noticePopup", "relicInfoPopup", "packagePopup", "notConnectResultPopup", "playerRevivePopup", "fellowUpGradePopup", "saintLeagePopup", "nickNameCreatePopup", "dungeonResultPopup", "stoneDefenceResultPopup", "packageDungeonResultPopup", "saintDungeonResultPopup" };
 	static readonly Assembly game = typeof(gameMgr).Assembly;
 	static PlayMakerFSM fsm;
 
@@ -81,6 +82,9 @@ public static class Program
 		for (int i = 0; i < 1005; i++)
 			if (resourceLoadMgr.instance.getPrefab("enemy" + i) != null)
 				resourceLoadMgr.instance.getPrefab("enemy" + i).GetComponent<characterCtrl>()._cType = characterCtrl.ECHARACTERTYPE.enemy;
+		// The popup prefabs that gameMgr loads by name carry popupAddon.
+		foreach (string popup in popupPrefabs)
+			((GameObject)Resources.Load("prefab/" + popup)).AddComponent<popupAddon>();
 		foreach (GameObject saint in new[] { resourceLoadMgr.instance.boss1000, resourceLoadMgr.instance.boss1001, resourceLoadMgr.instance.boss1002, resourceLoadMgr.instance.boss1003, resourceLoadMgr.instance.boss1004 })
 			saint.AddComponent<bossExtend>();
 		// the title scene's part: a new device gets its guest id
@@ -159,6 +163,21 @@ public static class Program
 			}
 			field.SetValue(action, Value(pair.Substring(eq + 1), field.FieldType));
 		}
+		// a result variable (UIHint.Variable) the command left out gets an FSM variable of its name, as the FSM's designer gives it
+		var before = new Dictionary<string, string>();
+		foreach (FieldInfo field in type.GetFields())
+			if (typeof(NamedVariable).IsAssignableFrom(field.FieldType))
+			{
+				if (field.GetCustomAttribute<UIHintAttribute>()?.Hint == UIHint.Variable && !pairs.Exists(pair => pair.StartsWith(field.Name + "=")))
+				{
+					var variable = (NamedVariable)(field.GetValue(action) ?? Activator.CreateInstance(field.FieldType));
+					variable.Name = field.Name;
+					variable.UseVariable = true;
+					field.SetValue(action, variable);
+				}
+				else
+					before[field.Name] = Shown(field.GetValue(action));
+			}
 		fsm.Fsm.EnterState(action);
 		for (int frame = 0; frame < 300 && fsm.Fsm.IsRunning; frame++)
 			StandInLoop.Tick(1f / 30);
@@ -166,6 +185,15 @@ public static class Program
 			output.WriteLine("still running after 10 s");
 		else if (fsm.Fsm.SentEvents.Count == 0)
 			output.WriteLine("finished, no event");
+		// what the state stored: the result variables and the variables it changed
+		foreach (FieldInfo field in type.GetFields())
+			if (field.GetValue(action) is NamedVariable variable && (!before.TryGetValue(field.Name, out string was) || was != Shown(variable)))
+				output.WriteLine(field.Name + " = " + Shown(variable));
+	}
+
+	static string Shown(object variable)
+	{
+		return variable == null ? "" : Convert.ToString(variable.GetType().GetProperty("Value").GetValue(variable), CultureInfo.InvariantCulture);
 	}
 
 	// A scene component's public method; a component the scene holds elsewhere (e.g. che on the developer panel) is
@@ -173,10 +201,10 @@ public static class Program
 	static void Call(string[] words, TextWriter output)
 	{
 		Type type = words.Length < 3 ? null : game.GetType(words[1]);
-		MethodInfo method = type == null ? null : Array.Find(type.GetMethods(), m => m.Name == words[2] && m.GetParameters().Length == words.Length - 3);
+		MethodInfo method = type == null ? null : Array.Find(type.GetMethods(BindingFlags.Public | BindingFlags.Instance), m => m.Name == words[2] && m.GetParameters().Length == words.Length - 3);
 		if (method == null || !typeof(Component).IsAssignableFrom(type))
 		{
-			output.WriteLine("error: no component " + (words.Length < 2 ? "" : words[1]) + " with a public method " + (words.Length < 3 ? "" : words[2]) + " taking " + Math.Max(0, words.Length - 3) + " arguments");
+			output.WriteLine("error: no component " + (words.Length < 2 ? "" : words[1]) + " with a public instance method " + (words.Length < 3 ? "" : words[2]) + " taking " + Math.Max(0, words.Length - 3) + " arguments");
 			return;
 		}
 		var found = GameObject.FindObjectsOfType(type);
@@ -210,10 +238,12 @@ public static class Program
 			return GameObject.Find(text);
 		if (type.IsEnum)
 			return Enum.Parse(type, text);
-		if (type == typeof(Vector3))
+		if (type == typeof(FsmAnimationCurve))
+			return new FsmAnimationCurve { curve = new AnimationCurve(Array.ConvertAll(text.Split(';'), key => new Keyframe { time = float.Parse(key.Split(':')[0], CultureInfo.InvariantCulture), value = float.Parse(key.Split(':')[1], CultureInfo.InvariantCulture) })) };
+		if (type == typeof(Vector3) || type == typeof(Rect))
 		{
 			float[] v = Array.ConvertAll(text.Split(','), x => float.Parse(x, CultureInfo.InvariantCulture));
-			return new Vector3(v[0], v[1], v[2]);
+			return type == typeof(Rect) ? (object)new Rect(v[0], v[1], v[2], v[3]) : new Vector3(v[0], v[1], v[2]);
 		}
 		if (type.IsArray)
 		{

@@ -1,10 +1,12 @@
-// Stands in for PlayMaker's UIHint attribute (editor hint only).
+// Stands in for PlayMaker's UIHint attribute (the hint; the host reads which fields are variables).
 using System;
 
 namespace HutongGames.PlayMaker
 {
 	public class UIHintAttribute : Attribute
 	{
-		public UIHintAttribute(UIHint hint) { }
+		public UIHintAttribute(UIHint hint) { Hint = hint; }
+
+		public UIHint Hint { get; private set; }
 	}
 }
