@@ -24,13 +24,6 @@ public class DsHttpsObject : MonoBehaviour
     private const int WINWIN_BONUS_MAX = 5;
     private const int SEASON_SECONDS = 7 * 24 * 3600;
 
-    private static readonly Dictionary<string, string> coupons = new Dictionary<string, string>()
-    {
-        { "CARTOONDUNGEON", "{\"cash\":100}" },
-        { "GOLDRUSH", "{\"gold\":\"1000000\"}" },
-        { "MILEAGE50", "{\"mileage\":50}" },
-    };
-
     private static DsHttpsObject _instance;
 
     private int _lastId;
@@ -101,6 +94,8 @@ public class DsHttpsObject : MonoBehaviour
         string path = Path.Combine(Application.persistentDataPath, STORE_FILE);
         JObject db = File.Exists(path) ? (JObject)parse(File.ReadAllText(path)) : new JObject();
         long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        if (now >= ((long?)db["seasonEnd"] ?? 0))
+            endSeason(db, now);
         JObject users = table(db, "users");
         JObject league = table(db, "league");
         string userId = str(req, "userId");
@@ -122,9 +117,7 @@ public class DsHttpsObject : MonoBehaviour
                 break;
 
             case "getGuestID":
-                if (str(db, "guestID").Length == 0)
-                    db["guestID"] = Guid.NewGuid().ToString("N").Substring(0, 16);
-                res["guestID"] = db["guestID"];
+                res["guestID"] = Guid.NewGuid().ToString("N").Substring(0, 16);
                 break;
 
             case "accountLink":
@@ -183,7 +176,8 @@ public class DsHttpsObject : MonoBehaviour
                     string coupon = str(req, "coupon").Trim().ToUpperInvariant();
                     JObject used = table(db, "usedCoupons");
                     JArray usedByUser = used[userId] as JArray ?? new JArray();
-                    if (!coupons.ContainsKey(coupon))
+                    JToken items = (db["coupons"] as JObject ?? new JObject()).GetValue(coupon, StringComparison.OrdinalIgnoreCase);
+                    if (items == null)
                     {
                         res["success"] = false;
                         res["detail"] = 1;
@@ -198,7 +192,7 @@ public class DsHttpsObject : MonoBehaviour
                         usedByUser.Add(coupon);
                         used[userId] = usedByUser;
                         res["detail"] = 0;
-                        res["item"] = parse(coupons[coupon]);
+                        res["item"] = items;
                     }
                 }
                 break;
@@ -249,9 +243,9 @@ public class DsHttpsObject : MonoBehaviour
                 {
                     int myScore = num(record(league, userId), "score");
                     List<string> others = users.Properties()
-                        .Where(p => p.Name != userId && str((JObject)p.Value, "nickname").Length > 0)
+                        .Where(p => p.Name != userId && str((JObject)p.Value, "nickname").Length > 0 && saintEquip((JObject)p.Value).Length > 0)
                         .Select(p => p.Name).ToList();
-                    if (others.Count == 0 && users[userId] != null)
+                    if (others.Count == 0 && users[userId] is JObject self && saintEquip(self).Length > 0)
                         others.Add(userId);
 
                     JArray rankList = new JArray();
@@ -305,12 +299,18 @@ public class DsHttpsObject : MonoBehaviour
                         entry["userId"] = id;
                         entry["nickname"] = str(user, "nickname");
                         entry["score"] = num((JObject)league[id], "score");
-                        entry["saint"] = user["player"] is JObject ? str((JObject)user["player"], "saintEquip") : string.Empty;
+                        entry["saint"] = saintEquip(user);
                         rankList.Add(entry);
                     }
                     res["myInfo"] = myInfo(league, userId);
                     res["rankList"] = rankList;
-                    res["remainTime"] = SEASON_SECONDS - (now + 9 * 3600 - 4 * 24 * 3600) % SEASON_SECONDS;
+                    res["remainTime"] = (long)db["seasonEnd"] - now;
+                    JObject rewards = table(db, "seasonRewards");
+                    if (rewards[userId] != null)
+                    {
+                        res["seasonReward"] = rewards[userId];
+                        rewards.Remove(userId);
+                    }
                 }
                 break;
 
@@ -322,6 +322,28 @@ public class DsHttpsObject : MonoBehaviour
         Directory.CreateDirectory(Path.GetDirectoryName(path));
         File.WriteAllText(path, db.ToString());
         return res.ToString(Formatting.None);
+    }
+
+    // A season's end: its players ranked by score get relics (ranks 1-3: 3, top 30%: 2, top 60%: 1), kept for their next
+    // getMyRank; the next season, ending on Monday 0:00 KST, starts with no scores.
+    private static void endSeason(JObject db, long now)
+    {
+        JObject league = table(db, "league");
+        JObject rewards = table(db, "seasonRewards");
+        int relicCount = parse(Resources.Load<TextAsset>("Json/relicInfo").text)["relicArray"].Count();
+        foreach (string id in ranking(league))
+        {
+            JObject info = myInfo(league, id);
+            int relics = (int)info["rank"] <= 3 ? 3 : (int)info["topPercent"] <= 30 ? 2 : (int)info["topPercent"] <= 60 ? 1 : 0;
+            if (relics == 0)
+                continue;
+            JObject reward = new JObject();
+            reward["relic"] = new JArray(Enumerable.Range(0, relicCount).OrderBy(r => UnityEngine.Random.Range(0f, 1f)).Take(relics));
+            reward["cash"] = 0;
+            rewards[id] = reward;
+        }
+        league.RemoveAll();
+        db["seasonEnd"] = now + SEASON_SECONDS - (now + 9 * 3600 - 4 * 24 * 3600) % SEASON_SECONDS;
     }
 
     private static List<string> ranking(JObject league)
@@ -337,6 +359,11 @@ public class DsHttpsObject : MonoBehaviour
         info["rank"] = rank;
         info["topPercent"] = rank == 0 ? 100 : (rank * 100 + ranked.Count - 1) / ranked.Count;
         return info;
+    }
+
+    private static string saintEquip(JObject user)
+    {
+        return user["player"] is JObject ? str((JObject)user["player"], "saintEquip").Trim() : string.Empty;
     }
 
     private static JObject record(JObject league, string userId)

@@ -71,6 +71,18 @@ public class CDnetworkMgrTests
 	}
 
 	[Fact]
+	public void EachNewDeviceGetsItsOwnGuestId()
+	{
+		startManagers();
+		CDnetworkMgr.instance.requestGetGuestID();
+		StandInLoop.Run(1f);
+		string first = user["id"].Value;
+		CDnetworkMgr.instance.requestGetGuestID();
+		StandInLoop.Run(1f);
+		Assert.NotEqual(first, user["id"].Value);
+	}
+
+	[Fact]
 	public void TheAdminNoticeFillsTheDevnotePopup()
 	{
 		startManagers("{\"notices\":[\"Maintenance at 4\",\"New dungeon\"]}");

@@ -25,8 +25,9 @@ public class couponInputTests
 	}
 
 	[Fact]
-	public void ACouponGrantsItsItemsOnceAndAnUnknownOneNothing()
+	public void ACouponInTheStoreGrantsItsItemsOnceAndAnUnknownOneNothing()
 	{
+		File.WriteAllText(Path.Combine(Application.persistentDataPath, "ralvaren.json"), "{\"coupons\":{\"SPRING\":{\"cash\":100}}}");
 		new GameObject("CDTables", typeof(CDTables));
 		new GameObject("gameMgr").AddComponent<gameMgr>().enabled = false;
 		user["id"] = "player";
@@ -34,7 +35,7 @@ public class couponInputTests
 		int cash = user["cash"].AsInt;
 		var fsm = new GameObject("fsm").AddComponent<PlayMakerFSM>();
 
-		input.text = "CARTOONDUNGEON";
+		input.text = "spring";
 		fsm.Fsm.EnterState(new couponInput());
 		StandInLoop.Run(1f);
 		Assert.Equal(cash + 100, user["cash"].AsInt);

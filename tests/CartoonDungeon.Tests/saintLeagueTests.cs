@@ -96,6 +96,21 @@ public class saintLeagueTests
 	}
 
 	[Fact]
+	public void APlayerWithoutAGuardianIsNeverAnOpponent()
+	{
+		gameMgr game = startGame();
+		user["id"] = user["nickname"] = "rival";
+		CDnetworkMgr.instance.requsetSetUserData();
+		StandInLoop.Run(1f);
+		user["id"] = "me";
+		user["player"]["saintEquip"] = "animalDungeon";
+		enter(new saintLeageEnter());
+		StandInLoop.Run(5f);
+		Assert.False(game.isDungeon);
+		Assert.Equal(6, league["enterTicket"].AsInt);
+	}
+
+	[Fact]
 	public void TheSeasonRewardPopupListsTheRewardsRelicsThenItsCash()
 	{
 		startGame();
