@@ -62,6 +62,8 @@ public static class Program
 		}
 		foreach (string path in namedObjects)
 			GameObject.Find(path);
+		// the game camera, which carries followCam
+		GameObject.Find("/root/game Root/gameCamera").AddComponent<Camera>().gameObject.AddComponent<followCam>();
 		foreach (Type manager in sceneManagers)
 			if (GameObject.FindObjectsOfType(manager).Length == 0)
 				new GameObject(manager.Name, manager);

@@ -67,6 +67,8 @@ public class CDTables : MonoBehaviour
         }
             
         rootJson["tables"] = JSON.Parse (tables);
+        if (rootJson["tables"]["language"] != null)
+            globalGameData.gameLanguageType = (globalGameData.languageType)rootJson["tables"]["language"].AsInt;
         rootJson ["baseStateEnemyList"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/baseStateEnemyList"));
         rootJson ["baseStateFellowList"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/baseStateFellowList"));
         rootJson["quest"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/quest"));

@@ -1137,6 +1137,8 @@ public class CDnetworkMgr : MonoBehaviour
                 {
                     CDTables.rootJson["saintLeageInfo"] = serverResultJson;
                     gameMgr.instance.loadSaintLeagePopupPrefab();
+                    if (serverResultJson["seasonReward"] != null)
+                        gameMgr.instance.loadSaintLeageSeasonRewardPopupPrefab(serverResultJson["seasonReward"]);
                 }
             }
         }

@@ -347,6 +347,9 @@ public class gameMgr : MonoBehaviour {
 		for(int i = 0; i < dungeon.Count; i++) {
 			dungeon[i]["currentEnterCount"].AsInt = 0;
 			dungeon[i]["enterInitCount"].AsInt = 0;
+			if(dungeon[i]["currentHp"].Value == "0") {
+				dungeon[i]["currentHp"] = CDTables.instance.GetData(getSaintTableName(dungeon[i]["name"].Value).Substring(4))[dungeon[i]["lv"].AsInt]["hp"].Value;
+			}
 		}
 
 		fileMgr.instance.fileSave();
@@ -536,6 +539,9 @@ public class gameMgr : MonoBehaviour {
 		stageInit();
 		iapInit();
 		dayInit(false);
+		if(user["id"].Value.Length > 0) {
+			CDnetworkMgr.instance.requsetGetMailList();
+		}
 	}
 
 	//퀘스트: remainTime 이 끝나면 rewardGold 지급, 다시 time 부터
@@ -619,6 +625,7 @@ public class gameMgr : MonoBehaviour {
 		JSONNode enemyState = CDTables.instance.GetData("baseStateEnemyList");
 		JSONArray enemyGroup = stageData["enemyGroup"][stageJson["enemyGroup"].AsInt]["enemy"].AsArray;
 
+		characterStateDataMgr.instance.updateFellowStat();
 		createPlayer();
 		createFellow();
 		createPotal(enemyState["arrayPotal"].AsArray, step);
@@ -705,7 +712,7 @@ public class gameMgr : MonoBehaviour {
 		}
 		if(bestStage < getCurrentStageStep()) {
 			bestStage = getCurrentStageStep();
-			CDsocial.instance.onSendLeaderboardBestStage(bestStage);
+			CDsocial.instance.onSendLeaderboardBestStage(bestStage + 1);
 			achievementMgr.instance.pageAchievmentCheck(bestStage + 1);
 		}
 		saveStageProgress();
@@ -1137,6 +1144,7 @@ public class gameMgr : MonoBehaviour {
 	//언어 변경 후 재시작
 	public void changeLanguage(globalGameData.languageType type) {
 		globalGameData.gameLanguageType = type;
+		CDTables.rootJson["tables"]["language"].AsInt = (int)type;
 		fileMgr.instance.fileSave();
 		UnityEngine.SceneManagement.SceneManager.LoadScene("mainTitle");
 	}
@@ -1907,6 +1915,18 @@ public class gameMgr : MonoBehaviour {
 		loadPopupPrefab("saintLeagePopup");
 	}
 
+	//리그 시즌 보상: 유물과 캐시를 받고 보상 팝업
+	public void loadSaintLeageSeasonRewardPopupPrefab(JSONNode reward) {
+		CDTables.rootJson["SaintLeageSeasonReward"] = reward;
+		JSONArray relic = reward["relic"].AsArray;
+		for(int i = 0; i < relic.Count; i++) {
+			relicAddAndLevelup(relic[i].AsInt);
+		}
+		payRise(globalGameData.payType.cash, reward["cash"].AsInt, string.Empty, false, 3);
+		fileMgr.instance.fileSave();
+		loadPopupPrefab("saintLeageSeasonRewardPopup");
+	}
+
 	//닉네임 만들기 팝업
 	public void loadNickNameCreatePopupPrefab(string title, nickNameCreateCheck.nickNameCreateCheckClosed onCreate) {
 		GameObject popup = loadPopupPrefab("nickNameCreatePopup");
@@ -2233,7 +2253,7 @@ public class gameMgr : MonoBehaviour {
 		JSONNode fixedCharge = CDTables.rootJson["playData"]["fixedCharge"][type];
 		JSONNode history = CDTables.rootJson["tables"]["user"]["history"];
 		int day = fixedCharge["day"].AsInt;
-		history[type + "FixedChargeDayTime"].AsInt = LOCAL_SECOND + day * globalGameData.dayTime24Hour;
+		history[type + "FixedChargeDayTime"].AsInt = LOCAL_SECOND + day * globalGameData.dayTime24Hour - 1;
 		history[type + "FixedChargeReward"].AsInt = day * 10;
 		if(fixedCharge["nowCash"].AsInt > 0) {
 			payRise(globalGameData.payType.cash, fixedCharge["nowCash"].AsInt, string.Empty, true, 3);

@@ -71,6 +71,18 @@ public class CDnetworkMgrTests
 	}
 
 	[Fact]
+	public void TheGameAsksForItsMailWhenItStartsWithAnId()
+	{
+		Program.Run(new StringReader(""), TextWriter.Null);
+		File.WriteAllText(Path.Combine(Application.persistentDataPath, "ralvaren.json"),
+			"{\"mails\":{\"" + user["id"].Value + "\":[{\"mailId\":\"m1\",\"message\":\"Gift\",\"item\":{\"cash\":50}}]}}");
+		StandInLoop.Reset();
+		Program.Run(new StringReader(""), TextWriter.Null);
+		Assert.Equal(150, user["cash"].AsInt);
+		Assert.StartsWith("Gift", label("noticePopup/comment"));
+	}
+
+	[Fact]
 	public void EachNewDeviceGetsItsOwnGuestId()
 	{
 		startManagers();

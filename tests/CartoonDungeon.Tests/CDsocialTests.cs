@@ -36,6 +36,26 @@ public class CDsocialTests
 	}
 
 	[Fact]
+	public void ThePageLeaderboardGetsThePageReached()
+	{
+		Program.Run(new StringReader(""), TextWriter.Null);
+		gameMgr.instance.nextStageClear();
+		StandInLoop.Run(3f);
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			CDsocial.instance.onshowLeaderboardUi();
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		Assert.Contains("gp leaderboard YOUR_BESTSTAGE_LEADERBOARD_ID: 2", log.ToString());
+	}
+
+	[Fact]
 	public void ReachingAPageCompletesItsAchievementWhoseRewardIsPaidOnce()
 	{
 		Program.Run(new StringReader(""), TextWriter.Null);

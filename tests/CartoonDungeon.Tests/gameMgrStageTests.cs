@@ -90,4 +90,14 @@ public class gameMgrStageTests
 		Assert.Empty(hero._targetObjList);
 		Assert.True(hero.transform.localPosition.x > heroX);
 	}
+
+	[Fact]
+	public void OwnedFellowsBonusesReachTheHeroWhenTheStageStarts()
+	{
+		gameMgr game = startGame();
+		game.addTakeFellow("boss35");
+		game.stageInit();
+		StandInLoop.Tick(1f / 30);
+		Assert.Equal("46", game.playerCharacterObj._characterCtrl._totalHp.getNumToString());
+	}
 }

@@ -21,18 +21,22 @@ public class optionsTests
 		Assert.DoesNotContain("error:", output.ToString());
 		Assert.Contains("/optionPopup/btnInfo/soundOffBtn/text: [888888FF]OFF -> [DBD283FF]OFF", output.ToString());
 		Assert.Equal(1, PlayerPrefs.GetInt(globalGameData.soundOption));
-		Assert.Equal(1.2f, followCam.instance.size);
+		Assert.Equal(1.2f, followCam.instance.GetComponent<Camera>().orthographicSize);
 		Assert.False(gameMgr.instance._autoSkillOn);
 	}
 
 	[Fact]
-	public void AnotherLanguageAsksThenRestartsTheGameInIt()
+	public void AnotherLanguageAsksThenRestartsTheGameInItAndTheNextLaunchKeepsIt()
 	{
 		var output = new StringWriter();
 		try
 		{
 			Program.Run(new StringReader("languageChangePopupInitialize\nclick /languageChangePopup/panel/btn2\nclick /noticePopup/okBtn\n"), output);
 			Assert.Equal(globalGameData.languageType.en, globalGameData.gameLanguageType);
+			globalGameData.gameLanguageType = globalGameData.languageType.kr;
+			StandInLoop.Reset();
+			Program.Run(new StringReader(""), TextWriter.Null);
+			Assert.Equal("1 Ch", GameObject.Find("/root/UI Root/uiCamera/main/topUi/topTextBg/titleLabel").GetComponent<UILabel>().text);
 		}
 		finally
 		{

@@ -1,3 +1,4 @@
+using System.IO;
 using DMSimpleJSON;
 using HutongGames.PlayMaker.Actions;
 using UnityEngine;
@@ -108,6 +109,25 @@ public class saintLeagueTests
 		StandInLoop.Run(5f);
 		Assert.False(game.isDungeon);
 		Assert.Equal(6, league["enterTicket"].AsInt);
+	}
+
+	[Fact]
+	public void ASeasonsEndGivesTheRankedPlayerItsRelicsOnceAndStartsTheScoresAgain()
+	{
+		startGame();
+		user["id"] = "me";
+		File.WriteAllText(Path.Combine(Application.persistentDataPath, "ralvaren.json"), "{\"seasonEnd\":1,\"league\":{\"me\":{\"score\":40},\"rival\":{\"score\":20}}}");
+		enter(new saintLeageRequest());
+		StandInLoop.Run(1f);
+		Assert.NotNull(GameObject.Find("saintLeageSeasonRewardPopup"));
+		Assert.Equal(3, user["relic"].Count);
+		Assert.Equal(0, CDTables.rootJson["saintLeageInfo"]["myInfo"]["score"].AsInt);
+
+		Object.Destroy(GameObject.Find("saintLeageSeasonRewardPopup"));
+		enter(new saintLeageRequest());
+		StandInLoop.Run(1f);
+		Assert.Null(GameObject.Find("saintLeageSeasonRewardPopup"));
+		Assert.Equal(3, user["relic"].Count);
 	}
 
 	[Fact]

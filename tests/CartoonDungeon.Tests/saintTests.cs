@@ -85,6 +85,17 @@ public class saintTests
 	}
 
 	[Fact]
+	public void ADefeatedGuardianIsBackWithItsLevelsHpAfterTheDaysChange()
+	{
+		gameMgr game = startGame();
+		animalSaint["lv"].AsInt = 1;
+		animalSaint["currentHp"] = "0";
+		user["history"]["dayInitDay"].AsInt -= 1;
+		game.hotTimeCheck();
+		Assert.Equal("30000", animalSaint["currentHp"].Value);
+	}
+
+	[Fact]
 	public void SaintUpgradeSpendsEssenceAndIsRefusedWithoutIt()
 	{
 		startWithAnimalSaintSelected();

@@ -106,8 +106,9 @@ public class shopEventAdPurchaseTests
 		GameObject bg1 = GameObject.Find("/fixedChargePopup/panelPackage/bg1");
 		Run(new fixedChargeInitialize());
 		UICamera.Notify(bg1.transform.FindChild("buyBtn").gameObject, "OnClick", null);
-		StandInLoop.Run(1f);
+		Run(new fixedChargeInitialize());
 		UICamera.Notify(bg1.transform.FindChild("rewardBtn").gameObject, "OnClick", null);
+		StandInLoop.Run(2f);
 		UICamera.Notify(bg1.transform.FindChild("rewardBtn").gameObject, "OnClick", null);
 
 		Assert.Equal(110, user["cash"].AsInt);
