@@ -71,6 +71,30 @@ public class CDnetworkMgrTests
 	}
 
 	[Fact]
+	public void TheGameAsksForItsMailWhenItStartsWithAnId()
+	{
+		Program.Run(new StringReader(""), TextWriter.Null);
+		File.WriteAllText(Path.Combine(Application.persistentDataPath, "ralvaren.json"),
+			"{\"mails\":{\"" + user["id"].Value + "\":[{\"mailId\":\"m1\",\"message\":\"Gift\",\"item\":{\"cash\":50}}]}}");
+		StandInLoop.Reset();
+		Program.Run(new StringReader(""), TextWriter.Null);
+		Assert.Equal(150, user["cash"].AsInt);
+		Assert.StartsWith("Gift", label("noticePopup/comment"));
+	}
+
+	[Fact]
+	public void EachNewDeviceGetsItsOwnGuestId()
+	{
+		startManagers();
+		CDnetworkMgr.instance.requestGetGuestID();
+		StandInLoop.Run(1f);
+		string first = user["id"].Value;
+		CDnetworkMgr.instance.requestGetGuestID();
+		StandInLoop.Run(1f);
+		Assert.NotEqual(first, user["id"].Value);
+	}
+
+	[Fact]
 	public void TheAdminNoticeFillsTheDevnotePopup()
 	{
 		startManagers("{\"notices\":[\"Maintenance at 4\",\"New dungeon\"]}");
