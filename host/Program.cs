@@ -16,7 +16,7 @@ public static class Program
 	static readonly string[] spawnPoints = { "DungeonPlayerSpawnPoint -4 -3 -2 -1", "SpawnPoint 1 2 3 4", "DungeonPotalSpawnPoint -5 5", "stoneDefenceSpawnPoint -5 -3" };
 	// The popups' objects that the code finds by their name alone, which finds only what exists.
 	static readonly string[] namedObjects = { "/optionPopup/fbBtn", "/optionPopup/gpgPanel", "/optionPopup/gcPanel", "/optionPopup/soundBtn", "/optionPopup/soundBtnText", "/optionPopup/musicBtn", "/optionPopup/musicBtnText", "/devnotePopup" };
-	static readonly string[] popupPrefabs = { "noticePopup", "relicInfoPopup", "packagePopup", "notConnectResultPopup", "playerRevivePopup", "fellowUpGradePopup", "saintLeagePopup", "nickNameCreatePopup", "dungeonResultPopup", "stoneDefenceResultPopup", "packageDungeonResultPopup", "saintDungeonResultPopup" };
+	static readonly string[] popupPrefabs = { "noticePopup", "relicInfoPopup", "packagePopup", "notConnectResultPopup", "playerRevivePopup", "fellowUpGradePopup", "saintLeagePopup", "saintLeageSeasonRewardPopup", "nickNameCreatePopup", "dungeonResultPopup", "stoneDefenceResultPopup", "packageDungeonResultPopup", "saintDungeonResultPopup" };
 	static readonly Assembly game = typeof(gameMgr).Assembly;
 	static PlayMakerFSM fsm;
 
