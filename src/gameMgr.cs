@@ -698,10 +698,12 @@ public class gameMgr : MonoBehaviour {
 		payRise(globalGameData.payType.soulStone, stageJson["soulStone"].AsInt, string.Empty, false, 3);
 		payRise(globalGameData.payType.exp, (long)(stageJson["clearExp"].AsInt * relicManager.instance.expPlusPer), string.Empty, false, 3);
 
-		currentStage++;
-		if(currentStage >= globalGameData.maxStageCount) {
-			currentStage = 0;
-			currentMission++;
+		if(getCurrentStageStep() + 1 < CDTables.instance.GetData("stageDataArray/stageDataArray").Count) {
+			currentStage++;
+			if(currentStage >= globalGameData.maxStageCount) {
+				currentStage = 0;
+				currentMission++;
+			}
 		}
 		if(bestStage < getCurrentStageStep()) {
 			bestStage = getCurrentStageStep();

@@ -27,6 +27,26 @@ public class stageFlowTests
 	}
 
 	[Fact]
+	public void PagesPastTwoTenHaveTheirStageAndTheLastPageIsPlayedAgain()
+	{
+		gameMgr game = startGame();
+		game.currentMission = 1;
+		game.currentStage = 9;
+		enter(new nextStageStart());
+		StandInLoop.Run(1f);
+		Assert.Equal(10, game.currentStage);
+		Assert.Contains("boss22", names(game.monsterPool));
+
+		game.currentStage = globalGameData.maxStageCount - 1;
+		enter(new nextStageStart());
+		StandInLoop.Run(1f);
+		Assert.Equal(1, game.currentMission);
+		Assert.Equal(globalGameData.maxStageCount - 1, game.currentStage);
+		Assert.Equal(2 * globalGameData.maxStageCount - 1, game.bestStage);
+		Assert.Contains("boss23", names(game.monsterPool));
+	}
+
+	[Fact]
 	public void TheEnemyGateFallingClearsTheStageAndAFallenHeroComesBackThroughTheRevivePopup()
 	{
 		gameMgr game = startGame();
