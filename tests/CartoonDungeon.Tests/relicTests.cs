@@ -67,6 +67,15 @@ public class relicTests
 	}
 
 	[Fact]
+	public void TheCheatGivesAllSeventyEightRelicsAndTheAutoSkillRelicItsChance()
+	{
+		startGame();
+		new GameObject("che").AddComponent<che>().relicCreate();
+		Assert.Equal(78, user["relic"].Count);
+		Assert.Equal(0.01f, relicManager.instance.poisonSkillAuto, 4);
+	}
+
+	[Fact]
 	public void UserListSortsByNumberOrByLevelAndKeepsTheChoice()
 	{
 		startGame();
