@@ -106,10 +106,8 @@ public static class globalGameData
 	public const float threeStepAttackPer = 30f;
 	public const int cfBufValue = 2;
 
-	static readonly string[] languageCode = { "kor", "eng", "jpn", "chn", "twn", "deu", "fra", "spa", "ind" };
-
 	public static string getLanguage()
 	{
-		return languageCode[(int)gameLanguageType];
+		return gameLanguageType == languageType.kr ? "kor" : "eng";
 	}
 }

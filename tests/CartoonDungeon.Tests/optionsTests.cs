@@ -31,8 +31,8 @@ public class optionsTests
 		var output = new StringWriter();
 		try
 		{
-			Program.Run(new StringReader("languageChangePopupInitialize\nclick /languageChangePopup/panel/btn2\nclick /noticePopup/okBtn\n"), output);
-			Assert.Equal(globalGameData.languageType.en, globalGameData.gameLanguageType);
+			Program.Run(new StringReader("languageChangePopupInitialize\nclick /languageChangePopup/panel/btn3\nclick /noticePopup/okBtn\n"), output);
+			Assert.Equal(globalGameData.languageType.jp, globalGameData.gameLanguageType);
 		}
 		finally
 		{
