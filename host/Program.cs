@@ -12,8 +12,9 @@ public static class Program
 {
 	// The managers the main scene holds, in the order their Awake runs.
 	static readonly Type[] sceneManagers = { typeof(CDTables), typeof(CDnetworkMgr), typeof(resourceLoadMgr), typeof(characterStateDataMgr), typeof(relicManager), typeof(popupMgr), typeof(resolutionCam), typeof(gameMgr) };
-	// The map's spawn points as the main scene places them: the hero's side on the left, the enemies' on the right.
-	static readonly string[] spawnPoints = { "DungeonPlayerSpawnPoint -4 -3 -2 -1", "SpawnPoint 1 2 3 4", "DungeonPotalSpawnPoint -5 5", "stoneDefenceSpawnPoint -5 -3" };
+	// The map's spawn points as the main scene places them: the hero's side on the left, the enemies' on the right, the
+	// gates at the screen's edges (the camera's centre is x=390); units walk 2-3 units a frame, so the sides meet after some seconds.
+	static readonly string[] spawnPoints = { "DungeonPlayerSpawnPoint 20 40 60 80", "SpawnPoint 700 720 740 760", "DungeonPotalSpawnPoint 0 780", "stoneDefenceSpawnPoint 0 60" };
 	// The popups' objects that the code finds by their name alone, which finds only what exists.
 	static readonly string[] namedObjects = { "/optionPopup/fbBtn", "/optionPopup/gpgPanel", "/optionPopup/gcPanel", "/optionPopup/soundBtn", "/optionPopup/soundBtnText", "/optionPopup/musicBtn", "/optionPopup/musicBtnText", "/devnotePopup" };
 	static readonly Assembly game = typeof(gameMgr).Assembly;
@@ -65,8 +66,9 @@ public static class Program
 		foreach (Type manager in sceneManagers)
 			if (GameObject.FindObjectsOfType(manager).Length == 0)
 				new GameObject(manager.Name, manager);
-		// The character prefabs' inspector values: their attack animations and their references to themselves, which
-		// Instantiate points at each copy.
+		// The character prefabs' inspector values: their attack animations, their references to themselves, which
+		// Instantiate points at each copy, and their trigger box (one size for all; the real sizes are in the prefabs,
+		// which are not in the tree).
 		var prefabs = new List<GameObject> { resourceLoadMgr.instance.player, resourceLoadMgr.instance.gargoyle };
 		for (int i = 0; i < 1005; i++)
 			prefabs.AddRange(new[] { resourceLoadMgr.instance.getPrefab("boss" + i), resourceLoadMgr.instance.getPrefab("enemy" + i) });
@@ -75,14 +77,25 @@ public static class Program
 			{
 				prefab.GetComponent<animationMgr>().attackAni = new[] { "attack_01", "attack_02", "attack_03" };
 				prefab.GetComponent<characterCtrl>()._thisObj = prefab;
+				prefab.GetComponent<Collider2D>().size = new Vector2(100, 100);
 			}
 		resourceLoadMgr.instance.player.GetComponent<playerCtrl>()._characterCtrl = resourceLoadMgr.instance.player.GetComponent<characterCtrl>();
-		// The enemy prefabs are enemies (the stone defence spawns them as they are); the guardians carry bossExtend.
+		resourceLoadMgr.instance.gargoyle.GetComponent<potalCtrl>()._characterCtrl = resourceLoadMgr.instance.gargoyle.GetComponent<characterCtrl>();
+		// The boss prefabs (also the fellows) and enemy prefabs carry bossCtrl; the enemy prefabs are enemies (the stone
+		// defence spawns them as they are); the guardians carry bossExtend.
+		foreach (GameObject prefab in prefabs.GetRange(2, prefabs.Count - 2))
+			if (prefab != null)
+				prefab.GetComponent<bossCtrl>()._characterCtrl = prefab.GetComponent<characterCtrl>();
 		for (int i = 0; i < 1005; i++)
 			if (resourceLoadMgr.instance.getPrefab("enemy" + i) != null)
 				resourceLoadMgr.instance.getPrefab("enemy" + i).GetComponent<characterCtrl>()._cType = characterCtrl.ECHARACTERTYPE.enemy;
 		foreach (GameObject saint in new[] { resourceLoadMgr.instance.boss1000, resourceLoadMgr.instance.boss1001, resourceLoadMgr.instance.boss1002, resourceLoadMgr.instance.boss1003, resourceLoadMgr.instance.boss1004 })
 			saint.AddComponent<bossExtend>();
+		// the hero's special skill background, switched on while the skill plays, covers the enemies' half of the field
+		GameObject skillBg = GameObject.Find("/root/game Root/specialSkillBg");
+		skillBg.tag = "SKILLCOLLIDER";
+		skillBg.transform.localPosition = new Vector3(585, 0, 0);
+		skillBg.GetComponent<Collider2D>().size = new Vector2(390, 100);
 		// the title scene's part: a new device gets its guest id
 		if (CDTables.rootJson["tables"]["user"]["id"].Value.Length == 0)
 			CDnetworkMgr.instance.requestGetGuestID();

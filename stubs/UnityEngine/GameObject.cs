@@ -107,6 +107,8 @@ namespace UnityEngine
 			components.Add(c);
 			if (c is MonoBehaviour mb)
 				StandInLoop.behaviours.Add(mb);
+			else if (c is Collider2D box)
+				StandInLoop.colliders.Add(box);
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }

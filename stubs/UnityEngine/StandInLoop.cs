@@ -1,4 +1,4 @@
-// Stands in for Unity's engine API: the player loop (frames, Start/Update/LateUpdate, coroutines, end-of-frame destroys).
+// Stands in for Unity's engine API: the player loop (frames, Start, trigger contacts, Update/LateUpdate, coroutines, end-of-frame destroys).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,6 +12,8 @@ namespace UnityEngine
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Object> destroyQueue = new List<Object>();
+		internal static readonly List<Collider2D> colliders = new List<Collider2D>();
+		static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 		internal static double time, realtime;
 		internal static int frame;
 		static readonly Dictionary<string, MethodInfo> messages = new Dictionary<string, MethodInfo>();
@@ -35,6 +37,7 @@ namespace UnityEngine
 				if (!any)
 					break;
 			}
+			Contacts();
 			Each("Update");
 			foreach (Coroutine co in coroutines.ToArray())
 				if (!co.done && co.lastFrame != frame && (co.waitFor == null || co.waitFor.done) && time + 1e-5 >= co.resumeAt)
@@ -69,6 +72,8 @@ namespace UnityEngine
 			behaviours.Clear();
 			coroutines.Clear();
 			destroyQueue.Clear();
+			colliders.Clear();
+			touching.Clear();
 			time = realtime = 0;
 			frame = 0;
 			Time.timeScale = 1;
@@ -82,6 +87,39 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 				if (mb.started && mb.m_enabled && !mb.destroyed && mb.gameObject.live)
 					Send(mb, message);
+		}
+
+		// OnTriggerEnter2D to both objects of each pair of active, enabled boxes that overlap now and did not the frame before
+		static void Contacts()
+		{
+			colliders.RemoveAll(c => c.destroyed);
+			Collider2D[] boxes = colliders.FindAll(c => c.m_enabled && c.gameObject.live).ToArray();
+			Vector3[] at = Array.ConvertAll(boxes, c => c.transform.position);
+			var now = new HashSet<(Collider2D, Collider2D)>();
+			var entered = new List<(Collider2D, Collider2D)>();
+			for (int i = 0; i < boxes.Length; i++)
+				for (int j = i + 1; j < boxes.Length; j++)
+					if (boxes[i].gameObject != boxes[j].gameObject && Math.Abs(at[i].x - at[j].x) * 2 < boxes[i].size.x + boxes[j].size.x
+						&& Math.Abs(at[i].y - at[j].y) * 2 < boxes[i].size.y + boxes[j].size.y)
+					{
+						now.Add((boxes[i], boxes[j]));
+						if (!touching.Contains((boxes[i], boxes[j])))
+							entered.Add((boxes[i], boxes[j]));
+					}
+			touching = now;
+			foreach (var pair in entered)
+			{
+				Enter(pair.Item1.gameObject, pair.Item2);
+				Enter(pair.Item2.gameObject, pair.Item1);
+			}
+		}
+
+		// trigger messages reach disabled scripts too, as in Unity
+		static void Enter(GameObject go, Collider2D other)
+		{
+			foreach (Component c in go.components.ToArray())
+				if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed && go.live)
+					Send(mb, "OnTriggerEnter2D", other);
 		}
 
 		internal static void Send(MonoBehaviour mb, string message, params object[] args)

@@ -74,20 +74,23 @@ public class gameMgrStageTests
 	{
 		gameMgr game = startGame();
 		characterCtrl hero = game.playerCharacterObj._characterCtrl;
-		characterCtrl enemy = unit(game.monsterPool, "enemy0");
-		// what their trigger contacts would do
-		hero.addTarget(enemy.gameObject);
-		enemy.addTarget(hero.gameObject);
-
-		StandInLoop.Run(1.5f);
-		Assert.True(enemy._hpSlider.value < 1f);
-		Assert.True(hero._hp < hero._totalHp);
-		float heroX = hero.transform.localPosition.x;
-
-		StandInLoop.Run(6f);
-		Assert.False(enemy);
-		Assert.DoesNotContain("enemy0", names(game.monsterPool));
+		characterCtrl boss = unit(game.monsterPool, "boss0");
+		StandInLoop.Run(0.5f);
 		Assert.Empty(hero._targetObjList);
-		Assert.True(hero.transform.localPosition.x > heroX);
+
+		StandInLoop.Run(3.5f);
+		Assert.NotEmpty(hero._targetObjList);
+		Assert.Contains(game.monsterPool, o => o.GetComponent<characterCtrl>()._targetObjList.Contains(hero.gameObject));
+		Assert.True(hero._hp < hero._totalHp);
+
+		for (int i = 0; i < 80 && hero; i++)
+			StandInLoop.Run(0.25f);
+		Assert.False(hero);
+		Assert.DoesNotContain("player", names(game.playerPool));
+		StandInLoop.Run(0.5f);
+		Assert.Empty(boss._targetObjList);
+		float bossX = boss.transform.localPosition.x;
+		StandInLoop.Run(1f);
+		Assert.True(boss.transform.localPosition.x < bossX);
 	}
 }

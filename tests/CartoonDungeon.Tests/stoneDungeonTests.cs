@@ -53,6 +53,8 @@ public class stoneDungeonTests
 	public void DefenceWavesComeOnTheClockAndSurvivingThemAllPaysEveryWaveAndTheFirstClear()
 	{
 		gameMgr game = startGame();
+		// a stone raised far enough to hold all six waves (a new lv 1 stone falls in the fourth)
+		user["history"]["stoneDefence"]["stoneList"][0]["lv"].AsInt = 30;
 		enter(new dungeonEnter { dungeonType = 1, selectObj = new GameObject("stoneDefence"), freeEnter = true });
 		StandInLoop.Run(3f);
 		Assert.Equal(new[] { "gargoyle" }, names(game.playerPool));
