@@ -12,9 +12,10 @@ public static class Program
 {
 	// The managers the main scene holds, in the order their Awake runs.
 	static readonly Type[] sceneManagers = { typeof(CDTables), typeof(CDnetworkMgr), typeof(resourceLoadMgr), typeof(characterStateDataMgr), typeof(relicManager), typeof(popupMgr), typeof(resolutionCam), typeof(gameMgr) };
-	// The map's spawn points as the main scene places them: the hero's side on the left, the enemies' on the right, the
-	// gates at the screen's edges (the camera's centre is x=390); units walk 2-3 units a frame, so the sides meet after some seconds.
-	static readonly string[] spawnPoints = { "DungeonPlayerSpawnPoint 20 40 60 80", "SpawnPoint 700 720 740 760", "DungeonPotalSpawnPoint 0 780", "stoneDefenceSpawnPoint 0 60" };
+	// The map's spawn points as the main scene places them: the hero's side on the left, the enemies' on the right coming
+	// out at their gate, the gates at the screen's edges (the camera's centre is x=390); units walk 2-3 units a frame, so
+	// the sides meet after some seconds.
+	static readonly string[] spawnPoints = { "DungeonPlayerSpawnPoint 20 40 60 80", "SpawnPoint 770 780 790 800", "DungeonPotalSpawnPoint 0 780", "stoneDefenceSpawnPoint 0 60" };
 	// The popups' objects that the code finds by their name alone, which finds only what exists.
 	static readonly string[] namedObjects = { "/optionPopup/fbBtn", "/optionPopup/gpgPanel", "/optionPopup/gcPanel", "/optionPopup/soundBtn", "/optionPopup/soundBtnText", "/optionPopup/musicBtn", "/optionPopup/musicBtnText", "/devnotePopup" };
 	static readonly string[] popupPrefabs = { "noticePopup", "relicInfoPopup", "packagePopup", "notConnectResultPopup", "playerRevivePopup", "fellowUpGradePopup", "saintLeagePopup", "saintLeageSeasonRewardPopup", "nickNameCreatePopup", "dungeonResultPopup", "stoneDefenceResultPopup", "packageDungeonResultPopup", "saintDungeonResultPopup" };

@@ -58,7 +58,7 @@ public class gameMgrStageTests
 		Assert.Equal(new[] { "boss0", "enemy0", "enemy1", "gargoyle" }, names(game.monsterPool));
 		characterCtrl boss = unit(game.monsterPool, "boss0");
 		Assert.Equal(characterCtrl.ECHARACTERTYPE.boss, boss._cType);
-		Assert.Equal("400", boss._totalHp.getNumToString());
+		Assert.Equal("100", boss._totalHp.getNumToString());
 		Assert.Equal("100", label("/root/UI Root/uiCamera/main/topUi/pay/cash/label"));
 		Assert.Equal("Lv 1", label("/root/UI Root/uiCamera/main/ui/heroPanel/lvLabel"));
 
@@ -70,7 +70,7 @@ public class gameMgrStageTests
 	}
 
 	[Fact]
-	public void UnitsThatMeetFightUntilOneFallsAndTheOtherWalksOn()
+	public void UnitsThatMeetFightUntilTheEnemyGateFallsAndTheStageMovesOn()
 	{
 		gameMgr game = startGame();
 		characterCtrl hero = game.playerCharacterObj._characterCtrl;
@@ -83,15 +83,14 @@ public class gameMgrStageTests
 		Assert.Contains(game.monsterPool, o => o.GetComponent<characterCtrl>()._targetObjList.Contains(hero.gameObject));
 		Assert.True(hero._hp < hero._totalHp);
 
-		for (int i = 0; i < 80 && hero; i++)
+		for (int i = 0; i < 80 && boss; i++)
 			StandInLoop.Run(0.25f);
-		Assert.False(hero);
-		Assert.DoesNotContain("player", names(game.playerPool));
-		StandInLoop.Run(0.5f);
-		Assert.Empty(boss._targetObjList);
-		float bossX = boss.transform.localPosition.x;
-		StandInLoop.Run(1f);
-		Assert.True(boss.transform.localPosition.x < bossX);
+		Assert.False(boss);
+		Assert.True(hero);
+		for (int i = 0; i < 60 && game.currentStage == 0; i++)
+			StandInLoop.Run(1f);
+		Assert.Equal(1, game.currentStage);
+		Assert.Equal(1020, user["gold"].AsInt);
 	}
 
 	[Fact]
