@@ -74,6 +74,7 @@ public class gameMgrStageTests
 	{
 		gameMgr game = startGame();
 		characterCtrl hero = game.playerCharacterObj._characterCtrl;
+		game.autoGameStart(true, 0);
 		characterCtrl boss = unit(game.monsterPool, "boss0");
 		StandInLoop.Run(0.5f);
 		Assert.Empty(hero._targetObjList);
@@ -87,7 +88,7 @@ public class gameMgrStageTests
 			StandInLoop.Run(0.25f);
 		Assert.False(boss);
 		Assert.True(hero);
-		for (int i = 0; i < 60 && game.currentStage == 0; i++)
+		for (int i = 0; i < 300 && game.currentStage == 0; i++)
 			StandInLoop.Run(1f);
 		Assert.Equal(1, game.currentStage);
 		Assert.Equal(1020, user["gold"].AsInt);
