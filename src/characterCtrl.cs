@@ -1341,7 +1341,7 @@ public class characterCtrl : MonoBehaviour
 						}
 					}
 
-					if (gameMgr.instance.playerCharacterObj) {
+					if (findSkill && gameMgr.instance.playerCharacterObj) {
 						playerCtrl player = gameMgr.instance.playerCharacterObj;
 						switch (skillIndex) {
 						case 0:

@@ -627,6 +627,7 @@ public class gameMgr : MonoBehaviour {
 
 		characterStateDataMgr.instance.updateFellowStat();
 		createPlayer();
+		playerRevivePopupView(false);
 		createFellow();
 		createPotal(enemyState["arrayPotal"].AsArray, step);
 		createBossEnemy(stageJson, stageJson["bossList"].AsArray, enemyGroup, enemyState["arrayBoss"].AsArray, enemyState["arrayEnemy"].AsArray, step);

@@ -67,6 +67,27 @@ public class relicTests
 	}
 
 	[Fact]
+	public void TheDrawResultShowsRelicFiftyOnesFractionAsTheBookDoes()
+	{
+		startGame();
+		JSONArray table = CDTables.rootJson["relicInfo"]["relicArray"].AsArray;
+		for (int i = 0; i < table.Count; i++)
+			if (i != 51 && table[i]["rare"].AsInt == 0)
+				gameMgr.instance.relicAddAndLevelup(i);
+		string scroll = "/root/UI Root/uiCamera/main/ui/relicPanel/relicScorll";
+		var draw = reset(new randomRelic());
+		draw.relicDummy = GameObject.Find(scroll + "/relicDummy");
+		draw.relicParent = GameObject.Find(scroll);
+		enter(draw);
+		Assert.Equal("51", gameMgr.instance.getRelicIndex());
+
+		var view = reset(new relicResultView());
+		view.thisObj = GameObject.Find("/relicResultPopup");
+		enter(view);
+		Assert.EndsWith(" +0.1", label("/relicResultPopup/text"));
+	}
+
+	[Fact]
 	public void TheCheatGivesAllSeventyEightRelicsAndTheAutoSkillRelicItsChance()
 	{
 		startGame();

@@ -57,4 +57,21 @@ public class specialSkillTests
 			coolTimes += user["player"][skill + "EndCollTime"].AsInt;
 		Assert.True(coolTimes > 0);
 	}
+
+	[Fact]
+	public void AutoSkillLeavesUnlearnedAndCoolingSkillsAlone()
+	{
+		gameMgr game = startGame();
+		user["stateInfo"]["skillFire"].AsInt = 1;
+		user["player"]["skillFireEndCollTime"].AsInt = 30;
+		game.autoGameStart(true, 0);
+		game._autoSkillOn = true;
+		relicManager.instance.poisonSkillAuto = 1f;
+		game.playerCharacterObj._characterCtrl.addTarget(unit(game.monsterPool, "boss0").gameObject);
+
+		StandInLoop.Run(1.5f);
+		Assert.InRange(user["player"]["skillFireEndCollTime"].AsInt, 1, 30);
+		foreach (string skill in new[] { "skillIce", "skillPoison", "skillStun" })
+			Assert.Equal(0, user["player"][skill + "EndCollTime"].AsInt);
+	}
 }

@@ -71,6 +71,20 @@ public class stageFlowTests
 		Assert.False(game.skillSilinceLock.activeSelf);
 	}
 
+	[Fact]
+	public void OurGateFallingBringsANewHeroAndClosesTheRevivePopup()
+	{
+		gameMgr game = startGame();
+		game.playerCharacterObj._characterCtrl._hp.setZero();
+		StandInLoop.Run(2f);
+		Assert.NotNull(GameObject.Find("playerRevivePopup"));
+
+		game.playerPotalObj._hp.setZero();
+		StandInLoop.Run(2f);
+		Assert.NotNull(game.playerCharacterObj);
+		Assert.Null(GameObject.Find("playerRevivePopup"));
+	}
+
 	static void formerLife(int type)
 	{
 		var action = new formerLife();

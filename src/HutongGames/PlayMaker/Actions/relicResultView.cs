@@ -43,7 +43,7 @@ namespace HutongGames.PlayMaker.Actions
 
 			Transform textTrs = thisObj.Value.transform.FindChild ("text");
 			UILabel text = textTrs.GetComponent<UILabel> ();
-			text.text = string.Format(CDTables.rootJson["language"]["arrayTranslation"][relicList[index]["text"].Value][globalGameData.getLanguage()].Value, relicList[index]["initValue"].AsInt);
+			text.text = string.Format(CDTables.rootJson["language"]["arrayTranslation"][relicList[index]["text"].Value][globalGameData.getLanguage()].Value, relicList[index]["initValue"].AsFloat);
 
 			soundMgr.instance.PlaySound ("useItem", globalGameData.soundVolume);
 			this.Finish ();
