@@ -532,7 +532,7 @@ public class animationMgr : MonoBehaviour
 
 			TrackEntry currentAni = _skeletonAni.state.SetAnimation (0, summonStr, false);
 			float aniEndTime = currentAni.endTime;
-			setWalkAni();
+			_skeletonAni.state.AddAnimation (0, "walk", true, 0);
 
 			StartCoroutine(charSummonEnd(aniEndTime));
 			return currentAniEffect.endTime;
@@ -690,7 +690,7 @@ public class animationMgr : MonoBehaviour
 			skeletonAniDamageForm.state.SetAnimation (0, "Past life", false);
 
 			TrackEntry currentAni = _skeletonAni.state.SetAnimation (0, "Past life", false);
-			TrackEntry currentAniDamageForm = _skeletonAni.state.GetCurrent (0);
+			TrackEntry currentAniDamageForm = skeletonAniDamageForm.state.GetCurrent (0);
 			resourceLoadMgr.instance.setDamageEffectItem(damageEffectForm, currentAniDamageForm.endTime);
 
 			return currentAniDamageForm.EndTime;

@@ -235,7 +235,7 @@ public class characterCtrl : MonoBehaviour
 	{
 		float ran = UnityEngine.Random.Range (-7f, 7f);
 		this._speechZenTime += ran;
-		if (!this._playerStartAni) {
+		if (!this._playerStartAni && !this._isSummon) {
 			this._aniMgr.setWalkAni ();
 		}
 	}
@@ -1280,7 +1280,7 @@ public class characterCtrl : MonoBehaviour
 		                            this._attribute, 
 		                            effectPoisition, 
 		                            bFilpCheck, 
-		                            targetObj, 
+		                            this, 
 		                            this._skillDamage, 
 		                            targetObj._damageTextTransform.position);
 	}
@@ -1660,7 +1660,8 @@ public class characterCtrl : MonoBehaviour
 		this._debuff = attribute;
 		StartCoroutine (createDebuffEffectAni (delay, skillType, effectPoisition, bFlip, textPoisition));
 		StartCoroutine (startDeBuffDamage (skillType, this._tempNum, 1.0f));
-		StartCoroutine (startDeBuff ());
+		StopCoroutine ("startDeBuff");
+		StartCoroutine ("startDeBuff");
 	}
 
 	IEnumerator startDeBuffDamage (animationMgr.ESKILLTYPE skillType, numUnitAlphabet damage, float tick)
@@ -1782,6 +1783,7 @@ public class characterCtrl : MonoBehaviour
 
 	public void endBuff ()
 	{
+		this._buff = ESAINTBUFF.none;
 		if (this._buffEffectAni != null) {
 			resourceLoadMgr.instance.setFever_efcItem (_buffEffectAni);
 			_buffEffectAni = null;

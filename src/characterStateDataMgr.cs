@@ -323,7 +323,7 @@ public class characterStateDataMgr : MonoBehaviour {
 			agiValue = aryStateInfo[agiLv-1]["value"].Value;
 		}
 		
-		float powerValue =float.Parse(agiValue);
+		float powerValue =float.Parse(agiValue, System.Globalization.CultureInfo.InvariantCulture);
 		
 		return powerValue;
 	}

@@ -931,7 +931,7 @@ public class dungeonManager : MonoBehaviour {
 		JSONArray arrayZenListArray = jsonArrayZenList.AsArray;
 
 		int step = 0;
-		int zenTime = arrayZenListArray[1]["zenTime"].AsInt;
+		int zenTime = arrayZenListArray[0]["zenTime"].AsInt;
 		int maxStage = arrayZenListArray.Count;
 		
 		gameMgr.instance.stoneDefenceRewardViewUiUpdate( step, arrayZenListArray );
@@ -1165,9 +1165,9 @@ public class dungeonManager : MonoBehaviour {
             int findRelic = 0;
             if( posMythical > random ){
                 findRelic = (int)posStepMythical;
-            }else if( posLegend >= random ){
+            }else if( posLegend > random ){
                 findRelic = (int)posStepLegend;
-            }else if( posAncient >= random ){
+            }else if( posAncient > random ){
                 findRelic = (int)posStepAncient;
             }else{//노말
                 findRelic = (int)posStepNormal;
@@ -1196,38 +1196,6 @@ public class dungeonManager : MonoBehaviour {
         }//if
 
         
-        if(_maxPackageDungeonStage-1 <= normalCurrentPage ){
-            if(_hardMode) {
-                _jsonCartoonNormalDungeon["hardCurrentPage"].AsInt = normalCurrentPage + 1;
-            }else{
-                _jsonCartoonNormalDungeon["currentPage"].AsInt = normalCurrentPage + 1;
-            }//if
-			
-            if( normalCurrentPage + 1 > _jsonCartoonNormalDungeon["bestPage"].AsInt )
-				_jsonCartoonNormalDungeon["bestPage"].AsInt = normalCurrentPage + 1;
-			
-            dungeonGameOver();
-            yield break;
-        }//if
-
-		characterStateDataMgr.instance.updateFellowStat();
-
-		GameObject skillBtn = GameObject.Find ("/root/UI Root/uiCamera/main/ui/skillBtn");
-		skillBtn.SetActive(true);
-
-		TweenAlpha tween = gameMgr.instance.nextStageBlackBg.GetComponent<TweenAlpha>();
-        gameMgr.instance.nextStageBlackBg.SetActive(true);
-        tween.delay = 0.2f / gameMgr.instance.gameSpeed;
-        tween.duration = 0.4f / gameMgr.instance.gameSpeed;
-        tween.from = 0.0f;
-        tween.to = 1.0f;
-        tween.ResetToBeginning();
-        tween.enabled = true;
-        gameMgr.instance.isStageClear = true;
-        gameMgr.instance.isSkillStart = false;
-        gameMgr.instance.specialSkillBg.SetActive(false);
-        gameMgr.instance.stageClearMonsterAllDie();
-
         JSONNode stageDataArrayJson = _jsonPackageDungeon["stageDataArray"];
         globalGameData.payType rewardType = (globalGameData.payType)stageDataArrayJson[normalCurrentPage]["rewardType"].AsInt;
         int rewardValue = stageDataArrayJson[normalCurrentPage]["rewardValue"].AsInt;
@@ -1274,6 +1242,38 @@ public class dungeonManager : MonoBehaviour {
 		}//if
 
 		takeSoulStone += soulStone;
+
+        if(_maxPackageDungeonStage-1 <= normalCurrentPage ){
+            if(_hardMode) {
+                _jsonCartoonNormalDungeon["hardCurrentPage"].AsInt = normalCurrentPage + 1;
+            }else{
+                _jsonCartoonNormalDungeon["currentPage"].AsInt = normalCurrentPage + 1;
+            }//if
+			
+            if( normalCurrentPage + 1 > _jsonCartoonNormalDungeon["bestPage"].AsInt )
+				_jsonCartoonNormalDungeon["bestPage"].AsInt = normalCurrentPage + 1;
+			
+            dungeonGameOver();
+            yield break;
+        }//if
+
+		characterStateDataMgr.instance.updateFellowStat();
+
+		GameObject skillBtn = GameObject.Find ("/root/UI Root/uiCamera/main/ui/skillBtn");
+		skillBtn.SetActive(true);
+
+		TweenAlpha tween = gameMgr.instance.nextStageBlackBg.GetComponent<TweenAlpha>();
+        gameMgr.instance.nextStageBlackBg.SetActive(true);
+        tween.delay = 0.2f / gameMgr.instance.gameSpeed;
+        tween.duration = 0.4f / gameMgr.instance.gameSpeed;
+        tween.from = 0.0f;
+        tween.to = 1.0f;
+        tween.ResetToBeginning();
+        tween.enabled = true;
+        gameMgr.instance.isStageClear = true;
+        gameMgr.instance.isSkillStart = false;
+        gameMgr.instance.specialSkillBg.SetActive(false);
+        gameMgr.instance.stageClearMonsterAllDie();
 
         normalCurrentPage++;
 		
@@ -1804,7 +1804,7 @@ public class dungeonManager : MonoBehaviour {
 					
 					//이벤트 
 					if( eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep1 ){
-						eventMgr.instance.eventStep1CompleteCheck( eventMgr.EEVENTSTEP1_TYPE.saintLevel, bestCount );
+						eventMgr.instance.eventStep1CompleteCheck( eventMgr.EEVENTSTEP1_TYPE.saintLevel, currentLevel+1 );
 					}//if
                     
                 }//if

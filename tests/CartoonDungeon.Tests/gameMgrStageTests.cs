@@ -95,6 +95,24 @@ public class gameMgrStageTests
 	}
 
 	[Fact]
+	public void ASingleTargetSkillHitsWithTheCastersCritical()
+	{
+		gameMgr game = startGame();
+		characterCtrl hero = game.playerCharacterObj._characterCtrl;
+		characterCtrl boss = unit(game.monsterPool, "boss0");
+		// a hero that casts and crits every time and whose plain hits do nothing, on a boss that never crits
+		hero._skillChance = 100;
+		hero._critical = 100;
+		hero._damage = new numUnitAlphabet("0");
+		boss._critical = 0;
+		boss._hp = boss._totalHp = new numUnitAlphabet("1000");
+		hero.addTarget(boss.gameObject);
+		for (int i = 0; i < 150 && !(boss._hp < boss._totalHp); i++)
+			StandInLoop.Tick(1f / 30);
+		Assert.Equal((boss._totalHp - hero._skillDamage * 2).getNumToString(), boss._hp.getNumToString());
+	}
+
+	[Fact]
 	public void OwnedFellowsBonusesReachTheHeroWhenTheStageStarts()
 	{
 		gameMgr game = startGame();

@@ -1,3 +1,4 @@
+using System.Reflection;
 using DMSimpleJSON;
 using HutongGames.PlayMaker.Actions;
 using UnityEngine;
@@ -33,12 +34,37 @@ public class packageDungeonTests
 		StandInLoop.Run(3f);
 		Assert.False(game.isDungeon);
 		Assert.Equal(pages, animal["bestPage"].AsInt);
+		Assert.Equal(25, user["jungsu"].AsInt);
+		Assert.Equal(2, user["soulStone"].AsInt);
 		Assert.Single(dungeonManager.instance.takeRelicList);
 		enter(new packageDungeonResultPopup());
 		Assert.True(GameObject.Find("/packageDungeonResultPopup/panel/middleBg/pay/0").activeSelf);
 
 		Assert.Empty(enter(new packageDungeonOneFreeEnter { freeEnter = true, hardMode = true }));
 		Assert.Equal(1, animal["hardCurrentEnterCount"].AsInt);
+	}
+
+	// chance that always rolls its lowest
+	class lowestRoll : System.Random
+	{
+		public override int Next(int minValue, int maxValue) { return minValue; }
+	}
+
+	[Fact]
+	public void TheLowestRelicRollGivesARelicOfATierWithAChance()
+	{
+		startGame();
+		CDTables.rootJson["selectDungeonInfo"]["name"] = "animalDungeon";
+		animal["currentPage"].AsInt = CDTables.rootJson["packageDungeon1"]["stageDataArray"].Count - 1;
+		enter(new packageDungeonOneFreeEnter { freeEnter = true, hardMode = false });
+		StandInLoop.Run(3f);
+
+		FieldInfo rng = typeof(UnityEngine.Random).GetField("rng", BindingFlags.NonPublic | BindingFlags.Static);
+		object chance = rng.GetValue(null);
+		rng.SetValue(null, new lowestRoll());
+		try { dungeonManager.instance.packageDungeonNextStageClear(); }
+		finally { rng.SetValue(null, chance); }
+		Assert.Equal(new[] { 12 }, dungeonManager.instance.takeRelicList);
 	}
 
 	[Fact]

@@ -25,6 +25,36 @@ public class specialSkillTests
 	}
 
 	[Fact]
+	public void ASecondSkillsDebuffLastsItsFullTimeAfterTheFirstOnesEnds()
+	{
+		gameMgr game = startGame();
+		characterCtrl boss = unit(game.monsterPool, "boss0");
+		game.playerSkillColliderPool.Add(boss.gameObject);
+		game.playerCharacterObj._characterCtrl._skillChance = 0;
+
+		enter(new playerSpecialSkillStart { specialSkillType = 2 });
+		StandInLoop.Run(1.5f);
+		enter(new playerSpecialSkillStart { specialSkillType = 3 });
+		StandInLoop.Run(1f);
+		Assert.Equal(characterCtrl.EATTRIBUTETYPE.poison, boss._debuff);
+		// the poison's 3 s are over, the stun's are not
+		StandInLoop.Run(3f);
+		Assert.Equal(characterCtrl.EATTRIBUTETYPE.stun, boss._debuff);
+	}
+
+	[Fact]
+	public void TheGuardianPlaysItsSummonBeforeItWalks()
+	{
+		gameMgr game = startGame();
+		user["player"]["saintEquip"] = "animalDungeon";
+		enter(new playerSpecialSkillStart { specialSkillType = 4 });
+		Spine.Unity.SkeletonAnimation saint = unit(game.playerPool, "boss1000")._aniMgr._skeletonAni;
+		Assert.Equal("summon", saint.AnimationName);
+		StandInLoop.Run(1f);
+		Assert.Equal("walk", saint.AnimationName);
+	}
+
+	[Fact]
 	public void TheGargoyleStrikesForTwoSoulStonesAndLetsGoWithoutThem()
 	{
 		gameMgr game = startGame();
