@@ -112,6 +112,9 @@ public class CDnetworkMgr : MonoBehaviour
         {
             Transform root_loading;
 
+            StopCoroutine("timeoutCheck");
+            loadingTimeout = 0;
+
             if (view == true)
                 StartCoroutine("timeoutCheck");
 
@@ -168,7 +171,10 @@ public class CDnetworkMgr : MonoBehaviour
             JSONNode serverResultJson = JSON.Parse(resJson);
 
             if (serverResultJson == null)
+            {
+                networkLoading(false);
                 return;
+            }
 
 			CDTables.rootJson["tables"]["user"]["resultTime"].AsInt = serverResultJson["currentTime"].AsInt - CDTables.rootJson["tables"]["user"]["lastConnectTime"].AsInt;
 
@@ -220,7 +226,10 @@ public class CDnetworkMgr : MonoBehaviour
             JSONNode serverResultJson = JSON.Parse(resJson);
 
             if (serverResultJson == null)
+            {
+                networkLoading(false);
                 return;
+            }
 
             if (serverResultJson["success"].AsBool)
                 gameMgr.instance.devnoteArray = serverResultJson["comments"].AsArray;
@@ -263,7 +272,10 @@ public class CDnetworkMgr : MonoBehaviour
             JSONNode serverResultJson = JSON.Parse(resJson);
 
             if (serverResultJson == null)
+            {
+                networkLoading(false);
                 return;
+            }
 
             if (serverResultJson["success"].AsBool)
             {
@@ -367,7 +379,10 @@ public class CDnetworkMgr : MonoBehaviour
             JSONNode serverResultJson = JSON.Parse(resJson);
 
             if (serverResultJson == null)
+            {
+                networkLoading(false);
                 return;
+            }
 
             int info = serverResultJson["info"].AsInt;
 
@@ -490,7 +505,10 @@ public class CDnetworkMgr : MonoBehaviour
         {
             JSONNode serverResultJson = JSON.Parse(resJson);
             if (serverResultJson == null)
+            {
+                networkLoading(false);
                 return;
+            }
 
             if (serverResultJson["success"].AsBool)
             {
@@ -566,7 +584,10 @@ public class CDnetworkMgr : MonoBehaviour
             JSONNode serverResultJson = JSON.Parse(resJson);
 
             if (serverResultJson == null)
+            {
+                networkLoading(false);
                 return;
+            }
 
             if (serverResultJson["success"].AsBool)
             {
@@ -686,7 +707,10 @@ public class CDnetworkMgr : MonoBehaviour
             JSONNode serverResultJson = JSON.Parse(resJson);
 
             if (serverResultJson == null)
+            {
+                networkLoading(false);
                 return;
+            }
 
             JSONNode resultJson = null;
 
@@ -1066,7 +1090,10 @@ public class CDnetworkMgr : MonoBehaviour
             JSONNode serverResultJson = JSON.Parse(resJson);
 
             if (serverResultJson == null)
+            {
+                networkLoading(false);
                 return;
+            }
 
             int info = serverResultJson["info"].AsInt;
 
@@ -1127,7 +1154,10 @@ public class CDnetworkMgr : MonoBehaviour
             JSONNode serverResultJson = JSON.Parse(resJson);
 
             if (serverResultJson == null)
+            {
+                networkLoading(false);
                 return;
+            }
 
             int info = serverResultJson["info"].AsInt;
 

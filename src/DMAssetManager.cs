@@ -137,7 +137,7 @@ public class DMAssetManager
 		else if (typeof(T) == typeof(DMController))
 			type = typeof(RuntimeAnimatorController);
 		else if (json["type"].Value.Length > 0)
-			type = typeof(Object).Assembly.GetType("UnityEngine." + json["type"].Value) ?? typeof(Object).Assembly.GetType(json["type"].Value);
+			type = typeof(Object).Assembly.GetType("UnityEngine." + json["type"].Value) ?? typeof(Object).Assembly.GetType(json["type"].Value) ?? typeof(Object);
 
 		Object obj = GetAssetObject<Object>(guid);
 		if (obj == null || !type.IsInstanceOfType(obj))

@@ -56,8 +56,8 @@ public class DMCombineSkinnedMeshes : MonoBehaviour
                         return texList[i];
                     }
                 }
-                Destroy(usedCSM[0]);
-                usedCSM.RemoveAt(0);
+                System.Array.Resize(ref texUsed, ++MaxCount);
+                texList.Add(new Texture2D(width, height, TextureFormat.ARGB32, isMipMap));
             }
         }
         public static void Destroy(List<Texture2D> usedTex)
@@ -472,8 +472,7 @@ public class DMCombineSkinnedMeshes : MonoBehaviour
                 DMCombineSkinnedMeshes.bugTest = bugTest;
             }
             mats.Add(mat);
-            if (tris != null)
-                triangles.Add(tris);
+            triangles.Add(tris ?? new int[0]);
         }
     }
 }

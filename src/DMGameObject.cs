@@ -49,7 +49,7 @@ public class DMGameObject : UnityEngine.MonoBehaviour
 	public void ReallocMaterial()
 	{
 		UnityEngine.Renderer renderer = gameObject.GetComponent<UnityEngine.Renderer>();
-		UnityEngine.Material mat = new UnityEngine.Material(renderer.material);
+		UnityEngine.Material mat = new UnityEngine.Material(renderer.sharedMaterial);
 		renderer.material = mat;
 	}
 	
@@ -74,7 +74,7 @@ public class DMGameObject : UnityEngine.MonoBehaviour
 		matDef = src.matDef;
 		aniDef = src.aniDef;
 		ctrlDef = src.ctrlDef;
-		custumDef = src.custumDef;
+		custumDef = src.custumDef == null ? null : new System.Collections.Generic.List<DMObject>(src.custumDef);
 		
 		DMAssetManager.instance.AddAssetObject(guid, gameObject);
 	}
@@ -103,8 +103,8 @@ public class DMGameObject : UnityEngine.MonoBehaviour
 		DMAssetManager assetMgr = DMAssetManager.instance;
 		
 		UnityEngine.Material[] mts = gameObject.GetComponent<UnityEngine.Renderer>().sharedMaterials;
-		DMMaterial[] newMats = new DMMaterial[mats.Count];
-		for(int i = -1; ++i < mats.Count; )
+		DMMaterial[] newMats = new DMMaterial[mts.Length];
+		for(int i = -1; ++i < mts.Length; )
 		{
 			string num = i.ToString();
 			if(mats.ContainsKey(num))

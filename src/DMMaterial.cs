@@ -36,7 +36,7 @@ public class DMMaterial : DMObject
 		if(stremingProp == null)
 			stremingProp = new System.Collections.Generic.Dictionary<string, DMAssetManager.DMStremingTexture>();
 		else if(stremingProp.ContainsKey(prop))
-			DelStremingProp(prop);
+			DMAssetManager.instance.DelStremingTex(stremingProp[prop]);
 		
 		stremingProp[prop] = stremingTex;
 	}

@@ -75,7 +75,7 @@ public class MadIAP : IStoreListener, OneStoreListener
         {
             string addProductKey = e.purchasedProduct.definition.id;
 
-            this._notYetConsumeProductList.Add(addProductKey, e.purchasedProduct);
+            this._notYetConsumeProductList[addProductKey] = e.purchasedProduct;
 
             string notYetPrintLog = string.Empty;
             foreach (var p in _notYetConsumeProductList)
@@ -169,6 +169,8 @@ public class MadIAP : IStoreListener, OneStoreListener
         Product product = this._storeController.products.WithID(productId);
         if (product == null)
         {
+            onConsumeResult(false, this._processProductId);
+            this._processProductId = null;
             return;
         }
 
@@ -180,6 +182,8 @@ public class MadIAP : IStoreListener, OneStoreListener
         Product product = this._storeController.products.WithID(productId);
         if (product == null)
         {
+            onConsumeResult(false, this._processProductId);
+            this._processProductId = null;
             return;
         }
 
@@ -214,6 +218,8 @@ public class MadIAP : IStoreListener, OneStoreListener
         Product product = this._storeController.products.WithID(productId);
         if (product == null)
         {
+            onConsumeResult(false, this._processProductId);
+            this._processProductId = null;
             return;
         }
 
@@ -225,6 +231,8 @@ public class MadIAP : IStoreListener, OneStoreListener
         MadOneStoreIAP.ProductInfo productInfo = MadOneStoreIAP.instance.getProductInfo(productId);
         if (productInfo == null)
         {
+            onConsumeResult(false, this._processProductId);
+            this._processProductId = null;
             return;
         }
 
@@ -554,6 +562,7 @@ public class MadIAP : IStoreListener, OneStoreListener
 
         if (!isHasProducts)
         {
+            onInitProductsResult(false);
             return;
         }
 

@@ -31,6 +31,11 @@ namespace UnityEngine
 			}
 		}
 
+		public Material sharedMaterial
+		{
+			get { return shared.Length == 0 ? null : shared[0]; }
+		}
+
 		public Material material
 		{
 			get { return shared.Length == 0 ? null : materials[0]; }

@@ -120,4 +120,19 @@ public class CDnetworkMgrTests
 		Assert.True(globalGameData.banGame);
 		Assert.Equal(stringMgr.instance.getJsonToStringData("banError"), label("noticePopup/comment"));
 	}
+
+	[Fact]
+	public void ALaterRequestKeepsItsLoadingPanelUntilItsOwnTimeout()
+	{
+		startManagers();
+		GameObject loading = GameObject.Find("/root/loading");
+		CDnetworkMgr.instance.networkLoading(true);
+		StandInLoop.Run(15f);
+		CDnetworkMgr.instance.networkLoading(false);
+		CDnetworkMgr.instance.networkLoading(true);
+		StandInLoop.Run(15f);
+		Assert.True(loading.activeSelf);
+		StandInLoop.Run(10f);
+		Assert.False(loading.activeSelf);
+	}
 }

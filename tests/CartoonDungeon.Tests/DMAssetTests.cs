@@ -31,6 +31,37 @@ public class DMAssetTests
 		Assert.Equal(heroGuid + "/0", sword.GetComponent<DMGameObject>().guid);
 	}
 
+	[Fact]
+	public void AMaterialListedForOneSlotKeepsTheRenderersOtherSlots()
+	{
+		StandInLoop.Reset();
+		GameObject cape = new GameObject("cape", typeof(Renderer));
+		Material lining = new Material(Shader.Find("Unlit"));
+		cape.GetComponent<Renderer>().sharedMaterials = new Material[] { lining, new Material(Shader.Find("Unlit")) };
+
+		DMGameObject.CreateGameObject("a0000000000000000000000000000007", cape);
+
+		Material[] mats = cape.GetComponent<Renderer>().sharedMaterials;
+		Assert.Same(lining, mats[0]);
+		Assert.Equal("sword", mats[1].name);
+	}
+
+	[Fact]
+	public void AnAssetWhoseTypeTheEngineAssemblyLacksStillLoads()
+	{
+		DMObject intro = DMObject.LoadDMObjectCheckRes("a0000000000000000000000000000008", typeof(Object), false);
+		Assert.Equal("intro", intro.mainObj.name);
+	}
+
+	[Fact]
+	public void AStreamingTextureForAPropertyReplacesTheOneItHad()
+	{
+		DMMaterial mat = new DMMaterial(new Material(Shader.Find("Unlit")));
+		mat.AddStremingProp("_MainTex", DMAssetManager.instance.AddStremingTex(mat, "_MainTex", "a0000000000000000000000000000006"));
+		mat.AddStremingProp("_MainTex", DMAssetManager.instance.AddStremingTex(mat, "_MainTex", "a0000000000000000000000000000002"));
+		Assert.Equal("hero", mat.mainTexture.mainObj.name);
+	}
+
 	static SkinnedMeshRenderer Part(string name, Transform[] bones, int vertexCount, BoneWeight[] weights)
 	{
 		SkinnedMeshRenderer smr = new GameObject(name).AddComponent<SkinnedMeshRenderer>();
@@ -88,5 +119,22 @@ public class DMAssetTests
 		Assert.Equal(1, mesh.subMeshCount);
 		Assert.Equal(new int[] { 0, 1, 2, 3, 4, 5 }, mesh.GetTriangles(0));
 		Assert.NotNull(smr.sharedMaterials[0].mainTexture);
+	}
+
+	[Fact]
+	public void ACombineWhenThePoolIsFullTakesNoTextureStillShown()
+	{
+		StandInLoop.Reset();
+		var shown = new HashSet<Texture>();
+		for (int i = 0; i < 101; i++)
+		{
+			GameObject hero = new GameObject("hero");
+			Transform root = new GameObject("Bip001").transform;
+			root.parent = hero.transform;
+			DMCombineSkinnedMeshes combine = hero.AddComponent<DMCombineSkinnedMeshes>();
+			combine.textureSize = 8;
+			combine.CombineRenderers(new SkinnedMeshRenderer[] { Part("body", new Transform[] { root }, 3, new BoneWeight[3]) }, new Dictionary<string, Material>());
+			Assert.True(shown.Add(hero.GetComponent<SkinnedMeshRenderer>().sharedMaterials[0].mainTexture));
+		}
 	}
 }

@@ -39,4 +39,14 @@ public class MadIAPTests
 
 		Assert.Equal(new[] { "init True", "buy False" }, answers);
 	}
+
+	[Fact]
+	public void AProductMissingFromTheCatalogAnswersFailureAndLeavesTheStoreOpen()
+	{
+		MadIAP.instance.buyProduct("cash9", ok => answers.Add("buy " + ok));
+		Assert.True(MadIAP.instance.buyProduct("cash1", ok => answers.Add("buy " + ok)));
+		StandInLoop.Run(0.5f);
+
+		Assert.Equal(new[] { "init True", "buy False", "buy False" }, answers);
+	}
 }
