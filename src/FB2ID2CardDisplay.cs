@@ -53,9 +53,10 @@ public static class FB2ID2CardDisplay
 	/// </summary>
 	public static JSONNode Key2Card(string userKey, string cardType, bool isLvUp, Fsm fsm)
 	{
-		JSONClass userCard = JsonPlaymaker.GetJsonFromKey(userKey, fsm)[cardType].AsObject;
+		JSONNode user = JsonPlaymaker.GetJsonFromKey(userKey, fsm);
+		JSONClass userCard = user == null ? null : user[cardType].AsObject;
 		JSONNode table = cardType == "bat" ? CDTables.instance.batJson : CDTables.instance.chaJson;
-		return Key2Card(userCard, table[userCard["id"].Value].AsObject, isLvUp);
+		return Key2Card(userCard, userCard == null ? null : table[userCard["id"].Value].AsObject, isLvUp);
 	}
 
 	/// <summary>

@@ -76,6 +76,35 @@ public class JsonActionsTests
 		Assert.Equal("character", card["table"].Value);
 	}
 
+	[Fact]
+	public void Js2CardDisplayArrayListsAtMostMaxCountCardsFromTheStartIndex()
+	{
+		CDTables.rootJson["characters"] = JSON.Parse(@"{ ""c1"": { ""name"": ""Kim"" } }");
+		CDTables.rootJson["user"] = JSON.Parse(@"{ ""characters"": { ""u1"": { ""id"": ""c1"" }, ""u2"": { ""id"": ""c1"" }, ""u3"": { ""id"": ""c1"" } } }");
+		var display = new FB2Js2CardDisplayArray();
+		display.Reset();
+		display.valueJs = "/DB/user/characters";
+		display.storeJs = "/DB/display";
+		display.startIndex = 1;
+
+		display.maxCount = 1;
+		fsm.Fsm.EnterState(display);
+		Assert.Equal(new[] { "u2" }, CDTables.rootJson["display"].AsObject.Dict.Keys);
+
+		display.maxCount = 5;
+		fsm.Fsm.EnterState(display);
+		Assert.Equal(new[] { "u2", "u3" }, CDTables.rootJson["display"].AsObject.Dict.Keys);
+	}
+
+	[Fact]
+	public void Key2CardGivesAnEmptyCardWhenTheUserOrItsCardIsMissing()
+	{
+		CDTables.rootJson["user"] = JSON.Parse(@"{ ""athlete"": { ""id"": ""c1"" } }");
+
+		Assert.Equal("{}", FB2ID2CardDisplay.Key2Card("/DB/user", "bat", false, fsm.Fsm).ToString());
+		Assert.Equal("{}", FB2ID2CardDisplay.Key2Card("/DB/nobody", "athlete", false, fsm.Fsm).ToString());
+	}
+
 	JSONClass Traits()
 	{
 		CDTables.rootJson["trait"] = JSON.Parse(@"{
@@ -111,6 +140,20 @@ public class JsonActionsTests
 		Assert.Equal(5, play["add"]["power"].AsInt);
 		Assert.Equal(0.5f, play["keep"]["mult"]["speed"].AsFloat);
 		Assert.False(play["add"].AsObject.ContainsKey("speed"));
+	}
+
+	[Fact]
+	public void TraitInvokeInvokesNothingForAnAthleteWithoutActiveTraits()
+	{
+		Traits()["athlete"].Remove("actTrait");
+		var invoke = new FB2_TraitInvoke();
+		invoke.Reset();
+		invoke.playJs = "/JS/play";
+		invoke.storeInvokeTraitArrayJs = "/DB/result";
+		fsm.Fsm.EnterState(invoke);
+
+		Assert.Equal("[]", CDTables.rootJson["result"]["invoke"].ToString());
+		Assert.False(fsm.Fsm.IsRunning);
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using DMSimpleJSON;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
@@ -128,6 +129,29 @@ public class NguiActionsTests
 
 		Assert.Equal(0.5f, fade.delay);
 		Assert.Equal(0f, move.delay);
+	}
+
+	[Fact]
+	public void LeagueInfoPlacesEachLeaguesCardsRowByRowEvenWithMoreLeaguesThanCards()
+	{
+		CDTables.rootJson["leagueInfo"] = JSON.Parse("[{}, {}, {}, {}]");
+		CDTables.rootJson["userAllCardList"] = JSON.Parse("{\"0\":{\"league\":0},\"1\":{\"league\":0},\"2\":{\"league\":0}}");
+		var scroll = new GameObject("scroll");
+		var card = new GameObject("card");
+		card.transform.localPosition = new Vector3(10, -100, 0);
+
+		var action = new NguiLeagueInfo();
+		action.Reset();
+		action.scrollGameObject = scroll;
+		action.leagueGameObject = new GameObject("info");
+		action.cardGameObject = card;
+		action.partitionGameObject = new GameObject("partition");
+		action.cardLineX = 1;
+		var fsm = NewFsm("league");
+		fsm.Fsm.EnterState(action);
+
+		Assert.False(fsm.Fsm.IsRunning);
+		Assert.Equal(new[] { -100f, -280f, -460f }, new[] { "0", "1", "2" }.Select(n => scroll.transform.Find(n).localPosition.y));
 	}
 
 	[Fact]

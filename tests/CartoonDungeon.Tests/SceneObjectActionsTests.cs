@@ -91,4 +91,17 @@ public class SceneObjectActionsTests
 		Assert.Equal(30f, ghost.transform.position.x);
 		Assert.Contains("done", fsm.SentEvents);
 	}
+
+	[Fact]
+	public void TransformPlayFinishesWithNothingRecordedOrNoTarget()
+	{
+		DMSceneStore.instance.keyStore.Clear();
+		Fsm fsm = new GameObject("ghost", typeof(PlayMakerFSM)).GetComponent<PlayMakerFSM>().Fsm;
+		fsm.EnterState(new TransformPlay { gameObject = new FsmOwnerDefault(), key = "walk", speed = 1f, finish = new FsmEvent("done") });
+		Assert.Equal(new[] { "done" }, fsm.SentEvents);
+
+		fsm.EnterState(new TransformPlay { gameObject = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject }, key = "walk", speed = 1f });
+		StandInLoop.Tick(0.1f);
+		Assert.False(fsm.IsRunning);
+	}
 }

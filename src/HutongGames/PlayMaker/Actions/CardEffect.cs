@@ -31,6 +31,8 @@ namespace HutongGames.PlayMaker.Actions
 		
 		public override void OnEnter()
 		{
+			uniqueObject = null;
+			legendObject = null;
 			Transform tranUnique = cardObject.Value.transform.FindChild (unique_GameObjectName.Value);
 			Transform tranLegend = cardObject.Value.transform.FindChild (legend_GameObjectName.Value);
 

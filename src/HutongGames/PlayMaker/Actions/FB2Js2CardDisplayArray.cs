@@ -127,7 +127,7 @@ namespace HutongGames.PlayMaker.Actions
 			int tempCount = 0;
 			int limitCount = maxCount.IsNone ? originalJson.Count : maxCount.Value;
 
-			for (int i = startIndex.Value; i < limitCount; i++)
+			for (int i = startIndex.Value; i < originalJson.Count && tempCount < limitCount; i++)
 			{
 				if (inclucde != null)
 				{
@@ -208,9 +208,13 @@ namespace HutongGames.PlayMaker.Actions
 			string sortKey = JsonPlaymaker.GetStringFromKey(sortKeyJs.Value, Fsm);
 			JSONClass sortNode = new JSONClass();
 
-			SortedDictionary<int, KeyValuePair<string, JSONNode>> sortData = new SortedDictionary<int, KeyValuePair<string, JSONNode>>();
+			SortedDictionary<long, KeyValuePair<string, JSONNode>> sortData = new SortedDictionary<long, KeyValuePair<string, JSONNode>>();
 
-			if (sort == eSort.ascending)
+			if (!doSort.Value)
+			{
+				sortNode = node;
+			}
+			else if (sort == eSort.ascending)
 			{
 				foreach (var item in node.AsObject.Dict)
 				{
@@ -261,23 +265,23 @@ namespace HutongGames.PlayMaker.Actions
 		int limitCount = 1000;
 		int tempT = 0;
 
-		public int GetAscendingKeyIndex(int index)
+		public long GetAscendingKeyIndex(int index)
 		{
 			if (index > limitCount)
 			{
 				index = limitCount;
 			}
 
-			return index * limitCount + tempT++;
+			return (long)index * int.MaxValue + tempT++;
 		}
 
-		public int GetDescendingKeyIndex(int index)
+		public long GetDescendingKeyIndex(int index)
 		{
 			if (index > limitCount)
 			{
 				index = limitCount;
 			}
-			return int.MaxValue - (index * limitCount + tempT++);
+			return -((long)index * int.MaxValue + tempT++);
 		}
 	}
 }

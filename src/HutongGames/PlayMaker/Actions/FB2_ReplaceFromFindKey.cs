@@ -68,6 +68,13 @@ namespace HutongGames.PlayMaker.Actions
                     }
                 }
             }
+            else if (des.GetType() == typeof(JSONArray))
+            {
+                foreach (JSONNode child in des.Childs)
+                {
+                    ReplaceFindKey(child, key, src);
+                }
+            }
         }
     }
 }

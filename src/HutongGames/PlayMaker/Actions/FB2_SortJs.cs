@@ -16,6 +16,7 @@ namespace HutongGames.PlayMaker.Actions
         public FsmInt maxCount;
         public FsmInt limitCount;
         private int tempT;
+        private static readonly string[] attrRank = { "unique", "rare", "normal" };
         public enum eSort
 		{
 			ascending,descending
@@ -138,14 +139,16 @@ namespace HutongGames.PlayMaker.Actions
                 {
                     for (int i = -1; ++i < count; )
                     {
-						sortWork[GetAscendingKeyIndex(node[i][key].AsInt)] = node[i];
+						int rank = key.Equals ("attr") ? Array.IndexOf (attrRank, node[i][key].Value) : -1;
+						sortWork[GetAscendingKeyIndex(rank >= 0 ? rank : node[i][key].AsInt)] = node[i];
                     }
                 }
                 else
                 {
                     for (int i = -1; ++i < count; )
                     {
-						sortWork[GetDescendingKeyIndex(node[i][key].AsInt)] = node[i];
+						int rank = key.Equals ("attr") ? Array.IndexOf (attrRank, node[i][key].Value) : -1;
+						sortWork[GetDescendingKeyIndex(rank >= 0 ? rank : node[i][key].AsInt)] = node[i];
                     }
                 }
                 foreach (KeyValuePair<int, JSONNode> sortData in sortWork)

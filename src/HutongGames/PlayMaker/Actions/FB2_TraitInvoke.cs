@@ -22,7 +22,7 @@ namespace HutongGames.PlayMaker.Actions
 			JSONClass play = JsonPlaymaker.GetJsonFromKey(playJs.Value,Fsm).AsObject;
 			JSONNode trait = CDTables.instance.GetData("trait");
 			JSONArray whenTrait = trait["WhenActivated"][whenActivated.Value].AsArray;
-			JSONArray actTrait = play["athlete"]["actTrait"] as JSONArray;
+			JSONArray actTrait = play["athlete"]["actTrait"] as JSONArray ?? new JSONArray();
 
             JSONArray invokeTraitArray = new JSONArray();
  

@@ -59,9 +59,10 @@ namespace HutongGames.PlayMaker.Actions
 			leagueCount	= jsonLeagueInfo.Count;
 
 			int leagueOx	 = 0;
+			leagueList.Clear();
 
 			//create new list needs.
-			for ( int i = 0; i < jsonUserCharacters.Count; i++ )
+			for ( int i = 0; i < leagueCount; i++ )
 			{
 				leagueList.Add( new List<string> () );
 			}
@@ -190,6 +191,7 @@ namespace HutongGames.PlayMaker.Actions
 						{
 							remainder = j / columns;
 							objectPosition.x = objectXPosition;
+							objectPosition.y = objectYPosition;
 							objectPosition = objectPosition + addObjectPosition * remainder;
 						}
 						obj.localPosition = objectPosition;

@@ -30,13 +30,13 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void OnEnter()
 		{
-            if (targetObject.Value)
+            ev = targetObject.Value ? targetObject.Value.GetComponent<NGuiPlaymakerEvent>() : null;
+			if (ev != null)
 			{
-                ev = targetObject.Value.GetComponent<NGuiPlaymakerEvent>();
 				backup = new NguiSetEventTarget.NguiEvent(ev);
 				ev.targetObject = Owner;
 				ev.targetFsm = Fsm.Name;
-				ev.eventClick = nguiEvent.Name;
+				ev.eventClick = nguiEvent != null ? nguiEvent.Name : null;
 				ev.eventChange = null;
 				ev.storeObject = storeObject.Value;
 				ev.storeValue = null;

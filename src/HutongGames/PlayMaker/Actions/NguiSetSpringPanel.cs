@@ -23,9 +23,17 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnEnter()
 		{
 			var go = Fsm.GetOwnerDefaultTarget(springpanelTarget);
-			if (go == null) return;
+			if (go == null)
+			{
+				Finish();
+				return;
+			}
 			var sp = go.GetComponent<SpringPanel>();
-			if (sp == null) return;
+			if (sp == null)
+			{
+				Finish();
+				return;
+			}
 			sp.target = target.Value;
 			sp.enabled = true;
 			Finish();

@@ -34,12 +34,16 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnEnter()
 		{
 			var go = Fsm.GetOwnerDefaultTarget(gameObject);
-			if (go == null) return;
+			if (go == null)
+			{
+				Finish();
+				return;
+			}
 			UITweener tweenBase = null;
 			var bc = includeChild.Value ? go.GetComponentsInChildren(Type.GetType(behaviour.Value)) : go.GetComponents(Type.GetType(behaviour.Value));
 			foreach (var b in bc)
 			{
-				if (tweenGroup.Value != (b as UITweener).tweenGroup) continue;
+				if (!(b is UITweener) || tweenGroup.Value != (b as UITweener).tweenGroup) continue;
 				tweenBase = b as UITweener;
 				tweenBase.delay = delay.Value;
 			}

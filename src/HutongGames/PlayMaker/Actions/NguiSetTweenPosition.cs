@@ -44,7 +44,11 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			var go = Fsm.GetOwnerDefaultTarget(tweenTarget);
 
-			if (go == null) return;
+			if (go == null)
+			{
+				Finish();
+				return;
+			}
 
 			PlayTweeners(go);
 

@@ -20,6 +20,7 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			var go = gameObject.OwnerOption == OwnerDefaultOption.UseOwner ? Owner : gameObject.GameObject.Value;
 			if(go == null) {
+				Finish();
 				return;
 			}
 			var camera = go.GetComponent<Camera>();
@@ -39,6 +40,7 @@ namespace HutongGames.PlayMaker.Actions
 			Object.Destroy(render);
 			
 			var bytes = texture.EncodeToPNG();
+			Object.Destroy(texture);
 
 			var filePath = ScreenShotName(exportPath.Value, wigth, height);
 			DMFile.WriteAllBytes(filePath, bytes);	

@@ -38,14 +38,17 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			GameObject go = Fsm.GetOwnerDefaultTarget(gameObject);
 			if(!go) {
+				Finish();
 				return;
 			}
 			if(DMSceneStore.instance.keyStore.Count == 0) {
+				Fsm.Event(finish);
+				Finish();
 				return;
 			}
 
-			array = DMSceneStore.instance.keyStore[key.Value] as List<DMData.TransformState>;
-			if(array.Count == 0) {
+			array = DMSceneStore.instance.keyStore.ContainsKey(key.Value) ? DMSceneStore.instance.keyStore[key.Value] as List<DMData.TransformState> : null;
+			if(array == null || array.Count == 0) {
 				Fsm.Event(finish);
 				Finish();
 				return;

@@ -30,6 +30,7 @@ namespace HutongGames.PlayMaker.Actions {
 		{
 			var go = Fsm.GetOwnerDefaultTarget(gameObject);
 			if(!go) {
+				Finish();
 				return;
 			}
 			goTm = go.transform;
