@@ -23,7 +23,9 @@ public class costumeTests
 		Assert.True(game.checkBouCostum(100));
 		Assert.True(costume.transform.FindChild("applyIcon").gameObject.activeSelf);
 
-		enter(new costumeApplyBtn { selectObj = costume });
+		var apply = new costumeApplyBtn { selectObj = costume };
+		enter(apply);
+		Assert.True(apply.Finished);
 		Assert.False(game.checkBouCostum(100));
 		Assert.False(costume.transform.FindChild("applyIcon").gameObject.activeSelf);
 	}

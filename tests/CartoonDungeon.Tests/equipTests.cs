@@ -28,4 +28,13 @@ public class equipTests
 		Assert.Equal("Lv 5/5", label(grid + "/0/lv"));
 		Assert.Equal("Lv 0/5", label(grid + "/1/lv"));
 	}
+
+	[Fact]
+	public void ANewBoxAtLevelZeroShowsNoFellowBonus()
+	{
+		startGame();
+		user["player"]["weaponLv"].AsInt = 0;
+		enter(new equipInitialize { jsEquipList = "/DB/equip/weaponInfo", jsUserEquipLv = "/DB/tables/user/player/weaponLv", gameObjectRootPath = grid, findObj = GameObject.Find(grid + "/0/extendBtn") });
+		Assert.Equal("0%", label(grid + "/0/fellowValue"));
+	}
 }

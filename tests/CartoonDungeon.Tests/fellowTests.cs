@@ -51,6 +51,15 @@ public class fellowTests
 		Assert.Equal(2, gameMgr.instance.getMyFellowObj("boss2").upgradeValue);
 		Assert.Equal(100 - 3 * 30, user["cash"].AsInt);
 		Assert.Equal(1, user["fellowBook"].Count);
+
+		user["fellowInfo"]["fellowList"][0]["upgradeValue"].AsInt = 10;
+		user["cash"].AsInt = 100;
+		var maxed = reset(new characterBuy());
+		maxed.jsSelectObj = shopItem;
+		maxed.jsRandom = false;
+		maxed.jsFreeRandom = false;
+		enter(maxed);
+		Assert.Equal(100, user["cash"].AsInt);
 	}
 
 	[Fact]
@@ -85,6 +94,11 @@ public class fellowTests
 		Assert.Equal(new[] { "레벨업떼기" }, enter(levelUp));
 		Assert.Equal(1, user["fellowInfo"]["fellowList"][0]["level"].AsInt);
 		Assert.Equal(50, user["mapae"].AsInt);
+
+		user["fellowInfo"]["fellowList"][0]["level"].AsInt = 49;
+		user["mapae"].AsInt = 10000;
+		Assert.Equal(new[] { "레벨업떼기" }, enter(levelUp));
+		Assert.Equal(10000, user["mapae"].AsInt);
 	}
 
 	[Fact]
@@ -106,6 +120,36 @@ public class fellowTests
 		Assert.Equal(0, fellow.level);
 		Assert.Equal(70, user["mileage"].AsInt);
 		Assert.Equal("[00C0FF]A 늑대 전사", label("/root/UI Root/uiCamera/main/ui/fellowPanel/scroll/0/fellowInfo/name"));
+	}
+
+	[Fact]
+	public void ChangeGradeOfTheOnlyFellowOfItsGradeIsRefusedWithoutCharge()
+	{
+		startGame();
+		gameMgr.instance.addTakeFellow("boss36");
+		user["fellowInfo"]["fellowList"][0]["level"].AsInt = 49;
+		user["mileage"].AsInt = 1000;
+		selectFellow("boss36");
+		var change = reset(new fellowChangeGradeUpBtn());
+		change.jsSelectObj = "/DB/selectCharacterInfo";
+		enter(change);
+		EventDelegate.Execute(GameObject.Find("/fellowUpGradePopup/okBtn").GetComponent<UIButton>().onClick);
+		StandInLoop.Tick(1f / 30);
+
+		Assert.Equal(1000, user["mileage"].AsInt);
+		Assert.Equal(4, gameMgr.instance.getMyFellowObj("boss36").grade);
+	}
+
+	[Fact]
+	public void TheFellowBookPlacesItsIconsAlikeEachTimeItOpens()
+	{
+		startGame();
+		var book = reset(new fellowBookInitalize());
+		enter(book);
+		Transform icon = GameObject.Find("fellowBookPopup/scrollView").transform.FindChild("boss2");
+		Vector3 first = icon.localPosition;
+		enter(book);
+		Assert.Equal(first, icon.localPosition);
 	}
 
 	[Fact]

@@ -64,5 +64,24 @@ public class packageDungeonTests
 		Assert.False(popup.transform.FindChild("hardFreeBtn").gameObject.activeSelf);
 		Assert.True(popup.transform.FindChild("hardBtn").gameObject.activeSelf);
 		Assert.Equal("20", popup.transform.FindChild("hardBtn/value").GetComponent<UILabel>().text);
+
+		EventDelegate.Execute(popup.transform.FindChild("hardTabBtn").GetComponent<UIButton>().onClick);
+		EventDelegate.Execute(popup.transform.FindChild("normalTabBtn").GetComponent<UIButton>().onClick);
+		Assert.True(popup.transform.FindChild("infoPanel/payBg/rewardIcon5").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void TheResultPopupShowsTheMainRelicAndOneOtherWithTheirCounts()
+	{
+		startGame();
+		Transform pay = GameObject.Find("/packageDungeonResultPopup/panel/middleBg/pay").transform;
+		dungeonManager.instance.takeRelicList.AddRange(new[] { 0, 0 });
+		enter(new packageDungeonResultPopup());
+		Assert.False(pay.FindChild("1").gameObject.activeSelf);
+
+		dungeonManager.instance.takeRelicList.AddRange(new[] { 2, 3 });
+		enter(new packageDungeonResultPopup());
+		Assert.EndsWith("+1", pay.FindChild("1/label").GetComponent<UILabel>().text);
+		Assert.Equal(CDTables.rootJson["relicInfo"]["relicArray"][2]["icon"].Value, pay.FindChild("1/icon").GetComponent<UISprite>().spriteName);
 	}
 }

@@ -97,6 +97,18 @@ public class relicTests
 	}
 
 	[Fact]
+	public void TheRelicBookPlacesItsEntriesAlikeEachTimeItOpens()
+	{
+		startGame();
+		var book = reset(new relicBookInitalize());
+		enter(book);
+		Transform entry = GameObject.Find("fellowBookPopup/relicScrollView").transform.FindChild("0");
+		Vector3 first = entry.localPosition;
+		enter(book);
+		Assert.Equal(first, entry.localPosition);
+	}
+
+	[Fact]
 	public void UserListSortsByNumberOrByLevelAndKeepsTheChoice()
 	{
 		startGame();

@@ -97,6 +97,17 @@ public class saintLeagueTests
 	}
 
 	[Fact]
+	public void TheTicketChargeKeepsItsStartWhileThePopupIsOpen()
+	{
+		startGame();
+		league["enterTicket"].AsInt = 5;
+		openLeaguePopup();
+		int start = league["ticketChargeStartTime"].AsInt;
+		StandInLoop.Run(30f);
+		Assert.InRange(league["ticketChargeStartTime"].AsInt, start, start + 1);
+	}
+
+	[Fact]
 	public void APlayerWithoutAGuardianIsNeverAnOpponent()
 	{
 		gameMgr game = startGame();

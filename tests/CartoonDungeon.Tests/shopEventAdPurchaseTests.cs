@@ -48,6 +48,23 @@ public class shopEventAdPurchaseTests
 	}
 
 	[Fact]
+	public void SmugglerShopDoesNotSellAFellowAlreadyAtItsMaxUpgrade()
+	{
+		gameMgr.instance.setSmugglerShopUpdate(0);
+		JSONArray shopList = user["history"]["smugglerShop"]["smugglerShopList"].AsArray;
+		int index = 0;
+		while (shopList[index]["type"].AsInt != 0)
+			index++;
+		gameMgr.instance.addTakeFellow(shopList[index]["prefab"].Value);
+		user["fellowInfo"]["fellowList"][0]["upgradeValue"].AsInt = 10;
+		user["mapae"].AsInt = 1000;
+
+		Run(new smugglerShopBuy { jsSelectObj = GameObject.Find("/smugglerShopPopup/panel/scroll/" + index), jsSelectObjName = index.ToString() });
+		Assert.False(shopList[index]["buy"].AsBool);
+		Assert.Equal(1000, user["mapae"].AsInt);
+	}
+
+	[Fact]
 	public void ConnectRewardIsGivenOnceADay()
 	{
 		Run(new connectRewardBtn());

@@ -79,21 +79,21 @@ namespace HutongGames.PlayMaker.Actions{
       for(int i = 0; i < array1.Count; i++)
       {
         subParent = panelSub.FindChild(i.ToString());
-        userNode = CDTables.rootJson["tables"]["user"]["achievement"]["touch"][i];
+        userNode = userAchNode["touch"][i];
         achievementInit(1,subParent,array1[i],userNode);
       }
       panelSub = panelTr2.FindChild("level");
       for(int i = 0; i < array2.Count; i++)
       {
         subParent = panelSub.FindChild(i.ToString());
-        userNode = CDTables.rootJson["tables"]["user"]["achievement"]["level"][i];
+        userNode = userAchNode["level"][i];
         achievementInit(2,subParent,array2[i],userNode);
       }
       panelSub = panelTr3.FindChild("page");
       for(int i = 0; i < array3.Count; i++)
       {
         subParent = panelSub.FindChild(i.ToString());
-        userNode = CDTables.rootJson["tables"]["user"]["achievement"]["page"][i];
+        userNode = userAchNode["page"][i];
         achievementInit(3,subParent,array3[i],userNode);
       }
 

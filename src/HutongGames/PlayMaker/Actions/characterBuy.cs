@@ -163,7 +163,7 @@ namespace HutongGames.PlayMaker.Actions{
       }
       else
       {
-        if(gameMgr.instance.payment(type,useCashPrice,string.Empty))
+        if(useFellowInfoNode["fellowList"].AsArray[savedNum]["upgradeValue"].AsInt < maxUpg && gameMgr.instance.payment(type,useCashPrice,string.Empty))
         {
           savedLevel = useFellowInfoNode["fellowList"].AsArray[savedNum]["upgradeValue"].AsInt;        
           if(maxUpg > savedLevel)

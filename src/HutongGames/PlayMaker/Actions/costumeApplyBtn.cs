@@ -39,7 +39,7 @@ namespace HutongGames.PlayMaker.Actions{
       gameMgr.instance.playerCosUpdate(0);
       gameMgr.instance.playerCosFreeViewUpdate(0);
 
-      
+      Finish();
     }
 
     

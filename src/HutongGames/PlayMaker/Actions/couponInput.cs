@@ -454,6 +454,7 @@ namespace HutongGames.PlayMaker.Actions
             switch (userRealGrade)
             {
                 case 1:
+                    g2List.Remove(key);
                     if (g2List.Count == 0)
                     {
                         tempStr = stringMgr.instance.getJsonToStringData("fellowMaxUpgradeValue");
@@ -462,11 +463,11 @@ namespace HutongGames.PlayMaker.Actions
 
                         return;
                     }
-                    g2List.Remove(key);
                     tempRandom = UnityEngine.Random.Range(0, g2List.Count);
                     tempKey = g2List[tempRandom];
                     break;
                 case 2:
+                    g3List.Remove(key);
                     if (g3List.Count == 0)
                     {
                         tempStr = stringMgr.instance.getJsonToStringData("fellowMaxUpgradeValue");
@@ -475,7 +476,6 @@ namespace HutongGames.PlayMaker.Actions
 
                         return;
                     }
-                    g3List.Remove(key);
                     tempRandom = UnityEngine.Random.Range(0, g3List.Count);
                     tempKey = g3List[tempRandom];
                     break;
@@ -483,6 +483,7 @@ namespace HutongGames.PlayMaker.Actions
                 case 4:
                 case 5:
                 case 6:
+                    g4List.Remove(key);
                     if (g4List.Count == 0)
                     {
                         tempStr = stringMgr.instance.getJsonToStringData("fellowMaxUpgradeValue");
@@ -491,7 +492,6 @@ namespace HutongGames.PlayMaker.Actions
 
                         return;
                     }
-                    g4List.Remove(key);
                     tempRandom = UnityEngine.Random.Range(0, g4List.Count);
                     tempKey = g4List[tempRandom];
                     break;

@@ -234,7 +234,7 @@ namespace HutongGames.PlayMaker.Actions
                     values = node[equipNum]["value"].Value;
                     golds = node[equipNum]["gold"].Value;
 
-                    if (equipNum < 0)
+                    if (equipNum <= 0)
                     {
                         fellowValueLabel.text = string.Format("{0}%", 0);
                     }

@@ -29,6 +29,8 @@ namespace HutongGames.PlayMaker.Actions
 
 		// Called when the state becomes active
 		public override void OnEnter() {
+			listCount = -1;
+			specialListCount = -1;
 			//유저정보
 			DMSimpleJSON.JSONNode fellowNode = JsonPlaymaker.GetJsonFromKey(jsUserFellowInfo.Value, Fsm); 
 			//영웅 리스트

@@ -60,9 +60,11 @@ namespace HutongGames.PlayMaker.Actions
             fellowInit(level, uv, grade, realGrade, prefabName, jsSelect, popobj);
 
             UIButton statBtn = popobj.transform.FindChild("statBtn").GetComponent<UIButton>();
+            statBtn.onClick.Clear();
             statBtn.onClick.Add(new EventDelegate(statBtnPush));
 
             UIButton dropBtn = popobj.transform.FindChild("dropBtn").GetComponent<UIButton>();
+            dropBtn.onClick.Clear();
             dropBtn.onClick.Add(new EventDelegate(dropBtnPush));
 
             dropBtn.gameObject.SetActive(true);
@@ -168,6 +170,7 @@ namespace HutongGames.PlayMaker.Actions
             if (!levelUp.Value)
             {
                 UIButton skillButton = obj.transform.FindChild("fellowBg/skillBtn").GetComponent<UIButton>();
+                skillButton.onClick.Clear();
                 skillButton.onClick.Add(new EventDelegate(skillStart));
                 skillButton.gameObject.SetActive(skillChance > 0);
             }

@@ -78,7 +78,7 @@ namespace HutongGames.PlayMaker.Actions
 
             price = gradePrice + (level + 1) * levelGradePrice;
 
-            if (gameMgr.instance.payment(globalGameData.payType.mapae, price, string.Empty))
+            if ((level + 1) < maxLv && gameMgr.instance.payment(globalGameData.payType.mapae, price, string.Empty))
             {
                 if ((level + 1) < maxLv)
                 {

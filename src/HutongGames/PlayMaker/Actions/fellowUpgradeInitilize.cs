@@ -175,7 +175,7 @@ namespace HutongGames.PlayMaker.Actions
 
             stat4 = obj.transform.FindChild("stat/stat4text");
             stat4Lbl = stat4.GetComponent<UILabel>();
-            stat4Lbl.text = skillChanceUpgradeValue.ToString() + " > " + skillChanceUpgradeValue.ToString();
+            stat4Lbl.text = skillChance.ToString() + " > " + skillChanceUpgradeValue.ToString();
         }
 
         void addEffect(GameObject obj, int grade, int realGrade, JSONNode jsSelectObj)

@@ -13,6 +13,7 @@ namespace HutongGames.PlayMaker.Actions
 		
 		private Transform freeRemainTimeBtnTextTr;
 		private Transform iapRemainTimeBtnTextTr;
+		private Coroutine timeBtnCo;
 		
 		
 		public override void OnEnter() {
@@ -67,7 +68,9 @@ namespace HutongGames.PlayMaker.Actions
 			
 			init ();
 			
-			StartCoroutine (timeBtn ());
+			if (timeBtnCo != null)
+				StopCoroutine (timeBtnCo);
+			timeBtnCo = StartCoroutine (timeBtn ());
 			
 			Finish();
 			
@@ -261,7 +264,7 @@ namespace HutongGames.PlayMaker.Actions
 			int freeFixedChargeReward = jsonUserHistory ["freeFixedChargeReward"].AsInt;//총받을보석
 			int iapFixedChargeReward = jsonUserHistory ["iapFixedChargeReward"].AsInt;
 			
-			while (true) {
+			while (GameObject.Find("fixedChargePopup")) {
 				
 				int remainTime = (freeFixedChargeDayTime -  gameMgr.instance.LOCAL_SECOND) % globalGameData.dayTime24Hour;
 				int iapRemainTime = (iapFixedChargeDayTime -  gameMgr.instance.LOCAL_SECOND) % globalGameData.dayTime24Hour;

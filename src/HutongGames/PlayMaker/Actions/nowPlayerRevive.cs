@@ -19,6 +19,7 @@ namespace HutongGames.PlayMaker.Actions
 
 			int value = CDTables.rootJson["tables"]["user"]["revive"]["cashRevive"].AsInt;
 			value++;
+			CDTables.rootJson["tables"]["user"]["revive"]["cashRevive"].AsInt = value;
 			googleAnalyticsMgr.instance._ga.LogEvent("revive", "cashRevive", value.ToString(), value);
             
             fileMgr.instance.fileSave();

@@ -28,6 +28,7 @@ namespace HutongGames.PlayMaker.Actions
 
 			int value = CDTables.rootJson["tables"]["user"]["revive"]["giveup"].AsInt;
 			value++;
+			CDTables.rootJson["tables"]["user"]["revive"]["giveup"].AsInt = value;
 			googleAnalyticsMgr.instance._ga.LogEvent("revive", "reviveGiveup", value.ToString(), value);
 
 			Finish();

@@ -409,6 +409,7 @@ namespace HutongGames.PlayMaker.Actions
 				{
 					resultPayIcon = gameMgr.instance.getPayIcon(rewardTypeList[i]);
 					gameObjectSetMgr.instance.setGameObjectSprite(rewardIconTr, resultPayIcon);
+					rewardIconTr.gameObject.SetActive(true);
 				}
 				else
 				{

@@ -54,7 +54,7 @@ namespace HutongGames.PlayMaker.Actions
 				JSONArray _itemArray = _itemJson.AsArray;
 
 				int makeRelic = 0;
-				int makeRelicSub = 0;
+				int makeRelicSub = -1;
 				int makeRelicNum = 0;
 				int makeRelicSubNum = 0;
 
@@ -75,7 +75,7 @@ namespace HutongGames.PlayMaker.Actions
 							makeRelic = compalePrev;
 							makeRelicNum +=1;
 						}
-						else
+						else if(makeRelicSubNum == 0)
 						{
 							makeRelicSub = compalePrev;
 						}
@@ -231,9 +231,8 @@ namespace HutongGames.PlayMaker.Actions
 						payText.text = "X "+takeNum;
 					}
 				}
-
-				Finish ();
 			}
+			Finish ();
 		}
 	}
 }

@@ -89,6 +89,10 @@ namespace HutongGames.PlayMaker.Actions
 					historyJsonNode["freeRelic"].AsInt = freeRelicCount;
 				}
 			}
+			else
+			{
+				UnityEngine.Object.Destroy(relicObj);
+			}
 
 			this.Finish ();
 		}

@@ -31,6 +31,9 @@ namespace HutongGames.PlayMaker.Actions
 		}
 		public override void OnEnter ()
 		{
+			rare0_ListCount = -1;
+			rare1_ListCount = -1;
+			rare2_ListCount = -1;
 			JSONNode userRelicInfo = JsonPlaymaker.GetJsonFromKey( jsUserRelicInfo.Value,Fsm );
 			JSONNode relicTableJson = JsonPlaymaker.GetJsonFromKey( jsRelicTable.Value,Fsm );
 			JSONArray relicTableJsonArray = relicTableJson.AsArray;

@@ -68,6 +68,7 @@ namespace HutongGames.PlayMaker.Actions
 							break;
 							case 2:
 								mileageReward = dungeonManager.instance.takeMileage;
+								reward = (int)mileageReward;
 								numberType = 3;
 							break;
 							case 3:
@@ -90,8 +91,8 @@ namespace HutongGames.PlayMaker.Actions
 						nameLabel.text = reward.ToString();
 					}
 				}	
-				Finish();
 			}	
+			Finish();
 		}//func
 	}//class
 }//namespace

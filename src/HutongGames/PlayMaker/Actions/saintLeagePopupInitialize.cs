@@ -262,7 +262,7 @@ namespace HutongGames.PlayMaker.Actions
 			
 			if(ticketMaxCount < 6)
 			{
-				jsonPlayDataSatinLeage["maxStoneSlot"].AsInt = 6;
+				jsonPlayDataSatinLeage["ticketMaxCount"].AsInt = 6;
 				ticketMaxCount = 6;
 			}
 
@@ -314,7 +314,7 @@ namespace HutongGames.PlayMaker.Actions
 				}
 
 				yield return new WaitForSeconds(1);
-				jsonUserSaintLeage["ticketChargeStartTime"].AsInt = gameMgr.instance.LOCAL_SECOND - i - (playDataCoolTime-coolTime);
+				jsonUserSaintLeage["ticketChargeStartTime"].AsInt = gameMgr.instance.LOCAL_SECOND - (playDataCoolTime-coolTime);
 				
 				if(!stopCoolTime)
 				{

@@ -58,8 +58,8 @@ namespace HutongGames.PlayMaker.Actions
                     gameObjectSetMgr.instance.setGameObjectLabel(tr, cash.ToString());
 
                     stageItemTr.FindChild("relic").gameObject.SetActive(false);
+                    titleIndex++;
                 }
-                titleIndex++;
             }
             for(int i = titleIndex ; i < 4 ; i++)
             {

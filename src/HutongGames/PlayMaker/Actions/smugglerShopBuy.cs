@@ -119,7 +119,7 @@ namespace HutongGames.PlayMaker.Actions
 						gameMgr.instance.systemMessage (systemMessage, 1.0f);
 					}
 				}
-				else if (gameMgr.instance.payment (globalGameData.payType.mapae, searchBuyValue))
+				else if (userFellowList [findResult] ["upgradeValue"].AsInt < maxUpgrade && gameMgr.instance.payment (globalGameData.payType.mapae, searchBuyValue))
 				{
 					curretUpValue = userFellowList [findResult] ["upgradeValue"].AsInt;
 					

@@ -172,9 +172,8 @@ namespace HutongGames.PlayMaker.Actions
 						takePayLabel.text = "X " + value.ToString();
 					}
 				}
-				
-				Finish();
 			}
+			Finish();
 		}
 	}
 }
