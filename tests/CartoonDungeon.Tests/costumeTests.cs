@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static gameMgrStageTests;
 
-// Job 16: dungeon costumes through their actions on the started game.
+// Dungeon costumes through their actions on the started game.
 public class costumeTests
 {
 	[Fact]

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static gameMgrStageTests;
 
-// Job 14: fellows through their actions on the started game.
+// Fellows through their actions on the started game.
 public class fellowTests
 {
 	// What the fellow panel's FSM does on a click: the fellow's table entry with its prefab as /DB/selectCharacterInfo, the info popup opened.

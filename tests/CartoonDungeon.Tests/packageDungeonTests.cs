@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static gameMgrStageTests;
 
-// Job 18: the package (cartoon) dungeons, page by page, their popups and the dungeon book.
+// The package (cartoon) dungeons, page by page, their popups and the dungeon book.
 public class packageDungeonTests
 {
 	static JSONNode animal { get { return user["cartoonNormalDungeon"]["animalDungeon"]; } }

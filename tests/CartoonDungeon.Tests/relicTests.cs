@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static gameMgrStageTests;
 
-// Job 15: relics through their actions on the started game.
+// Relics through their actions on the started game.
 public class relicTests
 {
 	static string[] upgrade(string relic)

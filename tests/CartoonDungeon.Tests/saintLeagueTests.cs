@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static gameMgrStageTests;
 
-// Job 20: the guardian league against other players' saved guardians through the game server.
+// The guardian league against other players' saved guardians through the game server.
 public class saintLeagueTests
 {
 	static JSONNode league { get { return user["history"]["saintLeage"]; } }

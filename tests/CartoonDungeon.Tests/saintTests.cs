@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static gameMgrStageTests;
 
-// Job 19: the guardians (saints), their raid dungeons and upgrades.
+// The guardians (saints), their raid dungeons and upgrades.
 public class saintTests
 {
 	static JSONNode animalSaint { get { return user["cartoonSaintDungeon"]["animalDungeon"]; } }

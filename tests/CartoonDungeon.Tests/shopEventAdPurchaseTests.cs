@@ -6,7 +6,7 @@ using HutongGames.PlayMaker.Actions;
 using UnityEngine;
 using Xunit;
 
-// Jobs 17-24 through their actions as an FSM state runs them, on a new player's save.
+// The shops, rewards, events, video ads and purchases through their actions as an FSM state runs them, on a new player's save.
 public class shopEventAdPurchaseTests
 {
 	public shopEventAdPurchaseTests()

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static gameMgrStageTests;
 
-// Job 17: the stone dungeons (breakthrough and defence), their result popups and the stones.
+// The stone dungeons (breakthrough and defence), their result popups and the stones.
 public class stoneDungeonTests
 {
 	[Fact]
