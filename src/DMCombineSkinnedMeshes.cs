@@ -324,12 +324,12 @@ public class DMCombineSkinnedMeshes : MonoBehaviour
     void CombineSkinnedVertex(DMMeshSkin.MeshSkin[] mss, Transform[] boneTMs, Matrix4x4[] bindposes,
     List<Vector3> vertices, List<Vector3> normals, List<Vector4> tangents, List<BoneWeight> boneWeights)
     {
-        Matrix4x4 thisWorldToLocalMatrix = transform.localToWorldMatrix;
+        Matrix4x4 thisLocalToWorldMatrix = transform.localToWorldMatrix;
         var boneIdx = new Dictionary<string, int>();
         for (int bone = 0; bone < boneTMs.Length; bone++)
         {
             boneIdx[boneTMs[bone].name] = bone;
-            bindposes[bone] = boneTMs[bone].worldToLocalMatrix * thisWorldToLocalMatrix;
+            bindposes[bone] = boneTMs[bone].worldToLocalMatrix * thisLocalToWorldMatrix;
         }
 
         foreach (var mesh in mss)
