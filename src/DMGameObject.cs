@@ -106,9 +106,9 @@ public class DMGameObject : UnityEngine.MonoBehaviour
 		DMMaterial[] newMats = new DMMaterial[mts.Length];
 		for(int i = -1; ++i < mts.Length; )
 		{
-			string num = i.ToString();
-			if(mats.ContainsKey(num))
-				newMats[i] = assetMgr.LoadAssetFromGUID<DMMaterial>(mats[num]);
+			string key = i.ToString();
+			if(mats.ContainsKey(key))
+				newMats[i] = assetMgr.LoadAssetFromGUID<DMMaterial>(mats[key]);
 			else
 				newMats[i] = new DMMaterial(null, mts[i]);
 		}

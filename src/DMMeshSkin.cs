@@ -5,10 +5,10 @@ public class DMMeshSkin : DMObject
 		public MeshSkin[] meshSkins;
 		public MeshSkinList(System.IO.BinaryReader br)
 		{
-			int num = br.ReadInt32();
+			int meshSkinCnt = br.ReadInt32();
 			
-			meshSkins = new MeshSkin[num];
-			for(int i = -1; ++i < num; )
+			meshSkins = new MeshSkin[meshSkinCnt];
+			for(int i = -1; ++i < meshSkinCnt; )
 				meshSkins[i] = new MeshSkin(br);
 		}
 	}
