@@ -236,7 +236,7 @@ public class DMGameObject : UnityEngine.MonoBehaviour
 	
 	static public DMGameObject Instantiate(DMGameObject src)
 	{
-		UnityEngine.GameObject dupObj = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(src.gameObject);
+		UnityEngine.GameObject dupObj = UnityEngine.Object.Instantiate(src.gameObject);
 		DMGameObject dmDup = dupObj.GetComponent<DMGameObject>();
 		dmDup.Clone(src);	
 		return dmDup;

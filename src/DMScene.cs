@@ -15,11 +15,11 @@ public static class DMScene
 
 	public static GameObject InstantiateOnScene(GameObject prefab)
 	{
-		return Object.Instantiate(prefab) as GameObject;
+		return Object.Instantiate(prefab);
 	}
 
 	public static GameObject InstantiateOnScene(GameObject prefab, Vector3 pos, Quaternion rot)
 	{
-		return Object.Instantiate(prefab, pos, rot) as GameObject;
+		return Object.Instantiate(prefab, pos, rot);
 	}
 }
