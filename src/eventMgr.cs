@@ -90,9 +90,9 @@ public class eventMgr : MonoBehaviour {
 		return true;
 	}
 
-	public void eventStep1CompleteCheck(EEVENTSTEP1_TYPE type, int value, int value2 = 0, bool flag = false){
+	public void eventStep1CompleteCheck(EEVENTSTEP1_TYPE type, int value, int addValue = 0, bool forceComplete = false){
 		int index = (int)type;
-		if (flag || value + value2 >= CDTables.rootJson ["eventInfo"] ["eventStep0"] [index] ["value"].AsInt)
+		if (forceComplete || value + addValue >= CDTables.rootJson ["eventInfo"] ["eventStep0"] [index] ["value"].AsInt)
 			eventInfo ["eventStep0"] ["complete" + index].AsBool = true;
 	}
 }
