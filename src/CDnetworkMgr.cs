@@ -340,7 +340,7 @@ public class CDnetworkMgr : MonoBehaviour
 
                     if (!errorUserCheck)
                     {
-                        string k = FB2Resources.assetMng.aaaa("Json/tables");
+                        string k = FB2Resources.assetMng.LoadText("Json/tables");
                         CDTables.rootJson["tables"] = JSON.Parse(k);
                         CDTables.rootJson["tables"]["user"]["id"] = errorUser[i].Value;
                         CDTables.rootJson["tables"]["user"]["history"]["errorUserInit"].AsBool = true;
@@ -650,7 +650,7 @@ public class CDnetworkMgr : MonoBehaviour
                         if (!errorUserCheck)
                         {
                             globalGameData.oneCheck = true;
-                            string k = FB2Resources.assetMng.aaaa("Json/tables");
+                            string k = FB2Resources.assetMng.LoadText("Json/tables");
                             CDTables.rootJson["tables"] = JSON.Parse(k);
                             CDTables.rootJson["tables"]["user"]["id"] = errorUser[i].Value;
                             CDTables.rootJson["tables"]["user"]["history"]["errorUserInit"].AsBool = true;
