@@ -14,20 +14,20 @@ public class che : MonoBehaviour
     public void relicLevelup()
     {
         string key = "/DB/relicInfo/relicArray".Substring(4);
-        string key2 = "/DB/tables/user/relic".Substring(4);
-        JSONNode jsonNode = CDTables.instance.GetData(key);
-        JSONNode jsonNode2 = CDTables.instance.GetData(key2);
-        JSONArray asArray = jsonNode.AsArray;
-        JSONClass jSONClass = jsonNode2 as JSONClass;
+        string userRelicKey = "/DB/tables/user/relic".Substring(4);
+        JSONNode relicInfoData = CDTables.instance.GetData(key);
+        JSONNode relicData = CDTables.instance.GetData(userRelicKey);
+        JSONArray relicInfoArray = relicInfoData.AsArray;
+        JSONClass relicClass = relicData as JSONClass;
 
-        for (int i = 0; i < asArray.Count; i++)
+        for (int i = 0; i < relicInfoArray.Count; i++)
         {
-            string index = jSONClass.GetKey(i);
+            string index = relicClass.GetKey(i);
 
-            if (jSONClass[index] != null)
+            if (relicClass[index] != null)
             {
-                int num = int.Parse(index);
-                jSONClass[index]["lv"] = asArray[num]["maxLevel"].Value;
+                int relicID = int.Parse(index);
+                relicClass[index]["lv"] = relicInfoArray[relicID]["maxLevel"].Value;
             }
         }
 
@@ -38,20 +38,19 @@ public class che : MonoBehaviour
     {
         string key = "/DB/tables/user/relic".Substring(4);
         JSONNode jsonNode = CDTables.instance.GetData(key);
-        JSONClass jSONClass = jsonNode as JSONClass;
+        JSONClass relicClass = jsonNode as JSONClass;
 
         List<string> keyList = new List<string>();
 
-        int count = jSONClass.Count;
+        int count = relicClass.Count;
         for (int j = 0; j < count; j++)
         {
-            string key2 = jSONClass.GetKey(j);
-            keyList.Add(key2);
+            keyList.Add(relicClass.GetKey(j));
         }
 
         for (int k = 0; k < count; k++)
         {
-            jSONClass.Remove(keyList[k]);
+            relicClass.Remove(keyList[k]);
         }
 
         relicManager.instance.relicUpdate();
@@ -60,28 +59,28 @@ public class che : MonoBehaviour
     public void relicCreate()
     {
         string key = "/DB/relicInfo/relicArray".Substring(4);
-        string key2 = "/DB/tables/user/relic".Substring(4);
-        JSONNode jsonNode = CDTables.instance.GetData(key);
-        JSONNode jsonNode2 = CDTables.instance.GetData(key2);
+        string userRelicKey = "/DB/tables/user/relic".Substring(4);
+        JSONNode relicInfoData = CDTables.instance.GetData(key);
+        JSONNode relicData = CDTables.instance.GetData(userRelicKey);
         GameObject relicPanelObj = GameObject.Find("/root/UI Root/uiCamera/main/ui/relicPanel/relicScorll/relicDummy");
         GameObject relicScorllObj = GameObject.Find("/root/UI Root/uiCamera/main/ui/relicPanel/relicScorll");
-        JSONArray asArray = jsonNode.AsArray;
-        JSONClass jSONClass = jsonNode2 as JSONClass;
+        JSONArray relicInfoArray = relicInfoData.AsArray;
+        JSONClass relicClass = relicData as JSONClass;
         Transform parent = relicScorllObj.transform;
 
-        for (int i = 0; i < asArray.Count; i++)
+        for (int i = 0; i < relicInfoArray.Count; i++)
         {
-            bool createNew = gameMgr.instance.relicRandom(asArray, jSONClass, true);
+            bool createNew = gameMgr.instance.relicRandom(relicInfoArray, relicClass, true);
             if (createNew)
             {
                 string relicIndex = gameMgr.instance.getRelicIndex();
-                GameObject gameObject = Instantiate(relicPanelObj, relicPanelObj.transform.localPosition, Quaternion.Euler(Vector3.zero)) as GameObject;
-                Vector3 a = new Vector3(0f, -120f * jSONClass.Count, 0f);
-                gameObject.transform.name = relicIndex;
-                gameObject.transform.parent = parent;
-                gameObject.transform.localPosition = relicPanelObj.transform.localPosition + a;
-                gameObject.transform.localScale = relicPanelObj.transform.localScale;
-                gameObject.gameObject.SetActive(true);
+                GameObject relicObj = Instantiate(relicPanelObj, relicPanelObj.transform.localPosition, Quaternion.Euler(Vector3.zero));
+                Vector3 offset = new Vector3(0f, -120f * relicClass.Count, 0f);
+                relicObj.transform.name = relicIndex;
+                relicObj.transform.parent = parent;
+                relicObj.transform.localPosition = relicPanelObj.transform.localPosition + offset;
+                relicObj.transform.localScale = relicPanelObj.transform.localScale;
+                relicObj.SetActive(true);
             }
         }
 
@@ -115,11 +114,11 @@ public class che : MonoBehaviour
     {
         string key = "/DB/tables/user/fellowInfo/fellowList".Substring(4);
         JSONNode jsonNode = CDTables.instance.GetData(key);
-        JSONArray jSONArray = jsonNode as JSONArray;
+        JSONArray fellowList = jsonNode as JSONArray;
 
-        for (int i = 0; i < jSONArray.Count; i++)
+        for (int i = 0; i < fellowList.Count; i++)
         {
-            jSONArray[i]["level"].AsInt = 49;
+            fellowList[i]["level"].AsInt = 49;
         }
     }
 
@@ -127,11 +126,11 @@ public class che : MonoBehaviour
     {
         string key = "/DB/tables/user/fellowInfo/fellowList".Substring(4);
         JSONNode jsonNode = CDTables.instance.GetData(key);
-        JSONArray jSONArray = jsonNode as JSONArray;
+        JSONArray fellowList = jsonNode as JSONArray;
 
-        for (int i = 0; i < jSONArray.Count; i++)
+        for (int i = 0; i < fellowList.Count; i++)
         {
-            jSONArray[i]["upgradeValue"].AsInt = 30;
+            fellowList[i]["upgradeValue"].AsInt = 30;
         }
     }
 
@@ -139,11 +138,11 @@ public class che : MonoBehaviour
     {
         string key = "/DB/tables/user/fellowInfo/fellowList".Substring(4);
         JSONNode jsonNode = CDTables.instance.GetData(key);
-        JSONArray jSONArray = jsonNode as JSONArray;
+        JSONArray fellowList = jsonNode as JSONArray;
 
-        for (int i = 0; i < jSONArray.Count; i++)
+        for (int i = 0; i < fellowList.Count; i++)
         {
-            jSONArray[i]["combat"].AsInt = 1;
+            fellowList[i]["combat"].AsInt = 1;
         }
     }
 
@@ -278,22 +277,22 @@ public class che : MonoBehaviour
 
     public void fellowAddSeting()
     {
-        GameObject gameObject = GameObject.Find("chePopup/fellowTextInput/Input/Label");
+        GameObject labelObj = GameObject.Find("chePopup/fellowTextInput/Input/Label");
 
-        if (gameObject)
+        if (labelObj)
         {
-            UILabel labelSprite = gameObject.GetComponent<UILabel>();
-            gameMgr.instance.addTakeFellow(labelSprite.text);
+            UILabel label = labelObj.GetComponent<UILabel>();
+            gameMgr.instance.addTakeFellow(label.text);
         }
     }
 
     public void expSeting()
     {
-        GameObject gameObject = GameObject.Find("chePopup/ExpTextInput/Input/Label");
-        if (gameObject)
+        GameObject labelObj = GameObject.Find("chePopup/ExpTextInput/Input/Label");
+        if (labelObj)
         {
-            UILabel labelSprite = gameObject.GetComponent<UILabel>();
-            long exp = long.Parse(labelSprite.text);
+            UILabel label = labelObj.GetComponent<UILabel>();
+            long exp = long.Parse(label.text);
             CDTables.rootJson["tables"]["user"]["player"]["exp"].AsLong = exp;
 
             gameMgr.instance.userLevelUpdate();
@@ -302,12 +301,12 @@ public class che : MonoBehaviour
 
     public void moveStage()
     {
-        GameObject gameObject = GameObject.Find("chePopup/textInput/Input/Label");
+        GameObject labelObj = GameObject.Find("chePopup/textInput/Input/Label");
 
-        if (gameObject)
+        if (labelObj)
         {
-            UILabel labelSprite = gameObject.GetComponent<UILabel>();
-            int stage = int.Parse(labelSprite.text);
+            UILabel label = labelObj.GetComponent<UILabel>();
+            int stage = int.Parse(label.text);
             stage -= 2;
 
             if (stage < 0)
@@ -339,37 +338,37 @@ public class che : MonoBehaviour
 
     private void dungeonStagePlus(int index)
     {
-        string key = string.Empty;
+        string dungeonName = string.Empty;
         switch (index)
         {
             case 1:
-                key = "animalDungeon";
+                dungeonName = "animalDungeon";
                 break;
 
             case 2:
-                key = "religiousBodyDungeon";
+                dungeonName = "religiousBodyDungeon";
                 break;
 
             case 3:
-                key = "indieDungeon";
+                dungeonName = "indieDungeon";
                 break;
         }
 
-        int num = 0;
+        int stageCount = 0;
 
-        string key2 = ("/DB/tables/user/cartoonNormalDungeon/" + key).Substring(4);
-        JSONNode jsonNode = CDTables.instance.GetData(key2);
+        string dungeonKey = ("/DB/tables/user/cartoonNormalDungeon/" + dungeonName).Substring(4);
+        JSONNode dungeonData = CDTables.instance.GetData(dungeonKey);
 
-        string key3 = ("/DB/packageDungeon" + index).Substring(4);
-        JSONNode jsonNode2 = CDTables.instance.GetData(key3);
-        int c = jsonNode["currentPage"].AsInt;
+        string packageKey = ("/DB/packageDungeon" + index).Substring(4);
+        JSONNode packageData = CDTables.instance.GetData(packageKey);
+        int page = dungeonData["currentPage"].AsInt;
 
-        num = jsonNode2["stageDataArray"].Count;
+        stageCount = packageData["stageDataArray"].Count;
 
-        jsonNode["currentPage"].AsInt = c += 10;
-        if (num - 1 <= c)
+        dungeonData["currentPage"].AsInt = page += 10;
+        if (stageCount - 1 <= page)
         {
-            jsonNode["currentPage"].AsInt = num - 1;
+            dungeonData["currentPage"].AsInt = stageCount - 1;
         }
     }
 
@@ -394,15 +393,15 @@ public class che : MonoBehaviour
 
     public void autoGameSec24()
     {
-        gameMgr.instance.autoGameStart(true, 86400);
+        gameMgr.instance.autoGameStart(true, globalGameData.dayTime24Hour);
     }
 
     public void playPoolHpDownBtn()
     {
         for (int i = 0; i < gameMgr.instance.playerPool.Count; i++)
         {
-            characterCtrl component = gameMgr.instance.playerPool[i].GetComponent<characterCtrl>();
-            component._hp = new numUnitAlphabet("100");
+            characterCtrl ctrl = gameMgr.instance.playerPool[i].GetComponent<characterCtrl>();
+            ctrl._hp = new numUnitAlphabet("100");
         }
     }
 
@@ -410,8 +409,8 @@ public class che : MonoBehaviour
     {
         for (int j = 0; j < gameMgr.instance.monsterPool.Count; j++)
         {
-            characterCtrl component2 = gameMgr.instance.monsterPool[j].GetComponent<characterCtrl>();
-            component2._hp = new numUnitAlphabet("100");
+            characterCtrl ctrl = gameMgr.instance.monsterPool[j].GetComponent<characterCtrl>();
+            ctrl._hp = new numUnitAlphabet("100");
         }
     }
 
@@ -419,12 +418,10 @@ public class che : MonoBehaviour
     {
         string key = "/DB/tables/user/eventInfo".Substring(4);
         JSONNode jsonNode = CDTables.instance.GetData(key);
-        eventMgr instance = eventMgr.instance;
-        instance.currentEventStep = instance.currentEventStep + 1;
+        eventMgr.instance.currentEventStep++;
         if (eventMgr.instance.currentEventStep == eventMgr.EEVENTSTEP.eventStep2)
         {
-            eventMgr instance2 = eventMgr.instance;
-            instance2.currentEventStep = instance2.currentEventStep + 1;
+            eventMgr.instance.currentEventStep++;
         }
         jsonNode["eventStep"].AsInt = (int)eventMgr.instance.currentEventStep;
         if (eventMgr.instance.currentEventStep >= eventMgr.EEVENTSTEP.eventStep5)
@@ -495,21 +492,19 @@ public class che : MonoBehaviour
         string key = "/DB/tables/user/eventInfo/eventStep1".Substring(4);
         JSONNode jsonNode = CDTables.instance.GetData(key);
 
-        int num = jsonNode["eventStartDaySec"].AsInt;
+        int startDaySec = jsonNode["eventStartDaySec"].AsInt;
 
-        jsonNode["eventStartDaySec"].AsInt -= 86400;
+        jsonNode["eventStartDaySec"].AsInt -= globalGameData.dayTime24Hour;
 
-        int num2 = 0;
-        int lOCAL_SECOND = gameMgr.instance.LOCAL_SECOND;
-        num2 = lOCAL_SECOND - num;
-        if (num2 < 0)
+        int elapsedSec = 0;
+        elapsedSec = gameMgr.instance.LOCAL_SECOND - startDaySec;
+        if (elapsedSec < 0)
         {
-            num2 = 0;
+            elapsedSec = 0;
         }
-        int num3 = 86400;
-        int num4 = num2 / num3;
+        int elapsedDays = elapsedSec / globalGameData.dayTime24Hour;
 
-        if (num4 > 6)
+        if (elapsedDays > 6)
         {
             jsonNode["eventStartDaySec"].AsInt = 0;
         }
