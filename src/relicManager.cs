@@ -181,12 +181,12 @@ public class relicManager : MonoBehaviour {
 		initVal ();
 
 		string path = "/DB/relicInfo/relicArray";
-		var relcicInfoData = CDTables.instance.GetData (path.Substring (4));
+		var relicInfoData = CDTables.instance.GetData (path.Substring (4));
 
 		path = "/DB/tables/user/relic";
-		var relcicData = CDTables.instance.GetData (path.Substring (4));
+		var relicData = CDTables.instance.GetData (path.Substring (4));
 
-		JSONClass relicClass = relcicData as JSONClass;
+		JSONClass relicClass = relicData as JSONClass;
 		if (relicClass == null)
 		{
 			return;
@@ -195,7 +195,7 @@ public class relicManager : MonoBehaviour {
 
 		string key;
 		int exLv = 0;
-		int count = relcicData.Count;
+		int count = relicData.Count;
 		float init_value;
 		float upgrade_value;
 		float value;
@@ -204,14 +204,14 @@ public class relicManager : MonoBehaviour {
 		for (int i = 0; i < count; i++)
 		{
 			key = relicClass.GetKey(i);
-			exLv = relcicData[key]["lv"].AsInt;
+			exLv = relicData[key]["lv"].AsInt;
 			relicID = int.Parse(key);
 			if (relicID < 0) {
 				continue;
 			}
 
-			init_value = relcicInfoData[relicID]["initValue"].AsFloat;
-			upgrade_value = relcicInfoData[relicID]["upgradeValue"].AsFloat;
+			init_value = relicInfoData[relicID]["initValue"].AsFloat;
+			upgrade_value = relicInfoData[relicID]["upgradeValue"].AsFloat;
 			value = init_value + (upgrade_value * (exLv - 1));
 
 			getRelicType(relicID,value);
