@@ -537,7 +537,7 @@ public class resourceLoadMgr : MonoBehaviour
 		//初始化Fever
 		GameObject fever_efcIt;
 		for (int i = 0; i < fever_efcListCount; i++) {
-			fever_efcIt = Instantiate (fever_efc) as GameObject;
+			fever_efcIt = Instantiate (fever_efc);
 			fever_efcIt.name = fever_efc.name;
 			fever_efcIt.transform.parent = GameObject.Find ("UI Root").transform;
 			fever_efcIt.transform.localScale = new Vector3 (0.7f, 0.7f, 0.7f);
@@ -579,7 +579,7 @@ public class resourceLoadMgr : MonoBehaviour
 		//初始化getUpText
 		GameObject getUpTextTemp;
 		for (int i = 0; i < getUpTextListCount; i++) {
-			getUpTextTemp = Instantiate (getUpText) as GameObject;
+			getUpTextTemp = Instantiate (getUpText);
 			getUpTextTemp.name = getUpText.name;
 			getUpTextTemp.transform.parent = GameObject.Find ("UI Root").transform;
 			getUpTextTemp.transform.localScale = new Vector3 (0.7f, 0.7f, 0.7f);
@@ -616,7 +616,7 @@ public class resourceLoadMgr : MonoBehaviour
 		//初始化speechBubble
 		GameObject speechBubbleTemp;
 		for (int i = 0; i < speechBubbleListCount; i++) {
-			speechBubbleTemp = Instantiate (speechBubble) as GameObject;
+			speechBubbleTemp = Instantiate (speechBubble);
 			speechBubbleTemp.transform.parent = GameObject.Find ("game Root").transform;
 			speechBubbleTemp.transform.localScale = new Vector3 (1f, 1f, 1f);
 			speechBubbleTemp.name = speechBubble.name;
@@ -648,7 +648,7 @@ public class resourceLoadMgr : MonoBehaviour
 		//初始化DamageEffect
 		GameObject damageEffectTemp;
 		for (int i = 0; i < damageEffectListCount; i++) {
-			damageEffectTemp = Instantiate (damageEffect) as GameObject;
+			damageEffectTemp = Instantiate (damageEffect);
 			damageEffectTemp.name = damageEffect.name;
 			damageEffectTemp.SetActive (false);
 			damageEffectList.Add (damageEffectTemp);
@@ -690,7 +690,7 @@ public class resourceLoadMgr : MonoBehaviour
 		//初始化DamageText
 		GameObject damageTextTemp;
 		for (int i = 0; i < damageTextListCount; i++) {
-			damageTextTemp = Instantiate (damageText) as GameObject;
+			damageTextTemp = Instantiate (damageText);
 			damageTextTemp.name = damageText.name;
 			damageTextTemp.SetActive (false);
 			damageTextList.Add (damageTextTemp);
@@ -736,7 +736,7 @@ public class resourceLoadMgr : MonoBehaviour
 		//初始化criticalDamageText
 		GameObject criticalDamageTextTemp;
 		for (int i = 0; i < criticalDamageTextListCount; i++) {
-			criticalDamageTextTemp = Instantiate (criticalDamageText) as GameObject;
+			criticalDamageTextTemp = Instantiate (criticalDamageText);
 			criticalDamageTextTemp.name = criticalDamageText.name;
 			criticalDamageTextTemp.SetActive (false);
 			criticalDamageTextList.Add (criticalDamageTextTemp);
@@ -782,7 +782,7 @@ public class resourceLoadMgr : MonoBehaviour
 		//初始化specialSkill
 		GameObject specialSkillTemp;
 		for (int i = 0; i < specialSkillListCount; i++) {
-			specialSkillTemp = Instantiate (specialSkill) as GameObject;
+			specialSkillTemp = Instantiate (specialSkill);
 			specialSkillTemp.name = specialSkill.name;
 			specialSkillTemp.SetActive (false);
 			specialSkillList.Add (specialSkillTemp);
