@@ -83,7 +83,7 @@ public class resourceLoadMgr : MonoBehaviour
 		initSpeechBubblePool ();
 		initDamageEffectPool ();
 		initDamageTextPool ();
-		initDebufEffectPool ();
+		initCriticalDamageTextPool ();
 		initSpecialSkillPool ();
 	}
 
@@ -730,7 +730,7 @@ public class resourceLoadMgr : MonoBehaviour
 		setDamageTextItem (item);
 	}
 
-	private void initDebufEffectPool()
+	private void initCriticalDamageTextPool()
 	{
 		criticalDamageTextList.Clear ();
 		//初始化criticalDamageText
