@@ -690,13 +690,13 @@ public class characterStateDataMgr : MonoBehaviour {
 			
 			tableURL = "/DB/equip/weaponInfo";
 			
-			jsArmorInfo = CDTables.instance.GetData(tableURL.Substring(4));
+			DMSimpleJSON.JSONNode jsWeaponInfo = CDTables.instance.GetData(tableURL.Substring(4));
 			
 			tableURL = "/DB/tables/user/player/weaponLv";
 			
 			DMSimpleJSON.JSONNode jsWeaponLv = CDTables.instance.GetData(tableURL.Substring(4));
 			
-			DMSimpleJSON.JSONArray aryWeaponInfo = jsArmorInfo.AsArray;
+			DMSimpleJSON.JSONArray aryWeaponInfo = jsWeaponInfo.AsArray;
 			
 			int weaponLv = jsWeaponLv.AsInt - 1;
 			if(aryWeaponInfo.Count <= weaponLv)
@@ -878,17 +878,17 @@ public class characterStateDataMgr : MonoBehaviour {
 		
 		string tableURL = "/DB/equip/weaponInfo";
 		
-		DMSimpleJSON.JSONNode jsArmorInfo = CDTables.instance.GetData(tableURL.Substring(4));
+		DMSimpleJSON.JSONNode jsWeaponInfo = CDTables.instance.GetData(tableURL.Substring(4));
 		
 		tableURL = "/DB/tables/user/player/weaponLv";
 		DMSimpleJSON.JSONNode jsWeaponLv = CDTables.instance.GetData(tableURL.Substring(4));
 		
-		DMSimpleJSON.JSONArray jaryWeaponInfo = jsArmorInfo.AsArray;
+		DMSimpleJSON.JSONArray aryWeaponInfo = jsWeaponInfo.AsArray;
 		
 		int weaponLv = jsWeaponLv.AsInt - 1;
-		if(jaryWeaponInfo.Count <= weaponLv)
+		if(aryWeaponInfo.Count <= weaponLv)
 		{
-			weaponLv = jaryWeaponInfo.Count - 1;
+			weaponLv = aryWeaponInfo.Count - 1;
 		}
 		if(gameMgr.instance.isDungeon)
 		{
@@ -901,15 +901,15 @@ public class characterStateDataMgr : MonoBehaviour {
 		tableURL = "/DB/stateInfo/stateCha";
 		
 		DMSimpleJSON.JSONNode jsStateInfo = CDTables.instance.GetData(tableURL.Substring(4));
-		DMSimpleJSON.JSONArray jaryStateInfo = jsStateInfo.AsArray;
+		DMSimpleJSON.JSONArray aryStateInfo = jsStateInfo.AsArray;
 		
 		float statePer = 1;
 		if(jsStateLv.AsInt > 0)
 		{
-			statePer = (jaryStateInfo[jsStateLv.AsInt-1]["value"].AsFloat / 100) + 1;
+			statePer = (aryStateInfo[jsStateLv.AsInt-1]["value"].AsFloat / 100) + 1;
 		}
 		
-		float damageper = (jaryWeaponInfo[weaponLv]["fellowPer"].AsFloat / 100f) ;
+		float damageper = (aryWeaponInfo[weaponLv]["fellowPer"].AsFloat / 100f) ;
 		damageper *= statePer;
 		
 		numUnitAlphabet baseState = new numUnitAlphabet(jsFellowState[name]["damage"].Value);
