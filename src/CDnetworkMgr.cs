@@ -83,17 +83,17 @@ public class CDnetworkMgr : MonoBehaviour
             return;
         }
 
-        CryptTestResponse resPonse = MadUtil.instance.jsonObjToJsonStr<CryptTestResponse>(resJson);
-        if (resPonse.success == true)
+        CryptTestResponse response = MadUtil.instance.jsonObjToJsonStr<CryptTestResponse>(resJson);
+        if (response.success == true)
         {
-            string resultMsg = "testStr : " + resPonse.detail.testStr + "\ntestInt : " + resPonse.detail.testInt + "\ntestDouble : " + resPonse.detail.testDouble + "\n";
+            string resultMsg = "testStr : " + response.detail.testStr + "\ntestInt : " + response.detail.testInt + "\ntestDouble : " + response.detail.testDouble + "\n";
             NotiPopup.create("응답성공", resultMsg, delegate () {
 
             });
         }
         else
         {
-            NotiPopup.create("응답실패", "success : " + resPonse.success, delegate () {
+            NotiPopup.create("응답실패", "success : " + response.success, delegate () {
 
             });
         }
@@ -477,8 +477,8 @@ public class CDnetworkMgr : MonoBehaviour
         _userSave = loading;
         networkLoading(loading);
 
-        string resStr = "/DB/tables/user";
-        JSONNode node = CDTables.instance.GetData(resStr.Substring(4));
+        string path = "/DB/tables/user";
+        JSONNode node = CDTables.instance.GetData(path.Substring(4));
         JSONClass param = new JSONClass();
         param["userData"] = node;
 
@@ -556,10 +556,10 @@ public class CDnetworkMgr : MonoBehaviour
         _userLoad = userLoad;
         _expCompare = expCompare;
 
-        string resStr = CDTables.rootJson["tables"]["user"]["id"].Value;
+        string userId = CDTables.rootJson["tables"]["user"]["id"].Value;
 
         JSONClass param = new JSONClass();
-        param["userId"] = resStr;
+        param["userId"] = userId;
 
         RequestPost("getUserData", param.ToString(), ResultGetUserData);
     }
@@ -677,10 +677,10 @@ public class CDnetworkMgr : MonoBehaviour
     {
         networkLoading(true);
 
-        string resStr = CDTables.rootJson["tables"]["user"]["id"].Value;
+        string userId = CDTables.rootJson["tables"]["user"]["id"].Value;
 
         JSONClass param = new JSONClass();
-        param["userId"] = resStr;
+        param["userId"] = userId;
         param["coupon"] = coupon;
 
         RequestPost("confirmCoupon", param.ToString(), ResultConfirmCoupon);
@@ -759,10 +759,10 @@ public class CDnetworkMgr : MonoBehaviour
 
     public void requsetGetMailList()
     {
-        string resStr = CDTables.rootJson["tables"]["user"]["id"].Value;
+        string userId = CDTables.rootJson["tables"]["user"]["id"].Value;
 
         JSONClass param = new JSONClass();
-        param["userId"] = resStr;
+        param["userId"] = userId;
         param["listCount"].AsInt = 1;
         param["page"].AsInt = 1;
 
@@ -861,10 +861,10 @@ public class CDnetworkMgr : MonoBehaviour
 
     private void getBannedUser()
     {
-        string resStr = CDTables.rootJson["tables"]["user"]["id"].Value;
+        string userId = CDTables.rootJson["tables"]["user"]["id"].Value;
 
         JSONClass param = new JSONClass();
-        param["userId"] = resStr;
+        param["userId"] = userId;
 
         RequestPost("getBannedUser", param.ToString(), requsetBannedUser);
     }
