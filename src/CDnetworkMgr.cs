@@ -340,8 +340,8 @@ public class CDnetworkMgr : MonoBehaviour
 
                     if (!errorUserCheck)
                     {
-                        string k = FB2Resources.assetMng.aaaa("Json/tables");
-                        CDTables.rootJson["tables"] = JSON.Parse(k);
+                        string tables = FB2Resources.assetMng.aaaa("Json/tables");
+                        CDTables.rootJson["tables"] = JSON.Parse(tables);
                         CDTables.rootJson["tables"]["user"]["id"] = errorUser[i].Value;
                         CDTables.rootJson["tables"]["user"]["history"]["errorUserInit"].AsBool = true;
                     }
@@ -650,8 +650,8 @@ public class CDnetworkMgr : MonoBehaviour
                         if (!errorUserCheck)
                         {
                             globalGameData.oneCheck = true;
-                            string k = FB2Resources.assetMng.aaaa("Json/tables");
-                            CDTables.rootJson["tables"] = JSON.Parse(k);
+                            string tables = FB2Resources.assetMng.aaaa("Json/tables");
+                            CDTables.rootJson["tables"] = JSON.Parse(tables);
                             CDTables.rootJson["tables"]["user"]["id"] = errorUser[i].Value;
                             CDTables.rootJson["tables"]["user"]["history"]["errorUserInit"].AsBool = true;
                             PlayerPrefs.SetInt(globalGameData.gpgLogin, 1);
