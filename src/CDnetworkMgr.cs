@@ -866,10 +866,10 @@ public class CDnetworkMgr : MonoBehaviour
         JSONClass param = new JSONClass();
         param["userId"] = userId;
 
-        RequestPost("getBannedUser", param.ToString(), requsetBannedUser);
+        RequestPost("getBannedUser", param.ToString(), ResultGetBannedUser);
     }
 
-    private void requsetBannedUser(int id, string resJson)
+    private void ResultGetBannedUser(int id, string resJson)
     {
         if (resJson == null || resJson.Length <= 0)
         {
