@@ -15,8 +15,8 @@ public class nickNameCreateCheck : MonoBehaviour
 
     public void okBtn()
     {
-        GameObject nicknameInput = GameObject.Find("nickNameCreatePopup");
-        Transform stateText = nicknameInput.transform.FindChild("nickNameInput/Input/Label");
+        GameObject popupObj = GameObject.Find("nickNameCreatePopup");
+        Transform stateText = popupObj.transform.FindChild("nickNameInput/Input/Label");
         UILabel lblText = stateText.GetComponent<UILabel>();
 
         string chrNick = lblText.text;
@@ -72,8 +72,7 @@ public class nickNameCreateCheck : MonoBehaviour
 
     private bool subGap(string _str)
     {
-        string str = _str;
-        while (str.IndexOf(" ") >= 0)
+        while (_str.IndexOf(" ") >= 0)
         {
             return true;
         }
