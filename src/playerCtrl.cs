@@ -29,11 +29,11 @@ public class playerCtrl : MonoBehaviour {
 	void Start () {
 		_aniMgr = GetComponent<animationMgr> ();
 
-		var charSortingLayer = _characterCtrl.GetComponent<Renderer> ();
+		var charRenderer = _characterCtrl.GetComponent<Renderer> ();
 		if (_fever_efc != null)
 		{
 			var feverRenderer = _fever_efc.GetComponent<Renderer> ();
-			feverRenderer.sortingOrder = charSortingLayer.sortingOrder + 1;
+			feverRenderer.sortingOrder = charRenderer.sortingOrder + 1;
 		}
 		
 		if (globalGameData.feverValue <= 0f)
