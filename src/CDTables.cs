@@ -53,63 +53,63 @@ public class CDTables : MonoBehaviour
         if(tablesFile == null)
         {
             if (globalGameData.cheVer) {
-                tables = FB2Resources.assetMng.aaaa("Json/tables_dev");
+                tables = FB2Resources.assetMng.LoadText("Json/tables_dev");
             } else {
-                tables = FB2Resources.assetMng.aaaa("Json/tables");
+                tables = FB2Resources.assetMng.LoadText("Json/tables");
             }
         } else {
             tables = MadCrypt.AESDecrypt256(tablesFile, "AES_KEY_PLACEHOLDER", 32);
 
             if (tables == null || tables.Length == 0)
             {
-                tables = FB2Resources.assetMng.aaaa("Json/tables");
+                tables = FB2Resources.assetMng.LoadText("Json/tables");
             }
         }
             
         rootJson["tables"] = JSON.Parse (tables);
         if (rootJson["tables"]["language"] != null)
             globalGameData.gameLanguageType = (globalGameData.languageType)rootJson["tables"]["language"].AsInt;
-        rootJson ["baseStateEnemyList"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/baseStateEnemyList"));
-        rootJson ["baseStateFellowList"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/baseStateFellowList"));
-        rootJson["quest"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/quest"));
-        rootJson["string"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/string"));
-        rootJson["storyString"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/storyString"));
-        rootJson["speechBubble"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/speechBubble"));
-        rootJson["equip"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/equip"));
-        rootJson["stateInfo"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/stateInfo"));
-        rootJson ["skillInfo"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/skillInfo"));
-        rootJson["stageDataArray"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/stageDataArray"));
-        rootJson["exp"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/exp"));
-        rootJson["relicInfo"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/relicInfo"));
-        rootJson["dungeon"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/dungeon"));
-        rootJson["playData"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/playData"));
-        rootJson["achievement"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/achievement"));
-        rootJson["connectReward"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/connectReward"));
-        rootJson["stoneExp"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/stoneExp"));
-        rootJson ["eventInfo"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/eventInfo"));
-        rootJson ["stoneDefenceMonsterList"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/stoneDefenceMonsterList"));
-        rootJson ["stoneState"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/stoneState"));
-        rootJson ["language"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/language"));
-        rootJson ["tempNickName"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/tempNickName"));
-        rootJson["errorUser"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/errorUser"));
+        rootJson ["baseStateEnemyList"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/baseStateEnemyList"));
+        rootJson ["baseStateFellowList"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/baseStateFellowList"));
+        rootJson["quest"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/quest"));
+        rootJson["string"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/string"));
+        rootJson["storyString"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/storyString"));
+        rootJson["speechBubble"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/speechBubble"));
+        rootJson["equip"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/equip"));
+        rootJson["stateInfo"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/stateInfo"));
+        rootJson ["skillInfo"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/skillInfo"));
+        rootJson["stageDataArray"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/stageDataArray"));
+        rootJson["exp"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/exp"));
+        rootJson["relicInfo"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/relicInfo"));
+        rootJson["dungeon"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/dungeon"));
+        rootJson["playData"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/playData"));
+        rootJson["achievement"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/achievement"));
+        rootJson["connectReward"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/connectReward"));
+        rootJson["stoneExp"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/stoneExp"));
+        rootJson ["eventInfo"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/eventInfo"));
+        rootJson ["stoneDefenceMonsterList"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/stoneDefenceMonsterList"));
+        rootJson ["stoneState"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/stoneState"));
+        rootJson ["language"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/language"));
+        rootJson ["tempNickName"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/tempNickName"));
+        rootJson["errorUser"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/errorUser"));
         
-        rootJson["packageDungeon1"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/packageDungeon1"));
-        rootJson["packageDungeon2"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/packageDungeon2"));
-        rootJson["packageDungeon3"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/packageDungeon3"));
-        rootJson["packageDungeon4"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/packageDungeon4"));
-        rootJson ["packageDungeon5"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/packageDungeon5"));
+        rootJson["packageDungeon1"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/packageDungeon1"));
+        rootJson["packageDungeon2"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/packageDungeon2"));
+        rootJson["packageDungeon3"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/packageDungeon3"));
+        rootJson["packageDungeon4"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/packageDungeon4"));
+        rootJson ["packageDungeon5"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/packageDungeon5"));
 
-        rootJson["hardPackageDungeon1"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/hardPackageDungeon1"));
-        rootJson["hardPackageDungeon2"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/hardPackageDungeon2"));
-        rootJson["hardPackageDungeon3"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/hardPackageDungeon3"));
-        rootJson["hardPackageDungeon4"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/hardPackageDungeon4"));
-        rootJson ["hardPackageDungeon5"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/hardPackageDungeon5"));
+        rootJson["hardPackageDungeon1"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/hardPackageDungeon1"));
+        rootJson["hardPackageDungeon2"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/hardPackageDungeon2"));
+        rootJson["hardPackageDungeon3"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/hardPackageDungeon3"));
+        rootJson["hardPackageDungeon4"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/hardPackageDungeon4"));
+        rootJson ["hardPackageDungeon5"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/hardPackageDungeon5"));
 
-        rootJson["saintDungeon1"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/saintDungeon1"));
-        rootJson["saintDungeon2"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/saintDungeon2"));
-        rootJson["saintDungeon3"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/saintDungeon3"));
-        rootJson["saintDungeon4"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/saintDungeon4"));
-        rootJson ["saintDungeon5"] = JSON.Parse (FB2Resources.assetMng.aaaa ("Json/saintDungeon5"));
+        rootJson["saintDungeon1"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/saintDungeon1"));
+        rootJson["saintDungeon2"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/saintDungeon2"));
+        rootJson["saintDungeon3"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/saintDungeon3"));
+        rootJson["saintDungeon4"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/saintDungeon4"));
+        rootJson ["saintDungeon5"] = JSON.Parse (FB2Resources.assetMng.LoadText ("Json/saintDungeon5"));
 
         int cacheVaildCacheMoney = rootJson ["tables"] ["user"] ["cash"].AsInt;
         using (MadSimpleCrypto<int> ob = new MadSimpleCrypto<int>(cacheVaildCacheMoney))
@@ -122,7 +122,7 @@ public class CDTables : MonoBehaviour
                 if (errorUsers [i].Value.Equals (rootJson ["tables"] ["user"] ["id"].Value)) {
                     bool iniState = rootJson ["tables"] ["user"] ["history"]["errorUserInit"].AsBool;
                     if(!iniState){
-                        tables = FB2Resources.assetMng.aaaa ("Json/tables");
+                        tables = FB2Resources.assetMng.LoadText ("Json/tables");
                         rootJson["tables"] = JSON.Parse (tables);
                         rootJson["tables"] ["user"] ["id"].Value = errorUsers [i].Value;
                         rootJson["tables"] ["user"] ["history"] ["errorUserInit"].AsBool = true;

@@ -340,7 +340,7 @@ public class CDnetworkMgr : MonoBehaviour
 
                     if (!errorUserCheck)
                     {
-                        string tables = FB2Resources.assetMng.aaaa("Json/tables");
+                        string tables = FB2Resources.assetMng.LoadText("Json/tables");
                         CDTables.rootJson["tables"] = JSON.Parse(tables);
                         CDTables.rootJson["tables"]["user"]["id"] = errorUser[i].Value;
                         CDTables.rootJson["tables"]["user"]["history"]["errorUserInit"].AsBool = true;
@@ -650,7 +650,7 @@ public class CDnetworkMgr : MonoBehaviour
                         if (!errorUserCheck)
                         {
                             globalGameData.oneCheck = true;
-                            string tables = FB2Resources.assetMng.aaaa("Json/tables");
+                            string tables = FB2Resources.assetMng.LoadText("Json/tables");
                             CDTables.rootJson["tables"] = JSON.Parse(tables);
                             CDTables.rootJson["tables"]["user"]["id"] = errorUser[i].Value;
                             CDTables.rootJson["tables"]["user"]["history"]["errorUserInit"].AsBool = true;

@@ -4,7 +4,7 @@ public static class FB2Resources
 {
 	public static class assetMng
 	{
-		public static string aaaa(string path)
+		public static string LoadText(string path)
 		{
 			TextAsset text = Resources.Load(path, typeof(TextAsset)) as TextAsset;
 			if (text == null)

@@ -45,7 +45,7 @@ public class CDnetworkMgrTests
 			+ "gameLoadRequest\nclick /noticePopup/okBtn\nwait 1\ngameLoadRequest\n"), output);
 
 		Assert.Equal(2, Regex.Matches(output.ToString(), "^stage 1-1", RegexOptions.Multiline).Count);
-		Assert.Equal(JSON.Parse(FB2Resources.assetMng.aaaa("Json/tables"))["user"]["cash"].AsInt, user["cash"].AsInt);
+		Assert.Equal(JSON.Parse(FB2Resources.assetMng.LoadText("Json/tables"))["user"]["cash"].AsInt, user["cash"].AsInt);
 		string wait = Regex.Escape(stringMgr.instance.getJsonToStringData("dataLoadCoolTime")).Replace("\\{0}", "[01]:[0-5][0-9]:[0-5][0-9]");
 		Assert.Matches(wait, label("/root/UI Root/uiCamera/systemMessage/label"));
 	}
