@@ -120,9 +120,9 @@ public class characterCtrl : MonoBehaviour
 
 	void Awake ()
 	{
-		Transform temp = this.transform.FindChild ("hp");
-		if (temp != null) {
-			this._hpSlider = temp.GetComponent<UISlider> ();
+		Transform hpTf = this.transform.FindChild ("hp");
+		if (hpTf != null) {
+			this._hpSlider = hpTf.GetComponent<UISlider> ();
 		}
 
 		this._aniMgr = GetComponent<animationMgr> ();
@@ -346,9 +346,9 @@ public class characterCtrl : MonoBehaviour
 		_speechBubblePrefab = resourceLoadMgr.instance.getSpeechBubbleItem ();
 		if (_speechBubblePrefab != null) {
 			_speechBubblePrefab.transform.position = _stunEffectTransform.position;
-			Transform imtTr = _speechBubblePrefab.transform.FindChild ("img");
+			Transform imgTr = _speechBubblePrefab.transform.FindChild ("img");
 			Transform textLabelTr = _speechBubblePrefab.transform.FindChild ("img/textLabel");
-			UISprite spr = imtTr.GetComponent<UISprite> ();
+			UISprite spr = imgTr.GetComponent<UISprite> ();
 			UILabel label = textLabelTr.GetComponent<UILabel> ();
 
 			label.text = str;
@@ -423,9 +423,9 @@ public class characterCtrl : MonoBehaviour
 			}
 			string text = gameMgr.instance.getSpeechBubbleString (playerType);
 
-			Transform imtTr = _speechBubblePrefab.transform.FindChild ("img");
+			Transform imgTr = _speechBubblePrefab.transform.FindChild ("img");
 			Transform textLabelTr = _speechBubblePrefab.transform.FindChild ("img/textLabel");
-			UISprite spr = imtTr.GetComponent<UISprite> ();
+			UISprite spr = imgTr.GetComponent<UISprite> ();
 			UILabel label = textLabelTr.GetComponent<UILabel> ();
 
 			label.text = text;
@@ -512,8 +512,8 @@ public class characterCtrl : MonoBehaviour
 
 		case ECHARACTERTYPE.fellow:
 			if (_isSaint) {
-				string saintIdStr = "/DB/tables/user/player";
-				JSONNode jsonUserPlayer = CDTables.instance.GetData (saintIdStr.Substring (4));
+				string path = "/DB/tables/user/player";
+				JSONNode jsonUserPlayer = CDTables.instance.GetData (path.Substring (4));
 				JSONNode jsonUserPlayerSaintHp = jsonUserPlayer ["saintHp"];
 				soundMgr.instance.PlaySound ("suhosin_out", globalGameData.soundVolume);
 				jsonUserPlayerSaintHp.Value = "0";
@@ -749,7 +749,7 @@ public class characterCtrl : MonoBehaviour
 		Vector3 offsetEffectPosition = this._damageEffectTransform.position;
 		bool bFilpCheck = false;
 		bool enemyDamageCheck = false;
-		float s = this._aniMgr.getAttackAniEndTime ();
+		float effectDelay = this._aniMgr.getAttackAniEndTime ();
 		float crit = targetObj._critical;
 		float deadly = targetObj._deadly;
 
@@ -864,11 +864,11 @@ public class characterCtrl : MonoBehaviour
 		case ECHARACTERTYPE.player:
 		case ECHARACTERTYPE.fellow:
 			bFilpCheck = false;
-			s = 0.0f;
+			effectDelay = 0.0f;
 			break;
 
 		case ECHARACTERTYPE.playerPotal:
-			s -= 0.1f;
+			effectDelay -= 0.1f;
 			bFilpCheck = false;
 			aniType = animationMgr.ESKILLTYPE.fireDamage;
 			offsetEffectPosition = this._shadowEffectTransform.position;
@@ -877,13 +877,13 @@ public class characterCtrl : MonoBehaviour
 		case ECHARACTERTYPE.boss:
 		case ECHARACTERTYPE.enemy:
 			enemyDamageCheck = true;
-			s = 0.0f;
+			effectDelay = 0.0f;
 			bFilpCheck = true;
 			break;
 		
 		case ECHARACTERTYPE.enemyPotal:
 			enemyDamageCheck = true;
-			s -= 0.1f;
+			effectDelay -= 0.1f;
 			bFilpCheck = true;
 			aniType = animationMgr.ESKILLTYPE.fireDamage;
 			offsetEffectPosition = this._shadowEffectTransform.position;
@@ -918,15 +918,15 @@ public class characterCtrl : MonoBehaviour
 		soundMgr.instance.PlaySound (soundName, globalGameData.soundVolume);
 
 		if (enemyDamageCheck && !dungeonManager.instance._isSaintLeage) {
-			float dam = 1 -  relicManager.instance.enemyDamageMinus;
-			if (dam <= 0f) {
+			float damagePer = 1 -  relicManager.instance.enemyDamageMinus;
+			if (damagePer <= 0f) {
 				this._tempNum = new numUnitAlphabet ("1");
 			} else {
-				this._tempNum = this._tempNum * (dam);
+				this._tempNum = this._tempNum * (damagePer);
 			}
 		}
 
-		StartCoroutine (createEffectAni (s, aniType, this._tempNum, offsetEffectPosition, bFilpCheck, this._damageTextTransform.position));
+		StartCoroutine (createEffectAni (effectDelay, aniType, this._tempNum, offsetEffectPosition, bFilpCheck, this._damageTextTransform.position));
 	}
 	
 	public IEnumerator underAttacks (characterCtrl targetObj)
@@ -1301,10 +1301,10 @@ public class characterCtrl : MonoBehaviour
 			}
 			if (this._cType == ECHARACTERTYPE.player) {
 				if (gameMgr.instance._autoSkillOn && gameMgr.instance.isAutoGame && UnityEngine.Random.Range (0, 10000) < (relicManager.instance.poisonSkillAuto * 10000.0f)) {
-					string str1 = "/DB/tables/user/player";
-					JSONNode jsonUserPlayerInfo = CDTables.instance.GetData (str1.Substring (4));
-					str1 = "/DB/tables/user/stateInfo";
-					JSONNode jsonUserStateInfo = CDTables.instance.GetData (str1.Substring (4));
+					string path = "/DB/tables/user/player";
+					JSONNode jsonUserPlayerInfo = CDTables.instance.GetData (path.Substring (4));
+					path = "/DB/tables/user/stateInfo";
+					JSONNode jsonUserStateInfo = CDTables.instance.GetData (path.Substring (4));
 
 					bool findSkill = false;
 					int skillIndex = -1;
@@ -1629,20 +1629,20 @@ public class characterCtrl : MonoBehaviour
 		}
 
 		if (enemyType && this._buff != ESAINTBUFF.none) {
-			float dam1 = 1 - relicManager.instance.skillResistance;
-			if (dam1 <= 0f) {
+			float skillDamagePer = 1 - relicManager.instance.skillResistance;
+			if (skillDamagePer <= 0f) {
 				this._tempNum = new numUnitAlphabet ("1");
 			} else {
-				this._tempNum = this._tempNum * (dam1);
+				this._tempNum = this._tempNum * (skillDamagePer);
 			}
 		}
 
 		if (enemyType) {
-			float dam2 = 1 - (relicManager.instance.enemySkillDamageResistance + relicManager.instance.enemySkillResistance);
-			if (dam2 <= 0f) {
+			float enemySkillDamagePer = 1 - (relicManager.instance.enemySkillDamageResistance + relicManager.instance.enemySkillResistance);
+			if (enemySkillDamagePer <= 0f) {
 				this._tempNum = new numUnitAlphabet ("1");
 			} else {
-				this._tempNum = this._tempNum * (dam2);
+				this._tempNum = this._tempNum * (enemySkillDamagePer);
 			}
 		}
 
@@ -1793,35 +1793,35 @@ public class characterCtrl : MonoBehaviour
 
 	public void enemyPotalStartSkill ()
 	{
-		float s = 0;
+		float skillEndTime = 0;
 		this._skillUsing = true;
 		if (this._cType == ECHARACTERTYPE.enemyPotal) {
-			s = this._aniMgr.setSkillAni2 ();
+			skillEndTime = this._aniMgr.setSkillAni2 ();
 		}
-		StartCoroutine (endUsingSkill (s));
+		StartCoroutine (endUsingSkill (skillEndTime));
 	}
 
 	public void playerPotalStartSkill (int type)
 	{
-		float s = 0;
+		float skillEndTime = 0;
 		this._skillUsing = true;
 		if (globalGameData.DHVer) {
 			if (this._cType == ECHARACTERTYPE.playerPotal) {
 				switch (type) {
 				case 1:
 				case 2:
-					s = this._aniMgr.setPlayerPotalSkillAni (type);
+					skillEndTime = this._aniMgr.setPlayerPotalSkillAni (type);
 					break;
 
 				case 3:
-					s = this._aniMgr.setPlayerPotalSkillAni (type);
-					StartCoroutine (endUsingSkill (s));
+					skillEndTime = this._aniMgr.setPlayerPotalSkillAni (type);
+					StartCoroutine (endUsingSkill (skillEndTime));
 					break;
 				}
 			}
 		} else {
-			s = this._aniMgr.setSkillAni ();
-			StartCoroutine (endUsingSkill (s));
+			skillEndTime = this._aniMgr.setSkillAni ();
+			StartCoroutine (endUsingSkill (skillEndTime));
 		}
 	}
 
@@ -1838,8 +1838,8 @@ public class characterCtrl : MonoBehaviour
 	void OnTriggerEnter2D (Collider2D coll)
 	{
 		if (coll.gameObject.CompareTag ("SKILLCOLLIDER_ETC")) {
-			Transform parentTraansform = coll.gameObject.transform.parent;
-			characterCtrl targetObj = parentTraansform.gameObject.GetComponent<characterCtrl> ();
+			Transform parentTransform = coll.gameObject.transform.parent;
+			characterCtrl targetObj = parentTransform.gameObject.GetComponent<characterCtrl> ();
 			if (targetObj != null) {
 				if (this._cType == ECHARACTERTYPE.player || this._cType == ECHARACTERTYPE.fellow || this._cType == ECHARACTERTYPE.playerPotal) {
 					if (targetObj._cType == ECHARACTERTYPE.enemy || targetObj._cType == ECHARACTERTYPE.boss || targetObj._cType == ECHARACTERTYPE.enemyPotal) {
@@ -1877,21 +1877,21 @@ public class characterCtrl : MonoBehaviour
 	public void oderSort (int pos)
 	{
 		this._orderPos = pos;
-		bool b = false;
+		bool playerType = false;
 		switch (this._cType) {
 		case ECHARACTERTYPE.player:
 		case ECHARACTERTYPE.fellow:
 		case ECHARACTERTYPE.playerPotal:
-			b = true;
+			playerType = true;
 			break;
 			
 		case ECHARACTERTYPE.boss:
 		case ECHARACTERTYPE.enemy:
 		case ECHARACTERTYPE.enemyPotal:
-			b = false;
+			playerType = false;
 			break;
 		}
 
-		this._aniMgr.oderSort (pos, b);
+		this._aniMgr.oderSort (pos, playerType);
 	}
 }
