@@ -1113,14 +1113,14 @@ public class dungeonManager : MonoBehaviour {
 		JSONNode jsonStageDataArrayNode = _jsonPackageDungeon["stageDataArray"][normalCurrentPage];
 		
 		//동료 획득 처리
-        float rank = jsonStageDataArrayNode["takeFellowRatio"].AsFloat * 100.0f;
+        float takeFellowChance = jsonStageDataArrayNode["takeFellowRatio"].AsFloat * 100.0f;
         int random = Random.Range (1, 10000 );
-        if( random < rank ){
+        if( random < takeFellowChance ){
             string path = "/DB/baseStateFellowList/arrayFellow".Substring(4);
             JSONNode jsonArrayFellow = CDTables.instance.GetData(path);
             JSONClass arrayFellow = jsonArrayFellow as JSONClass;
 			string fellowName = jsonStageDataArrayNode["takeFellowName"].Value;
-            string _fellowName = CDTables.rootJson["language"]["arrayTranslation"][arrayFellow[fellowName]["charName"].Value][globalGameData.getLanguage()].Value;
+            string fellowNameStr = CDTables.rootJson["language"]["arrayTranslation"][arrayFellow[fellowName]["charName"].Value][globalGameData.getLanguage()].Value;
             int fellowMaxUpgrade = arrayFellow[fellowName]["maxUpgrade"].AsInt;
             int fellowGrade = arrayFellow[fellowName]["grade"].AsInt;
             int upgradeValue = 0;
@@ -1135,7 +1135,7 @@ public class dungeonManager : MonoBehaviour {
                 }
             }else{
                 string getMsg = stringMgr.instance.getJsonToStringData("fellowTakeMsg");
-                gameMgr.instance.fellowRelicTakeMessage(string.Empty, fellowName, fellowGrade, _fellowName + getMsg );
+                gameMgr.instance.fellowRelicTakeMessage(string.Empty, fellowName, fellowGrade, fellowNameStr + getMsg );
                 takeFellowList.Add(fellowName);
                 gameMgr.instance.addTakeFellow(fellowName);
             }
@@ -1322,10 +1322,10 @@ public class dungeonManager : MonoBehaviour {
         //실제 던전으로 보내기
         
         string path = "/DB/tables/user/history/saintLeage";
-        JSONNode jsonStoneDefence = CDTables.instance.GetData(path.Substring(4));
+        JSONNode jsonSaintLeage = CDTables.instance.GetData(path.Substring(4));
 
-        int enterTicket = jsonStoneDefence["enterTicket"].AsInt;
-        jsonStoneDefence["enterTicket"].AsInt = (enterTicket-1);
+        int enterTicket = jsonSaintLeage["enterTicket"].AsInt;
+        jsonSaintLeage["enterTicket"].AsInt = (enterTicket-1);
         
         StartCoroutine(saintLeageStart());
 
@@ -1333,11 +1333,11 @@ public class dungeonManager : MonoBehaviour {
         Transform playerNickNameTf = saintLeaguePanel.transform.FindChild("playerNickName");
         Transform enemyNickNameTf = saintLeaguePanel.transform.FindChild("enemyNickName");
 
-        string tagetNickName = string.Empty;
+        string playerNickName = string.Empty;
 
-        tagetNickName = CDTables.rootJson["tables"]["user"]["nickname"].Value;
+        playerNickName = CDTables.rootJson["tables"]["user"]["nickname"].Value;
         
-        gameObjectSetMgr.instance.setGameObjectLabel( playerNickNameTf, tagetNickName );
+        gameObjectSetMgr.instance.setGameObjectLabel( playerNickNameTf, playerNickName );
         gameObjectSetMgr.instance.setGameObjectLabel( enemyNickNameTf, _saintTagetStatNode["nickname"].Value );
 
         //소리 교체
@@ -1708,8 +1708,8 @@ public class dungeonManager : MonoBehaviour {
         _saintDungeonPrefabName = statData["prefab"].Value;
         _saintDungeonName = name;
         
-        int currentCount = statData["lv"].AsInt;
-        _saintDungeonStat = arraySaintJson[currentCount];
+        int currentLevel = statData["lv"].AsInt;
+        _saintDungeonStat = arraySaintJson[currentLevel];
         
         int currentEnterCount = statData["currentEnterCount"].AsInt;
         currentEnterCount++;
@@ -1810,17 +1810,17 @@ public class dungeonManager : MonoBehaviour {
                 }//if
                 
 				
-				int currentStatHp = json["statHp"].AsInt;
-				json["statHp"].AsInt = (currentStatHp + 1);
+				int currentStat = json["statHp"].AsInt;
+				json["statHp"].AsInt = (currentStat + 1);
 				
-				currentStatHp = json["statDamage"].AsInt;
-				json["statDamage"].AsInt = (currentStatHp + 1);
+				currentStat = json["statDamage"].AsInt;
+				json["statDamage"].AsInt = (currentStat + 1);
 				
-				currentStatHp = json["statCritical"].AsInt;
-				json["statCritical"].AsInt = (currentStatHp + 1);
+				currentStat = json["statCritical"].AsInt;
+				json["statCritical"].AsInt = (currentStat + 1);
 				
-				currentStatHp = json["statSkillChance"].AsInt;
-				json["statSkillChance"].AsInt = (currentStatHp + 1);
+				currentStat = json["statSkillChance"].AsInt;
+				json["statSkillChance"].AsInt = (currentStat + 1);
 				
 				currentLevel++;
 				
@@ -1889,7 +1889,7 @@ public class dungeonManager : MonoBehaviour {
             return;
         
         string path = "/DB/playData/satinLeage";
-        JSONNode jsonDefforRing = CDTables.instance.GetData( path.Substring(4) );
+        JSONNode jsonPlaySaint = CDTables.instance.GetData( path.Substring(4) );
         
 		path = "/DB/tables/user/history/saintLeage";
         JSONNode jsonSaintLeage = CDTables.instance.GetData( path.Substring(4) );
@@ -1898,9 +1898,9 @@ public class dungeonManager : MonoBehaviour {
         int lose = jsonSaintLeage["lose"].AsInt;
         int winWin = jsonSaintLeage["winwin"].AsInt;
 
-        int addWinScore = jsonDefforRing["winScore"].AsInt;
-        int addLoseScore = jsonDefforRing["loseScore"].AsInt;
-        int winWinBonusMax = jsonDefforRing["winwinBonusMax"].AsInt;
+        int addWinScore = jsonPlaySaint["winScore"].AsInt;
+        int addLoseScore = jsonPlaySaint["loseScore"].AsInt;
+        int winWinBonusMax = jsonPlaySaint["winwinBonusMax"].AsInt;
         int addScore = 0;
         int addWinWinScore = winWin;
 
@@ -1923,7 +1923,7 @@ public class dungeonManager : MonoBehaviour {
         if( gameMgr.instance.isStageClear ) return;
 
         string path = "/DB/playData/satinLeage";
-        JSONNode jsonDefforRing = CDTables.instance.GetData( path.Substring(4) );
+        JSONNode jsonPlaySaint = CDTables.instance.GetData( path.Substring(4) );
         
 		path = "/DB/tables/user/history/saintLeage";
         JSONNode jsonSaintLeage = CDTables.instance.GetData( path.Substring(4) );
@@ -1932,9 +1932,9 @@ public class dungeonManager : MonoBehaviour {
         int lose = jsonSaintLeage["lose"].AsInt;
         int winWin = jsonSaintLeage["winwin"].AsInt;
         
-        int addWinScore = jsonDefforRing["winScore"].AsInt;
-        int addLoseScore = jsonDefforRing["loseScore"].AsInt;
-        int winWinBonusMax = jsonDefforRing["winwinBonusMax"].AsInt;
+        int addWinScore = jsonPlaySaint["winScore"].AsInt;
+        int addLoseScore = jsonPlaySaint["loseScore"].AsInt;
+        int winWinBonusMax = jsonPlaySaint["winwinBonusMax"].AsInt;
         
         int downScore = score - addLoseScore;
         if( downScore <= 0 ) downScore = 0;
