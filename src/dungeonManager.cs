@@ -400,7 +400,7 @@ public class dungeonManager : MonoBehaviour {
         int randomPoint = Random.Range(1, playerDungeonPoints.Length);
         GameObject player = resourceLoadMgr.instance.player;
 
-        GameObject obj = (GameObject)Object.Instantiate(player, playerDungeonPoints[randomPoint].position, Quaternion.identity);
+        GameObject obj = Object.Instantiate(player, playerDungeonPoints[randomPoint].position, Quaternion.identity);
         obj.transform.parent = GameObject.Find("game Root").transform;
         obj.transform.localScale = gameMgr.instance.getCharacterSize(player.name);
         obj.name = player.name;
@@ -428,7 +428,7 @@ public class dungeonManager : MonoBehaviour {
 		Spine.Unity.SkeletonAnimation skeletonAniCom = dungeonPotal.GetComponent<Spine.Unity.SkeletonAnimation>();
 		skeletonAniCom.initialSkinName = skinIndex.ToString();
 		
-		GameObject obj = (GameObject)Object.Instantiate( dungeonPotal, potalDungeonPoints[2].position, Quaternion.identity);
+		GameObject obj = Object.Instantiate( dungeonPotal, potalDungeonPoints[2].position, Quaternion.identity);
         obj.transform.parent = GameObject.Find("game Root").transform;
         obj.transform.localScale = new Vector3(100, 100, 100);
         obj.name = "gargoyle";
@@ -769,7 +769,7 @@ public class dungeonManager : MonoBehaviour {
 			GameObject zen = resourceLoadMgr.instance.getPrefab( zenName );
 			if( zen == null ) continue;
         
-			GameObject obj = (GameObject)Object.Instantiate( zen, spawnPoint[randomPoint].position, Quaternion.identity);
+			GameObject obj = Object.Instantiate( zen, spawnPoint[randomPoint].position, Quaternion.identity);
 			obj.transform.parent = GameObject.Find("game Root").transform;
 			obj.transform.localScale = gameMgr.instance.getCharacterSize(zen.name);
 			obj.name = zen.name;
@@ -819,7 +819,7 @@ public class dungeonManager : MonoBehaviour {
 		Spine.Unity.SkeletonAnimation skeletonAni = potal.GetComponent<Spine.Unity.SkeletonAnimation>();
 		skeletonAni.initialSkinName = skinIndex.ToString();
 		
-		GameObject obj = (GameObject)Object.Instantiate( potal, potalDungeonPoints[orderPos].position, Quaternion.identity);
+		GameObject obj = Object.Instantiate( potal, potalDungeonPoints[orderPos].position, Quaternion.identity);
         obj.transform.parent = GameObject.Find("game Root").transform;
         obj.transform.localScale = new Vector3(70, 70, 70);
         obj.name = "gargoyle";
@@ -839,8 +839,8 @@ public class dungeonManager : MonoBehaviour {
 		potalCom.stopSpeech();
         potalCom._aniMgr._skeletonAni.timeScale = gameMgr.instance.gameSpeed;
 		potalCom._attackSpeed = 1.0f;//스톤 텀    = attackSpeed
-		numUnitAlphabet attack = new numUnitAlphabet( stoneStateListArray[skinIndex]["damage"].Value ) + new numUnitAlphabet( stoneStateListArray[skinIndex]["damageValue"].Value ) * (float)stoneLevel;
-		numUnitAlphabet hp = new numUnitAlphabet( stoneStateListArray[skinIndex]["hp"].Value ) + new numUnitAlphabet( stoneStateListArray[skinIndex]["hpValue"].Value ) * (float)stoneLevel;
+		numUnitAlphabet attack = new numUnitAlphabet( stoneStateListArray[skinIndex]["damage"].Value ) + new numUnitAlphabet( stoneStateListArray[skinIndex]["damageValue"].Value ) * stoneLevel;
+		numUnitAlphabet hp = new numUnitAlphabet( stoneStateListArray[skinIndex]["hp"].Value ) + new numUnitAlphabet( stoneStateListArray[skinIndex]["hpValue"].Value ) * stoneLevel;
 		potalCom._hp = hp;
 		potalCom._totalHp = hp;
 		potalCom._damage = attack;
@@ -1224,7 +1224,7 @@ public class dungeonManager : MonoBehaviour {
         
 		if( rewardType != globalGameData.payType.gold && rewardType != globalGameData.payType.exp ){
 			gameMgr.instance.getUpAni( (int)rewardType, rewardValue.ToString(), gameMgr.instance.enemyPotalObj._iceEffectTransform.position );
-			gameMgr.instance.payRise(rewardType, (int)rewardValue, string.Empty, false, 3 );
+			gameMgr.instance.payRise(rewardType, rewardValue, string.Empty, false, 3 );
 		}//if
 
 		string userExpPath = "/DB/tables/user/player/exp".Substring(4);
@@ -1843,8 +1843,8 @@ public class dungeonManager : MonoBehaviour {
 					takeJungsu = takeJungsu * 2;
 				}//if
 				
-                gameMgr.instance.payRise(globalGameData.payType.jungsu, (int)takeJungsu, string.Empty, false, 3 );
-                gameMgr.instance.payRise(globalGameData.payType.cash, (int)takeCash, string.Empty, false, 3 );
+                gameMgr.instance.payRise(globalGameData.payType.jungsu, takeJungsu, string.Empty, false, 3 );
+                gameMgr.instance.payRise(globalGameData.payType.cash, takeCash, string.Empty, false, 3 );
 				
                 saintRelicIndex = gameMgr.instance.relicDrop();
                 gameMgr.instance.relicAddAndLevelup(saintRelicIndex);

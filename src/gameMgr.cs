@@ -433,7 +433,7 @@ public class gameMgr : MonoBehaviour {
 		if(modelTr.FindChild(prefab) != null) {
 			return;
 		}
-		GameObject model = Instantiate(resourceLoadMgr.instance.getPrefab(prefab)) as GameObject;
+		GameObject model = Instantiate(resourceLoadMgr.instance.getPrefab(prefab));
 		model.name = prefab;
 		model.transform.parent = modelTr;
 		model.transform.localPosition = Vector3.zero;
@@ -931,7 +931,7 @@ public class gameMgr : MonoBehaviour {
 
 	//캐릭터 생성
 	characterCtrl createCharacter(GameObject prefab, Vector3 position, characterCtrl.ECHARACTERTYPE type, int orderPos) {
-		GameObject obj = (GameObject)Instantiate(prefab, position, Quaternion.identity);
+		GameObject obj = Instantiate(prefab, position, Quaternion.identity);
 		obj.transform.parent = GameObject.Find("game Root").transform;
 		obj.transform.localScale = getCharacterSize(prefab.name);
 		obj.name = prefab.name;
@@ -1226,7 +1226,7 @@ public class gameMgr : MonoBehaviour {
 
 	//dummy 를 복제해 index 번째 줄에 추가
 	Transform addListItem(Transform dummy, string name, int index) {
-		GameObject item = Instantiate(dummy.gameObject) as GameObject;
+		GameObject item = Instantiate(dummy.gameObject);
 		item.name = name;
 		item.transform.parent = dummy.parent;
 		item.transform.localPosition = dummy.localPosition + new Vector3(0f, -120f * index, 0f);
@@ -1409,7 +1409,7 @@ public class gameMgr : MonoBehaviour {
 
 	//동료 획득, 강화 결과 (makeType 0 획득, 1 강화, 2 등급업, 3 변경)
 	public void loadFellowPrefab(string prefab, int makeType, int upgradeValue, int grade, string displayName, int mileage) {
-		GameObject popup = Instantiate(resourceLoadMgr.instance.fellowUpgrade) as GameObject;
+		GameObject popup = Instantiate(resourceLoadMgr.instance.fellowUpgrade);
 		popup.name = resourceLoadMgr.instance.fellowUpgrade.name;
 
 		Transform icon = popup.transform.FindChild("icon");
@@ -1446,7 +1446,7 @@ public class gameMgr : MonoBehaviour {
 	//동료 정보창 모델
 	public GameObject loadFellowModelPrefab(string prefab, Vector3 pos) {
 		Transform modelTr = GameObject.Find("fellowInfoPopup").transform.FindChild("fellowBg/fellowModel");
-		GameObject model = Instantiate(resourceLoadMgr.instance.getPrefab(prefab), pos, Quaternion.identity) as GameObject;
+		GameObject model = Instantiate(resourceLoadMgr.instance.getPrefab(prefab), pos, Quaternion.identity);
 		model.name = prefab;
 		model.transform.parent = modelTr;
 		model.transform.localScale = getCharacterSize(prefab);
