@@ -555,7 +555,7 @@ public class dungeonManager : MonoBehaviour {
 		gameMgr.instance.payRise(globalGameData.payType.soulStone, soulStone, string.Empty, false, 3 );
 		
 		if( gameMgr.instance.enemyPotalObj != null ){
-			gameMgr.instance.getUpAni(4, soulStone.ToString(), gameMgr.instance.enemyPotalObj._fireEffectTransform.position);
+			gameMgr.instance.getUpAni((int)globalGameData.payType.soulStone, soulStone.ToString(), gameMgr.instance.enemyPotalObj._fireEffectTransform.position);
 		}//if
 		
 		fileMgr.instance.fileSave();
@@ -1238,7 +1238,7 @@ public class dungeonManager : MonoBehaviour {
         gameMgr.instance.payRise(globalGameData.payType.soulStone, soulStone, string.Empty, false, 3 );
 
 		if( gameMgr.instance.enemyPotalObj != null ){
-			gameMgr.instance.getUpAni(4, soulStone.ToString(), gameMgr.instance.enemyPotalObj._fireEffectTransform.position );
+			gameMgr.instance.getUpAni((int)globalGameData.payType.soulStone, soulStone.ToString(), gameMgr.instance.enemyPotalObj._fireEffectTransform.position );
 		}//if
 
 		takeSoulStone += soulStone;
