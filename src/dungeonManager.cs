@@ -400,7 +400,7 @@ public class dungeonManager : MonoBehaviour {
         int randomPoint = Random.Range(1, playerDungeonPoints.Length);
         GameObject player = resourceLoadMgr.instance.player;
 
-        GameObject obj = (GameObject)Object.Instantiate(player, playerDungeonPoints[randomPoint].position, Quaternion.identity);
+        GameObject obj = Object.Instantiate(player, playerDungeonPoints[randomPoint].position, Quaternion.identity);
         obj.transform.parent = GameObject.Find("game Root").transform;
         obj.transform.localScale = gameMgr.instance.getCharacterSize(player.name);
         obj.name = player.name;
@@ -428,7 +428,7 @@ public class dungeonManager : MonoBehaviour {
 		Spine.Unity.SkeletonAnimation skeletonAniCom = dungeonPotal.GetComponent<Spine.Unity.SkeletonAnimation>();
 		skeletonAniCom.initialSkinName = skinIndex.ToString();
 		
-		GameObject obj = (GameObject)Object.Instantiate( dungeonPotal, potalDungeonPoints[2].position, Quaternion.identity);
+		GameObject obj = Object.Instantiate( dungeonPotal, potalDungeonPoints[2].position, Quaternion.identity);
         obj.transform.parent = GameObject.Find("game Root").transform;
         obj.transform.localScale = new Vector3(100, 100, 100);
         obj.name = "gargoyle";
@@ -555,7 +555,7 @@ public class dungeonManager : MonoBehaviour {
 		gameMgr.instance.payRise(globalGameData.payType.soulStone, soulStone, string.Empty, false, 3 );
 		
 		if( gameMgr.instance.enemyPotalObj != null ){
-			gameMgr.instance.getUpAni(4, soulStone.ToString(), gameMgr.instance.enemyPotalObj._fireEffectTransform.position);
+			gameMgr.instance.getUpAni((int)globalGameData.payType.soulStone, soulStone.ToString(), gameMgr.instance.enemyPotalObj._fireEffectTransform.position);
 		}//if
 		
 		fileMgr.instance.fileSave();
@@ -769,7 +769,7 @@ public class dungeonManager : MonoBehaviour {
 			GameObject zen = resourceLoadMgr.instance.getPrefab( zenName );
 			if( zen == null ) continue;
         
-			GameObject obj = (GameObject)Object.Instantiate( zen, spawnPoint[randomPoint].position, Quaternion.identity);
+			GameObject obj = Object.Instantiate( zen, spawnPoint[randomPoint].position, Quaternion.identity);
 			obj.transform.parent = GameObject.Find("game Root").transform;
 			obj.transform.localScale = gameMgr.instance.getCharacterSize(zen.name);
 			obj.name = zen.name;
@@ -819,7 +819,7 @@ public class dungeonManager : MonoBehaviour {
 		Spine.Unity.SkeletonAnimation skeletonAni = potal.GetComponent<Spine.Unity.SkeletonAnimation>();
 		skeletonAni.initialSkinName = skinIndex.ToString();
 		
-		GameObject obj = (GameObject)Object.Instantiate( potal, potalDungeonPoints[orderPos].position, Quaternion.identity);
+		GameObject obj = Object.Instantiate( potal, potalDungeonPoints[orderPos].position, Quaternion.identity);
         obj.transform.parent = GameObject.Find("game Root").transform;
         obj.transform.localScale = new Vector3(70, 70, 70);
         obj.name = "gargoyle";
@@ -839,8 +839,8 @@ public class dungeonManager : MonoBehaviour {
 		potalCom.stopSpeech();
         potalCom._aniMgr._skeletonAni.timeScale = gameMgr.instance.gameSpeed;
 		potalCom._attackSpeed = 1.0f;//스톤 텀    = attackSpeed
-		numUnitAlphabet attack = new numUnitAlphabet( stoneStateListArray[skinIndex]["damage"].Value ) + new numUnitAlphabet( stoneStateListArray[skinIndex]["damageValue"].Value ) * (float)stoneLevel;
-		numUnitAlphabet hp = new numUnitAlphabet( stoneStateListArray[skinIndex]["hp"].Value ) + new numUnitAlphabet( stoneStateListArray[skinIndex]["hpValue"].Value ) * (float)stoneLevel;
+		numUnitAlphabet attack = new numUnitAlphabet( stoneStateListArray[skinIndex]["damage"].Value ) + new numUnitAlphabet( stoneStateListArray[skinIndex]["damageValue"].Value ) * stoneLevel;
+		numUnitAlphabet hp = new numUnitAlphabet( stoneStateListArray[skinIndex]["hp"].Value ) + new numUnitAlphabet( stoneStateListArray[skinIndex]["hpValue"].Value ) * stoneLevel;
 		potalCom._hp = hp;
 		potalCom._totalHp = hp;
 		potalCom._damage = attack;
@@ -1113,14 +1113,14 @@ public class dungeonManager : MonoBehaviour {
 		JSONNode jsonStageDataArrayNode = _jsonPackageDungeon["stageDataArray"][normalCurrentPage];
 		
 		//동료 획득 처리
-        float rank = jsonStageDataArrayNode["takeFellowRatio"].AsFloat * 100.0f;
+        float takeFellowChance = jsonStageDataArrayNode["takeFellowRatio"].AsFloat * 100.0f;
         int random = Random.Range (1, 10000 );
-        if( random < rank ){
+        if( random < takeFellowChance ){
             string path = "/DB/baseStateFellowList/arrayFellow".Substring(4);
             JSONNode jsonArrayFellow = CDTables.instance.GetData(path);
             JSONClass arrayFellow = jsonArrayFellow as JSONClass;
 			string fellowName = jsonStageDataArrayNode["takeFellowName"].Value;
-            string _fellowName = CDTables.rootJson["language"]["arrayTranslation"][arrayFellow[fellowName]["charName"].Value][globalGameData.getLanguage()].Value;
+            string fellowNameStr = CDTables.rootJson["language"]["arrayTranslation"][arrayFellow[fellowName]["charName"].Value][globalGameData.getLanguage()].Value;
             int fellowMaxUpgrade = arrayFellow[fellowName]["maxUpgrade"].AsInt;
             int fellowGrade = arrayFellow[fellowName]["grade"].AsInt;
             int upgradeValue = 0;
@@ -1135,7 +1135,7 @@ public class dungeonManager : MonoBehaviour {
                 }
             }else{
                 string getMsg = stringMgr.instance.getJsonToStringData("fellowTakeMsg");
-                gameMgr.instance.fellowRelicTakeMessage(string.Empty, fellowName, fellowGrade, _fellowName + getMsg );
+                gameMgr.instance.fellowRelicTakeMessage(string.Empty, fellowName, fellowGrade, fellowNameStr + getMsg );
                 takeFellowList.Add(fellowName);
                 gameMgr.instance.addTakeFellow(fellowName);
             }
@@ -1224,7 +1224,7 @@ public class dungeonManager : MonoBehaviour {
         
 		if( rewardType != globalGameData.payType.gold && rewardType != globalGameData.payType.exp ){
 			gameMgr.instance.getUpAni( (int)rewardType, rewardValue.ToString(), gameMgr.instance.enemyPotalObj._iceEffectTransform.position );
-			gameMgr.instance.payRise(rewardType, (int)rewardValue, string.Empty, false, 3 );
+			gameMgr.instance.payRise(rewardType, rewardValue, string.Empty, false, 3 );
 		}//if
 
 		string userExpPath = "/DB/tables/user/player/exp".Substring(4);
@@ -1238,7 +1238,7 @@ public class dungeonManager : MonoBehaviour {
         gameMgr.instance.payRise(globalGameData.payType.soulStone, soulStone, string.Empty, false, 3 );
 
 		if( gameMgr.instance.enemyPotalObj != null ){
-			gameMgr.instance.getUpAni(4, soulStone.ToString(), gameMgr.instance.enemyPotalObj._fireEffectTransform.position );
+			gameMgr.instance.getUpAni((int)globalGameData.payType.soulStone, soulStone.ToString(), gameMgr.instance.enemyPotalObj._fireEffectTransform.position );
 		}//if
 
 		takeSoulStone += soulStone;
@@ -1322,10 +1322,10 @@ public class dungeonManager : MonoBehaviour {
         //실제 던전으로 보내기
         
         string path = "/DB/tables/user/history/saintLeage";
-        JSONNode jsonStoneDefence = CDTables.instance.GetData(path.Substring(4));
+        JSONNode jsonSaintLeage = CDTables.instance.GetData(path.Substring(4));
 
-        int enterTicket = jsonStoneDefence["enterTicket"].AsInt;
-        jsonStoneDefence["enterTicket"].AsInt = (enterTicket-1);
+        int enterTicket = jsonSaintLeage["enterTicket"].AsInt;
+        jsonSaintLeage["enterTicket"].AsInt = (enterTicket-1);
         
         StartCoroutine(saintLeageStart());
 
@@ -1333,11 +1333,11 @@ public class dungeonManager : MonoBehaviour {
         Transform playerNickNameTf = saintLeaguePanel.transform.FindChild("playerNickName");
         Transform enemyNickNameTf = saintLeaguePanel.transform.FindChild("enemyNickName");
 
-        string tagetNickName = string.Empty;
+        string playerNickName = string.Empty;
 
-        tagetNickName = CDTables.rootJson["tables"]["user"]["nickname"].Value;
+        playerNickName = CDTables.rootJson["tables"]["user"]["nickname"].Value;
         
-        gameObjectSetMgr.instance.setGameObjectLabel( playerNickNameTf, tagetNickName );
+        gameObjectSetMgr.instance.setGameObjectLabel( playerNickNameTf, playerNickName );
         gameObjectSetMgr.instance.setGameObjectLabel( enemyNickNameTf, _saintTagetStatNode["nickname"].Value );
 
         //소리 교체
@@ -1708,8 +1708,8 @@ public class dungeonManager : MonoBehaviour {
         _saintDungeonPrefabName = statData["prefab"].Value;
         _saintDungeonName = name;
         
-        int currentCount = statData["lv"].AsInt;
-        _saintDungeonStat = arraySaintJson[currentCount];
+        int currentLevel = statData["lv"].AsInt;
+        _saintDungeonStat = arraySaintJson[currentLevel];
         
         int currentEnterCount = statData["currentEnterCount"].AsInt;
         currentEnterCount++;
@@ -1810,17 +1810,17 @@ public class dungeonManager : MonoBehaviour {
                 }//if
                 
 				
-				int currentStatHp = json["statHp"].AsInt;
-				json["statHp"].AsInt = (currentStatHp + 1);
+				int currentStat = json["statHp"].AsInt;
+				json["statHp"].AsInt = (currentStat + 1);
 				
-				currentStatHp = json["statDamage"].AsInt;
-				json["statDamage"].AsInt = (currentStatHp + 1);
+				currentStat = json["statDamage"].AsInt;
+				json["statDamage"].AsInt = (currentStat + 1);
 				
-				currentStatHp = json["statCritical"].AsInt;
-				json["statCritical"].AsInt = (currentStatHp + 1);
+				currentStat = json["statCritical"].AsInt;
+				json["statCritical"].AsInt = (currentStat + 1);
 				
-				currentStatHp = json["statSkillChance"].AsInt;
-				json["statSkillChance"].AsInt = (currentStatHp + 1);
+				currentStat = json["statSkillChance"].AsInt;
+				json["statSkillChance"].AsInt = (currentStat + 1);
 				
 				currentLevel++;
 				
@@ -1843,8 +1843,8 @@ public class dungeonManager : MonoBehaviour {
 					takeJungsu = takeJungsu * 2;
 				}//if
 				
-                gameMgr.instance.payRise(globalGameData.payType.jungsu, (int)takeJungsu, string.Empty, false, 3 );
-                gameMgr.instance.payRise(globalGameData.payType.cash, (int)takeCash, string.Empty, false, 3 );
+                gameMgr.instance.payRise(globalGameData.payType.jungsu, takeJungsu, string.Empty, false, 3 );
+                gameMgr.instance.payRise(globalGameData.payType.cash, takeCash, string.Empty, false, 3 );
 				
                 saintRelicIndex = gameMgr.instance.relicDrop();
                 gameMgr.instance.relicAddAndLevelup(saintRelicIndex);
@@ -1889,7 +1889,7 @@ public class dungeonManager : MonoBehaviour {
             return;
         
         string path = "/DB/playData/satinLeage";
-        JSONNode jsonDefforRing = CDTables.instance.GetData( path.Substring(4) );
+        JSONNode jsonPlaySaint = CDTables.instance.GetData( path.Substring(4) );
         
 		path = "/DB/tables/user/history/saintLeage";
         JSONNode jsonSaintLeage = CDTables.instance.GetData( path.Substring(4) );
@@ -1898,9 +1898,9 @@ public class dungeonManager : MonoBehaviour {
         int lose = jsonSaintLeage["lose"].AsInt;
         int winWin = jsonSaintLeage["winwin"].AsInt;
 
-        int addWinScore = jsonDefforRing["winScore"].AsInt;
-        int addLoseScore = jsonDefforRing["loseScore"].AsInt;
-        int winWinBonusMax = jsonDefforRing["winwinBonusMax"].AsInt;
+        int addWinScore = jsonPlaySaint["winScore"].AsInt;
+        int addLoseScore = jsonPlaySaint["loseScore"].AsInt;
+        int winWinBonusMax = jsonPlaySaint["winwinBonusMax"].AsInt;
         int addScore = 0;
         int addWinWinScore = winWin;
 
@@ -1923,7 +1923,7 @@ public class dungeonManager : MonoBehaviour {
         if( gameMgr.instance.isStageClear ) return;
 
         string path = "/DB/playData/satinLeage";
-        JSONNode jsonDefforRing = CDTables.instance.GetData( path.Substring(4) );
+        JSONNode jsonPlaySaint = CDTables.instance.GetData( path.Substring(4) );
         
 		path = "/DB/tables/user/history/saintLeage";
         JSONNode jsonSaintLeage = CDTables.instance.GetData( path.Substring(4) );
@@ -1932,9 +1932,9 @@ public class dungeonManager : MonoBehaviour {
         int lose = jsonSaintLeage["lose"].AsInt;
         int winWin = jsonSaintLeage["winwin"].AsInt;
         
-        int addWinScore = jsonDefforRing["winScore"].AsInt;
-        int addLoseScore = jsonDefforRing["loseScore"].AsInt;
-        int winWinBonusMax = jsonDefforRing["winwinBonusMax"].AsInt;
+        int addWinScore = jsonPlaySaint["winScore"].AsInt;
+        int addLoseScore = jsonPlaySaint["loseScore"].AsInt;
+        int winWinBonusMax = jsonPlaySaint["winwinBonusMax"].AsInt;
         
         int downScore = score - addLoseScore;
         if( downScore <= 0 ) downScore = 0;
