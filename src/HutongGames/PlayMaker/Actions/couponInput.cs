@@ -48,7 +48,7 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			// 선택된 던전 확인 
 			dungeonManager.EDUNGEONTYPE etype = (dungeonManager.EDUNGEONTYPE)(dungeonType.Value);
-			if(selectObj != null && (int)dungeonType.Value >= 0)
+			if(selectObj != null && dungeonType.Value >= 0)
 			{
 				switch(selectObj.Value.name)
 				{
@@ -176,7 +176,7 @@ namespace HutongGames.PlayMaker.Actions
                 goPath = string.Format("{0}/{1}/extendBtn", gameObjectRootPath.Value, i);
                 guiFinder = GameObject.Find(goPath);
 
-                if ((GameObject)findObj.Value == guiFinder)
+                if (findObj.Value == guiFinder)
                 {
                     quickLevelUp(i, equipAry, guiFinder, (i == btnMaxLoopCounter - 1));
                 }
@@ -263,7 +263,7 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void OnEnter()
 		{
-			GameObject go = (GameObject)selectObj.Value;
+			GameObject go = selectObj.Value;
 
 			gameMgr.instance.eventPopStep0Reward((eventMgr.EEVENTSTEP1_TYPE)(int.Parse(go.name)));
 			Finish();
@@ -285,7 +285,7 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void OnEnter()
 		{
-			GameObject go = (GameObject)selectObj.Value;
+			GameObject go = selectObj.Value;
 
 			gameMgr.instance.eventPopStep3Reward(int.Parse(go.name));
 			Finish();

@@ -134,7 +134,7 @@ namespace HutongGames.PlayMaker.Actions
             UIButton uiBtnExtend = null;
             Transform findObjExtendCost = null;
             UILabel labelBtnExtend = null;
-            if ((bool)findObjExtend)
+            if (findObjExtend)
             {
                 uiBtnExtend = findObjExtend.GetComponent<UIButton>();
 

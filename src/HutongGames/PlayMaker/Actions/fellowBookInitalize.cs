@@ -77,7 +77,7 @@ namespace HutongGames.PlayMaker.Actions
 			fellowArrayList.Sort (ascending);
 
 			//위치 조절
-			fellowLabel.transform.localPosition = new Vector3 (-82, (int)(specialFellowArrayList.Count / 7) * -123 + 46, 0);
+			fellowLabel.transform.localPosition = new Vector3 (-82, (specialFellowArrayList.Count / 7) * -123 + 46, 0);
 
 			//동료들 Set
 			for(int i=0; i < fellowListNode.Count; i++){
@@ -111,11 +111,11 @@ namespace HutongGames.PlayMaker.Actions
 
 			Transform trans = obj.transform.FindChild(checkString);	
 			if (isSpecial) {
-				int Yint = (int)(specialListCount / 7);
+				int Yint = (specialListCount / 7);
 				yPoision = Yint * -123 + 167;
 				trans.localPosition = new Vector3 (XValue * 120, yPoision , 0);
 			}else{
-				int Yint = (int)(listCount / 7);	//Y 증가값 0,0 1,0 / 0,1 1,1 / 0,2 1,2/ 0,3 1,3/
+				int Yint = (listCount / 7);	//Y 증가값 0,0 1,0 / 0,1 1,1 / 0,2 1,2/ 0,3 1,3/
 				trans.localPosition = new Vector3 (XValue * 120, yPoision - 227 +(Yint * -143) , 0);
 			}
 

@@ -17,8 +17,8 @@ namespace HutongGames.PlayMaker.Actions
 
         public override void Reset()
         {
-            jsUserFellowInfo = (FsmString)"/DB/tables/user/fellowInfo";
-            jsFellowTable = (FsmString)"/DB/baseStateFellowList/arrayFellow";
+            jsUserFellowInfo = "/DB/tables/user/fellowInfo";
+            jsFellowTable = "/DB/baseStateFellowList/arrayFellow";
         }
 
         public override void OnEnter()

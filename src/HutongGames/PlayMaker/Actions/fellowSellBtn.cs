@@ -24,9 +24,9 @@ namespace HutongGames.PlayMaker.Actions
         {
             jsSelectObj = string.Empty;
 
-            jsPlayDataObj = (FsmString)"/DB/playData";
-            jsUserFellowListObj = (FsmString)"/DB/tables/user/fellowInfo/fellowList";
-            jsBaseStateFellowListObj = (FsmString)"/DB/baseStateFellowList/arrayFellow";
+            jsPlayDataObj = "/DB/playData";
+            jsUserFellowListObj = "/DB/tables/user/fellowInfo/fellowList";
+            jsBaseStateFellowListObj = "/DB/baseStateFellowList/arrayFellow";
         }
 
         public override void OnEnter()

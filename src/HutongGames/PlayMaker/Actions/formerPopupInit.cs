@@ -33,7 +33,7 @@ namespace HutongGames.PlayMaker.Actions
 			//발견한 최고 스테이지
 			Transform bestStageTr = obj.transform.FindChild("history/bestStage");
 			int bestStage = global::gameMgr.instance.bestStage;
-			int bestStageMain = (int)(bestStage / globalGameData.maxStageCount) + 1;
+			int bestStageMain = (bestStage / globalGameData.maxStageCount) + 1;
 			string gun = global::stringMgr.instance.getJsonToStringData ("gun");
 			int bestStageGun = (bestStage % globalGameData.maxStageCount) + 1;
 			string zzog = global::stringMgr.instance.getJsonToStringData ("zzog");
@@ -57,17 +57,17 @@ namespace HutongGames.PlayMaker.Actions
 			Transform cashStatTr = obj.transform.FindChild("cashText");
 			Transform transcendStatTr = obj.transform.FindChild("transcendText");
 			Transform transcendHaveTr = obj.transform.FindChild("transcendStatText");
-			int mainStage = (int)(normalFormerLifeMission / globalGameData.maxStageCount) + 1;
-			int gunStage  = (int)(normalFormerLifeMission % globalGameData.maxStageCount) + 1;
+			int mainStage = (normalFormerLifeMission / globalGameData.maxStageCount) + 1;
+			int gunStage  = (normalFormerLifeMission % globalGameData.maxStageCount) + 1;
 
 			string normalStatLabel = string.Format(tempFormerLifeText,mainStage,gunStage);
 
-			mainStage = (int)(cashFormerLifeMission / globalGameData.maxStageCount) + 1;
-			gunStage  = (int)(cashFormerLifeMission % globalGameData.maxStageCount) + 1;
+			mainStage = (cashFormerLifeMission / globalGameData.maxStageCount) + 1;
+			gunStage  = (cashFormerLifeMission % globalGameData.maxStageCount) + 1;
 			string cashStatLabel = string.Format(tempFormerLifeText,mainStage,gunStage);
 
-			mainStage = (int)(transcendFormerLifeMission / globalGameData.maxStageCount) + 1;
-			gunStage  = (int)(transcendFormerLifeMission % globalGameData.maxStageCount) + 1;
+			mainStage = (transcendFormerLifeMission / globalGameData.maxStageCount) + 1;
+			gunStage  = (transcendFormerLifeMission % globalGameData.maxStageCount) + 1;
 			string transcendStatLabel = string.Format(tempFormerLifeText,mainStage,gunStage);
 
 			global::gameObjectSetMgr.instance.setGameObjectLabel (normalStatTr, normalStatLabel);

@@ -52,7 +52,7 @@ namespace HutongGames.PlayMaker.Actions
 						time = jsArray_maxValue[i]["time"].AsInt;
 						ratio = resultTime / time;
 
-						goldTotal += (goldValue * (float)ratio);
+						goldTotal += (goldValue * ratio);
 					}
 				}
 				//累计金币奖励计算 结束
@@ -182,7 +182,7 @@ namespace HutongGames.PlayMaker.Actions
 					gameMgr.instance.payRise(globalGameData.payType.gold, 0, goldResult.getNumToString(), false, 3);
 					gameMgr.instance.payRise(globalGameData.payType.soulStone, totalpayGold, string.Empty, false, 3);
 					//exp
-					gameMgr.instance.payRise(globalGameData.payType.exp, (long)((double)totalExp * (double)relicManager.instance.expPlusPer), string.Empty, false, 3);
+					gameMgr.instance.payRise(globalGameData.payType.exp, (long)((double)totalExp * relicManager.instance.expPlusPer), string.Empty, false, 3);
 
 					fileMgr.instance.fileSave();
 				}
