@@ -56,7 +56,7 @@ namespace HutongGames.PlayMaker.Actions{
           comment.gameObject.SetActive(true);
         }
 
-        if(payType == 7)
+        if(payType == (int)globalGameData.payType.cfBoost)
         {
           cfboost.gameObject.SetActive(false);
         }

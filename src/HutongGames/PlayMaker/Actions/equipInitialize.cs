@@ -204,7 +204,7 @@ namespace HutongGames.PlayMaker.Actions
             else if (index > MYLEVEL)
             {
 
-                equipNum = (index * 5);
+                equipNum = (index * globalGameData.equipMaxLevel);
 
                 values = node[equipNum]["value"].Value;
                 golds = node[equipNum]["gold"].Value;
@@ -229,7 +229,7 @@ namespace HutongGames.PlayMaker.Actions
                 if (MYLEVEL_ADDVALUE == 0)
                 {
 
-                    equipNum = (MYLEVEL * 5);
+                    equipNum = (MYLEVEL * globalGameData.equipMaxLevel);
 
                     values = node[equipNum]["value"].Value;
                     golds = node[equipNum]["gold"].Value;

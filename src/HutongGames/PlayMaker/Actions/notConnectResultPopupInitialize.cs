@@ -13,9 +13,9 @@ namespace HutongGames.PlayMaker.Actions
 
 			if(resultTime > 0)
 			{
-				if(resultTime > 86400)
+				if(resultTime > globalGameData.dayTime24Hour)
 				{
-					resultTime = 86400;
+					resultTime = globalGameData.dayTime24Hour;
 				}
 
 				//计数累计的报酬
