@@ -28,7 +28,7 @@ namespace HutongGames.PlayMaker.Actions
         public override void OnEnter()
         {
             UnityEngine.GameObject.Find("/fellowUpGradePopup/okBtn/text").GetComponent<UILabel>().text = stringMgr.instance.getJsonToStringData("ok");
-            GameObject okBtnObj = GameObject.Find("/fellowUpGradePopup/panel");
+            GameObject panelObj = GameObject.Find("/fellowUpGradePopup/panel");
 
             JSONNode js = JsonPlaymaker.GetJsonFromKey(jsSelectObj.Value, Fsm);
             JSONNode jsPlayData = JsonPlaymaker.GetJsonFromKey(jsPlayDataObj.Value, Fsm);
@@ -51,18 +51,18 @@ namespace HutongGames.PlayMaker.Actions
             }
 
             //가격
-            Transform priceText = okBtnObj.transform.FindChild("pay/label");
+            Transform priceText = panelObj.transform.FindChild("pay/label");
             UILabel priceLbl = priceText.GetComponent<UILabel>();
 
             //스탯
-            Transform statObj = okBtnObj.transform.FindChild("stat");
+            Transform statObj = panelObj.transform.FindChild("stat");
 
             //업그레이드 변경 설명문
-            Transform helpText = okBtnObj.transform.FindChild("helpText/");
+            Transform helpText = panelObj.transform.FindChild("helpText/");
 
             //현재 보유 영웅
-            Transform currentFellowName = okBtnObj.transform.FindChild("fellowIcon1/name");
-            Transform nextFellowName = okBtnObj.transform.FindChild("fellowIcon2/name");
+            Transform currentFellowName = panelObj.transform.FindChild("fellowIcon1/name");
+            Transform nextFellowName = panelObj.transform.FindChild("fellowIcon2/name");
             UILabel currenceFellowNameLbl = currentFellowName.GetComponent<UILabel>();
             UILabel nextFellowNameLbl = nextFellowName.GetComponent<UILabel>();
 
@@ -75,19 +75,19 @@ namespace HutongGames.PlayMaker.Actions
 
             gameMgr.instance.setCharacterGradeText(nextFellowNameLbl, grade + 1);
 
-            Transform currenceFellow = okBtnObj.transform.FindChild("fellowIcon1");
+            Transform currenceFellow = panelObj.transform.FindChild("fellowIcon1");
             UISprite currenceFellowSprite = currenceFellow.GetComponent<UISprite>();
             currenceFellowSprite.spriteName = js["prefab"].Value;
 
-            Transform bg = okBtnObj.transform.FindChild("fellowIcon1/bg");
+            Transform bg = panelObj.transform.FindChild("fellowIcon1/bg");
             UISprite currenceBgSprite = bg.GetComponent<UISprite>();
-            Transform edge = okBtnObj.transform.FindChild("fellowIcon1/edge");
+            Transform edge = panelObj.transform.FindChild("fellowIcon1/edge");
             UISprite currenceEdgeSprite = edge.GetComponent<UISprite>();
 
             gameMgr.instance.setCharacterGradeFrameImg(grade, currenceBgSprite, currenceEdgeSprite);
-            bg = okBtnObj.transform.FindChild("fellowIcon2/bg");
+            bg = panelObj.transform.FindChild("fellowIcon2/bg");
             currenceBgSprite = bg.GetComponent<UISprite>();
-            edge = okBtnObj.transform.FindChild("fellowIcon2/edge");
+            edge = panelObj.transform.FindChild("fellowIcon2/edge");
             currenceEdgeSprite = edge.GetComponent<UISprite>();
             gameMgr.instance.setCharacterGradeFrameImg(grade + 1, currenceBgSprite, currenceEdgeSprite);
 
@@ -111,15 +111,15 @@ namespace HutongGames.PlayMaker.Actions
                 grdStr = CDTables.rootJson["language"]["arrayTranslation"][js["charName"].Value][globalGameData.getLanguage()].Value;
                 nextFellowNameLbl.text = nextFellowNameLbl.text + "[00F4FF]" + grdStr;
 
-                currenceFellow = okBtnObj.transform.FindChild("fellowIcon2");
+                currenceFellow = panelObj.transform.FindChild("fellowIcon2");
                 currenceFellowSprite = currenceFellow.GetComponent<UISprite>();
                 currenceFellowSprite.spriteName = js["prefab"].Value;
 
                 //스탯설명
-                stat(name, okBtnObj, level, grade, realGrade, upgradeValue, js);
+                stat(name, panelObj, level, grade, realGrade, upgradeValue, js);
 
                 //추가패시브설명
-                addEffect(okBtnObj, grade, realGrade, js);
+                addEffect(panelObj, grade, realGrade, js);
             }
 
             Finish();
