@@ -254,12 +254,12 @@ namespace HutongGames.PlayMaker.Actions{
       {        
         if(maxUpgrade <= jsUserFellowInfoFellowListNodesArray[i]["upgradeValue"].AsInt )
         {
-          DMSimpleJSON.JSONClass key = jsUserFellowInfoFellowListNodesArray[i] as DMSimpleJSON.JSONClass;
-          if(key.ContainsKey("prefab") == false)
+          DMSimpleJSON.JSONClass userFellow = jsUserFellowInfoFellowListNodesArray[i] as DMSimpleJSON.JSONClass;
+          if(userFellow.ContainsKey("prefab") == false)
             continue;
         
 
-          maxFellowList.Add(key["prefab"].Value);
+          maxFellowList.Add(userFellow["prefab"].Value);
         }
       }
 
@@ -268,16 +268,16 @@ namespace HutongGames.PlayMaker.Actions{
 
       
       int grade = 0;
-      string key1 = string.Empty;
+      string key = string.Empty;
 
       
       for(int i = 0; i < tableFellowClass.Count; i++)
       {
         grade = tableFellowClass[i]["grade"].AsInt;
-        key1 = tableFellowClass.GetKey(i);
+        key = tableFellowClass.GetKey(i);
         
         //최고까지 다 키운거가 아닌것중에, 상점에 판매중인 애들만 추가한다.
-        if(maxFellowList.Contains(key1))
+        if(maxFellowList.Contains(key))
         {
           continue;
         }
@@ -287,16 +287,16 @@ namespace HutongGames.PlayMaker.Actions{
           switch(grade)
           {
             case 1:
-              g3FellowList.Add(key1);
+              g3FellowList.Add(key);
             break;
             case 2:
-              g2FellowList.Add(key1);
+              g2FellowList.Add(key);
             break;
             case 3:
-              g1FellowList.Add(key1);
+              g1FellowList.Add(key);
             break;
             case 4:
-              g0FellowList.Add(key1);
+              g0FellowList.Add(key);
             break;
           }
         }

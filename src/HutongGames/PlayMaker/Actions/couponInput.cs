@@ -547,7 +547,7 @@ namespace HutongGames.PlayMaker.Actions
                 }
             }
 
-            string tempDungeonName = jsSelectInfo["prefab"].Value;
+            string prefabName = jsSelectInfo["prefab"].Value;
             string tempJsName = string.Empty;
             for (int i = 0; i < userAry.Count; i++)
             {
@@ -555,7 +555,7 @@ namespace HutongGames.PlayMaker.Actions
                 JSONClass jsonCalss = userAry[i] as JSONClass;
                 if (!jsonCalss.ContainsKey("prefab"))
                     continue;
-                if (tempDungeonName.Equals(tempJsName))
+                if (prefabName.Equals(tempJsName))
                 {
                     userAry.Remove(i);
                     break;

@@ -100,7 +100,7 @@ namespace HutongGames.PlayMaker.Actions
 					js_user["currentStage"].AsInt = gameMgr.instance.currentStage;
 
 					int totalExp = 0;
-					int totalpayGold = 0;
+					int totalSoulStone = 0;
 
 					//골드 계산
 					numUnitAlphabet goldResult = new numUnitAlphabet("0");
@@ -141,7 +141,7 @@ namespace HutongGames.PlayMaker.Actions
 					{
 						tmpSoulStone = stageArray[i]["soulStone"].AsInt;
 
-						totalpayGold += tmpSoulStone;
+						totalSoulStone += tmpSoulStone;
 					}
 
 					//결과 표시
@@ -166,7 +166,7 @@ namespace HutongGames.PlayMaker.Actions
 
 					payItem = payGo.transform.FindChild("4");
 					payLabel = payItem.transform.FindChild("label");
-					gameObjectSetMgr.instance.setGameObjectLabel(payLabel, totalpayGold.ToString());
+					gameObjectSetMgr.instance.setGameObjectLabel(payLabel, totalSoulStone.ToString());
 
 					gameMgr.instance.userLevelUpdate();
 
@@ -180,7 +180,7 @@ namespace HutongGames.PlayMaker.Actions
 					//pay 갱신 갱신된 값을 골드 획득칸에 적용 시킨다..
 					gameMgr.instance.payRise(globalGameData.payType.gold, 0, goldTotal.getNumToString(), false, 3);
 					gameMgr.instance.payRise(globalGameData.payType.gold, 0, goldResult.getNumToString(), false, 3);
-					gameMgr.instance.payRise(globalGameData.payType.soulStone, totalpayGold, string.Empty, false, 3);
+					gameMgr.instance.payRise(globalGameData.payType.soulStone, totalSoulStone, string.Empty, false, 3);
 					//exp
 					gameMgr.instance.payRise(globalGameData.payType.exp, (long)((double)totalExp * relicManager.instance.expPlusPer), string.Empty, false, 3);
 
