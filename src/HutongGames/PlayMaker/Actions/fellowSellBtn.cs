@@ -37,12 +37,12 @@ namespace HutongGames.PlayMaker.Actions
 
             int level = jsSelect["level"].AsInt;
             int maxLv = jsSelect["maxLevel"].AsInt;
-            string text = string.Empty;
+            string notice = string.Empty;
 
             if ((level + 1) < maxLv)
             {
-                text = stringMgr.instance.getJsonToStringData("fellowMaxLevelNeed");
-                gameMgr.instance.loadNoticePopupPrefab(text, null);
+                notice = stringMgr.instance.getJsonToStringData("fellowMaxLevelNeed");
+                gameMgr.instance.loadNoticePopupPrefab(notice, null);
                 Finish();
                 return;
             }
@@ -63,9 +63,9 @@ namespace HutongGames.PlayMaker.Actions
             string charName = CDTables.rootJson["language"]["arrayTranslation"][jsSelect["charName"].Value]
                 [globalGameData.getLanguage()].Value;
 
-            text = string.Format(stringMgr.instance.getJsonToStringData("fellowSellComment"), charName, sellPrice);
+            notice = string.Format(stringMgr.instance.getJsonToStringData("fellowSellComment"), charName, sellPrice);
 
-            gameMgr.instance.loadNoticePopupPrefab(text, sellSuccess);
+            gameMgr.instance.loadNoticePopupPrefab(notice, sellSuccess);
             Finish();
         }
 

@@ -9,7 +9,7 @@ namespace HutongGames.PlayMaker.Actions
         [RequiredField]
         public FsmInt formerLifeType;
 
-        int cashhh = 0;
+        int cash = 0;
         int mapae = 0;
         int normalFormerLifeCount;
         int cashFormerLifeCount;
@@ -22,7 +22,7 @@ namespace HutongGames.PlayMaker.Actions
 
         public override void OnEnter()
         {
-            cashhh = 0;
+            cash = 0;
             mapae = 0;
 
             jsonFormerLife = JsonPlaymaker.GetJsonFromKey("/DB/playData/formerLife", Fsm);
@@ -65,7 +65,7 @@ namespace HutongGames.PlayMaker.Actions
                 }
                 else
                 {
-                    cashhh = jsonFormerLife["cashFormerLife"].AsInt;
+                    cash = jsonFormerLife["cashFormerLife"].AsInt;
                     cashFormerLifeCount++;
 
                     googleAnalyticsMgr.instance._ga.LogEvent("former", "cashFormer", cashFormerLifeCount.ToString(), cashFormerLifeCount);
@@ -99,22 +99,22 @@ namespace HutongGames.PlayMaker.Actions
             else
             {
                 string formerNotice2 = stringMgr.instance.getJsonToStringData("formerHelp2");
-                string formerLifeType = string.Empty;
+                string formerLifeName = string.Empty;
 
                 switch (this.formerLifeType.Value)
                 {
                     case 1:
-                        formerLifeType = stringMgr.instance.getJsonToStringData("normalFormerLife");
+                        formerLifeName = stringMgr.instance.getJsonToStringData("normalFormerLife");
                         break;
                     case 2:
-                        formerLifeType = stringMgr.instance.getJsonToStringData("cashFormerLife");
+                        formerLifeName = stringMgr.instance.getJsonToStringData("cashFormerLife");
                         break;
                     case 3:
-                        formerLifeType = stringMgr.instance.getJsonToStringData("transcendFormerLife");
+                        formerLifeName = stringMgr.instance.getJsonToStringData("transcendFormerLife");
                         break;
                 }
 
-                formerNotice2 = string.Format(formerNotice2, formerLifeType);
+                formerNotice2 = string.Format(formerNotice2, formerLifeName);
                 gameMgr.instance.loadNoticePopupPrefab(formerNotice2, formerSuccess);
 
                 Finish();
@@ -124,7 +124,7 @@ namespace HutongGames.PlayMaker.Actions
         private void formerSuccess()
         {
             globalGameData.payType payType = globalGameData.payType.cash;
-            int payValue = cashhh;
+            int payValue = cash;
 
             //마패결제인지 아닌지 체크
             if (mapae > 0)
