@@ -13,7 +13,7 @@ namespace HutongGames.PlayMaker.Actions
 		}
 		public override void OnEnter()
 		{
-			JSONNode rankingJson = JsonPlaymaker.GetJsonFromKey ("/DB/baseStateFellowList/arrayFellow", Fsm);
+			JSONNode fellowTableJson = JsonPlaymaker.GetJsonFromKey ("/DB/baseStateFellowList/arrayFellow", Fsm);
 
 			GameObject packageDungeonResultPopup = GameObject.Find ("packageDungeonResultPopup");
 			if (packageDungeonResultPopup) 
@@ -40,7 +40,7 @@ namespace HutongGames.PlayMaker.Actions
 
 						UISprite edgeSprite = setEdge.GetComponent<UISprite> ();
 
-						gameMgr.instance.setCharacterGradeFrameImg (rankingJson [cardName] ["grade"].AsInt, bgSprite, edgeSprite);
+						gameMgr.instance.setCharacterGradeFrameImg (fellowTableJson [cardName] ["grade"].AsInt, bgSprite, edgeSprite);
 
 					}
 				}
@@ -58,31 +58,31 @@ namespace HutongGames.PlayMaker.Actions
 				int makeRelicNum = 0;
 				int makeRelicSubNum = 0;
 
-				int compalePrev = -1;
+				int currentRelic = -1;
 
 				for (int i = 0; i < dungeonManager.instance.takeRelicList.Count; i++) 
 				{
 					if(i == 0)
 					{
-						makeRelic = compalePrev = dungeonManager.instance.takeRelicList[i];
+						makeRelic = currentRelic = dungeonManager.instance.takeRelicList[i];
 						makeRelicNum +=1;
 					}
 					else
 					{
-						compalePrev = dungeonManager.instance.takeRelicList[i];
-						if(compalePrev == makeRelic)
+						currentRelic = dungeonManager.instance.takeRelicList[i];
+						if(currentRelic == makeRelic)
 						{					
-							makeRelic = compalePrev;
+							makeRelic = currentRelic;
 							makeRelicNum +=1;
 						}
 						else if(makeRelicSubNum == 0)
 						{
-							makeRelicSub = compalePrev;
+							makeRelicSub = currentRelic;
 						}
 
-						if(compalePrev == makeRelicSub)
+						if(currentRelic == makeRelicSub)
 						{					
-							makeRelicSub = compalePrev;
+							makeRelicSub = currentRelic;
 							makeRelicSubNum +=1;
 						}
 					}					
