@@ -14,10 +14,10 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnEnter()
 		{
 			JSONNode selectDungeonInfo = JsonPlaymaker.GetJsonFromKey("/DB/selectDungeonInfo",Fsm);
-			bool bNormalLevel = selectDungeonInfo["hardMode"].AsBool;
+			bool bHardMode = selectDungeonInfo["hardMode"].AsBool;
 			string tableRootPath;
 
-			if(!bNormalLevel)
+			if(!bHardMode)
 			{
 				tableRootPath = gameMgr.instance.getNormalDungeonTableName(selectDungeonInfo["name"].Value);
 			}else
@@ -31,7 +31,7 @@ namespace HutongGames.PlayMaker.Actions
 			JSONNode userDungeonInfo = CDTables.instance.GetData(userDungeonPath.Substring(4));
 			int currentStage = 0;
 
-			if(bNormalLevel)
+			if(bHardMode)
 			{
 				currentStage = userDungeonInfo["hardCurrentPage"].AsInt;
 			}
@@ -58,20 +58,20 @@ namespace HutongGames.PlayMaker.Actions
 
 		private void rewardInit(int index,int currentPage,Transform Tr,JSONNode node,JSONNode jsonFellowTable)
 		{
-			string oKoutput = stringMgr.instance.getJsonToStringData("zzog");
-			oKoutput = string.Format("{0}{1}",index+1,oKoutput);
+			string labelText = stringMgr.instance.getJsonToStringData("zzog");
+			labelText = string.Format("{0}{1}",index+1,labelText);
 
 			Transform stageLabelTr = Tr.FindChild("stage");
-			gameObjectSetMgr.instance.setGameObjectLabel(stageLabelTr,oKoutput);
+			gameObjectSetMgr.instance.setGameObjectLabel(stageLabelTr,labelText);
 
 			Transform nowIconTr = Tr.FindChild("nowIcon");
 			nowIconTr.gameObject.SetActive(currentPage == index);
 
-			oKoutput = stringMgr.instance.getJsonToStringData("rewardComplete");
+			labelText = stringMgr.instance.getJsonToStringData("rewardComplete");
 
 			Transform completeIconTr = Tr.FindChild("completeIcon");
 			Transform completeTr = completeIconTr.FindChild("complete");
-			gameObjectSetMgr.instance.setGameObjectLabel(completeTr,oKoutput);
+			gameObjectSetMgr.instance.setGameObjectLabel(completeTr,labelText);
 			completeIconTr.gameObject.SetActive(index<currentPage);
 
 			Transform payTr = Tr.FindChild("pay");
@@ -131,9 +131,9 @@ namespace HutongGames.PlayMaker.Actions
 					upPercent = 1;
 				}
 				
-				string oKoutput2 = stringMgr.instance.getJsonToStringData("fellowDropText");
+				string dropRateText = stringMgr.instance.getJsonToStringData("fellowDropText");
 
-				string output = string.Format("{0}{1}   {2}{3}%",outputText,name,oKoutput2,upPercent);
+				string output = string.Format("{0}{1}   {2}{3}%",outputText,name,dropRateText,upPercent);
 
 				gameObjectSetMgr.instance.setGameObjectLabel(fellowDropTextTr,output);
 
