@@ -19,8 +19,8 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void Reset()
 		{
-			jsQuestList = (FsmString)"/DB/quest";
-			jsUserQuestList = (FsmString)"/DB/tables/user/quest";
+			jsQuestList = "/DB/quest";
+			jsUserQuestList = "/DB/tables/user/quest";
 		}
 
 		public override void OnEnter()
@@ -79,7 +79,7 @@ namespace HutongGames.PlayMaker.Actions
 			eventBtnButton.isEnabled = true;
 
 			Transform eventBtnPriceTr = obj.transform.FindChild("btn/gold");
-			UILabel eventBtnPrideLabel = eventBtnPriceTr.GetComponent<UILabel>();
+			UILabel eventBtnPriceLabel = eventBtnPriceTr.GetComponent<UILabel>();
 			eventBtnPriceTr.gameObject.SetActive(true);
 
 			Transform goldTr = obj.transform.FindChild("btn/goldIcon");
@@ -119,14 +119,14 @@ namespace HutongGames.PlayMaker.Actions
 
 			}
 
-			int upLevel = (int)userQuestnode["lv"].AsInt;
+			int upLevel = userQuestnode["lv"].AsInt;
 			
 			levelLabel.text = string.Format("Lv. {0}",upLevel);
 			
-			int timeValue = (int)node["time"].AsInt;
-			int H = (int)timeValue/3600;
+			int timeValue = node["time"].AsInt;
+			int H = timeValue/3600;
 			timeValue = timeValue-(H*3600);
-			int M = (int)timeValue/60;
+			int M = timeValue/60;
 			timeValue = timeValue-(M*60);
 			int S = timeValue;
 			
@@ -148,7 +148,7 @@ namespace HutongGames.PlayMaker.Actions
 			bonusGoldLabel.text = totalValue.getAlphabetStr();
 			
 			totalValue = valueGold + (valueGold * (upLevel * (addPercent/100)));
-			eventBtnPrideLabel.text = totalValue.getAlphabetStr();
+			eventBtnPriceLabel.text = totalValue.getAlphabetStr();
 			
 			totalValue = valueGold * relicManager.instance.questGoldPlusPer;
 			upgradeGoldLabel.text = totalValue.getAlphabetStr();
