@@ -80,8 +80,8 @@ namespace HutongGames.PlayMaker.Actions
 				StopCoroutine(initTimeCo);
 			}
 			if(currentHp.IsZero()) {
-				UILabel hpTextl = hpText.GetComponent<UILabel>();
-				initTimeCo = StartCoroutine(initTime(hpTextl));
+				UILabel hpLabel = hpText.GetComponent<UILabel>();
+				initTimeCo = StartCoroutine(initTime(hpLabel));
 				zeroHp = true;
 			}
 			initButton.gameObject.SetActive(zeroHp);
@@ -127,13 +127,12 @@ namespace HutongGames.PlayMaker.Actions
 		}
 
 
-		IEnumerator initTime(UILabel hpTextl) {
+		IEnumerator initTime(UILabel hpLabel) {
 			string retryTimeStr = stringMgr.instance.getJsonToStringData("retryTime");
 			int remainTime = 0;
 			while(true) {
-				int second = gameMgr.instance.LOCAL_SECOND;
-				remainTime = ( 60 * 60 * 24 ) - second % ( 60 * 60 * 24 );
-				hpTextl.text = retryTimeStr+gameMgr.instance.getStringTime3(remainTime);
+				remainTime = globalGameData.dayTime24Hour - gameMgr.instance.LOCAL_SECOND % globalGameData.dayTime24Hour;
+				hpLabel.text = retryTimeStr+gameMgr.instance.getStringTime3(remainTime);
 				yield return new WaitForSeconds(1.0f);
 			}
 
