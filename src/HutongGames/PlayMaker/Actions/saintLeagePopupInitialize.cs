@@ -267,9 +267,9 @@ namespace HutongGames.PlayMaker.Actions
 			}
 
 
-			int tt = gameMgr.instance.LOCAL_SECOND - ticketChargeStartTime;
-			int addCount	= tt / coolTime;
-			coolTime -= tt % coolTime;
+			int elapsedTime = gameMgr.instance.LOCAL_SECOND - ticketChargeStartTime;
+			int addCount	= elapsedTime / coolTime;
+			coolTime -= elapsedTime % coolTime;
 			
 			int totalCount = enterTicket + addCount;
 			
