@@ -64,22 +64,22 @@ namespace HutongGames.PlayMaker.Actions
 				JSONClass addFellowData = new JSONClass ();
 				int grade = fellowTableData ["grade"].AsInt;
 				int upgradeValue = -1;
-				int curretUpValue = 0;
+				int currentUpValue = 0;
 				int maxUpgrade = fellowListJsonNode [prefabName]["maxUpgrade"].AsInt;
 				
-				bool overlap = true;
+				bool isNewFellow = true;
 				int findResult = 0;
 				for (int i = 0; i < userFellowList.Count; i++)
 				{
 					if (userFellowList [i] ["prefab"].Value.Equals (prefabName))
 					{
-						overlap = false;
+						isNewFellow = false;
 						findResult = i;
 						break;
 					}
 				}
 				
-				if (overlap && prefabName != string.Empty)
+				if (isNewFellow && prefabName != string.Empty)
 				{
 					//동료가 중복이 아닐시 강화 시도하면
 					//연금재화
@@ -121,14 +121,14 @@ namespace HutongGames.PlayMaker.Actions
 				}
 				else if (userFellowList [findResult] ["upgradeValue"].AsInt < maxUpgrade && gameMgr.instance.payment (globalGameData.payType.mapae, searchBuyValue))
 				{
-					curretUpValue = userFellowList [findResult] ["upgradeValue"].AsInt;
+					currentUpValue = userFellowList [findResult] ["upgradeValue"].AsInt;
 					
-					if (maxUpgrade > curretUpValue)
+					if (maxUpgrade > currentUpValue)
 					{
-						curretUpValue++;
+						currentUpValue++;
 					}
 					
-					userFellowList [findResult] ["upgradeValue"] = curretUpValue.ToString ();
+					userFellowList [findResult] ["upgradeValue"] = currentUpValue.ToString ();
 					isBuy = true;
 					upgradeValue = 1;
 					
@@ -143,7 +143,7 @@ namespace HutongGames.PlayMaker.Actions
 				if (isBuy)
 				{
 					string fellowCharName = CDTables.rootJson ["language"] ["arrayTranslation"] [fellowListJsonNode [prefabName] ["charName"].Value] [globalGameData.getLanguage ()].Value;
-					gameMgr.instance.loadFellowPrefab (prefabName, upgradeValue, curretUpValue, grade, fellowCharName, 0);
+					gameMgr.instance.loadFellowPrefab (prefabName, upgradeValue, currentUpValue, grade, fellowCharName, 0);
 				}
 			}
 			//유물이면
