@@ -121,7 +121,7 @@ namespace HutongGames.PlayMaker.Actions
 			
 			l_lv.text = string.Format ("Lv {0}/{1}", userStateLv, maxLevel);
 
-			int strCash = 0;
+			int cash = 0;
 			l_upgrade.text = string.Format ("(+{0}%)", jsonNodeInfo ["value"].AsFloat);
 
 			//useLv is maxLv
@@ -134,18 +134,18 @@ namespace HutongGames.PlayMaker.Actions
 				l_upgrade.text = string.Format ("(+{0})", 0);
 				l_cash.text = jsonNodeInfo["cash"].Value;
 				l_point.text = string.Format ("+{0}", jsonNodeInfo ["point"].AsFloat);
-				strCash = jsonNodeInfo["cash"].AsInt;
+				cash = jsonNodeInfo["cash"].AsInt;
 				
 			}else {
 				jsonNodeInfo = jsonLv [userStateLv];
-				strCash = jsonNodeInfo["cash"].AsInt;
+				cash = jsonNodeInfo["cash"].AsInt;
 				l_cash.text = jsonNodeInfo["cash"].Value;
 				l_point.text = string.Format ("+{0}", jsonNodeInfo ["point"].AsInt);				
 			}
 			
 			//문제의 소지로 인해 조건추가
-			if (strCash> 0) {
-				l_cash.text = strCash.ToString();
+			if (cash> 0) {
+				l_cash.text = cash.ToString();
 				t_cash.gameObject.SetActive (true);
 				t_cashIcon.gameObject.SetActive (true);
 				t_point.gameObject.SetActive (false);
