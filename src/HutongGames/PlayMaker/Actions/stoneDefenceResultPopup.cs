@@ -11,8 +11,8 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnEnter()
 		{
 			JSONNode jsonUserStoneDefence = JsonPlaymaker.GetJsonFromKey("/DB/tables/user/history/stoneDefence", Fsm);
-			int strBestStage = jsonUserStoneDefence["bestStage"].AsInt;
-			int strCurrentStage = jsonUserStoneDefence["currentStage"].AsInt;
+			int bestStage = jsonUserStoneDefence["bestStage"].AsInt;
+			int currentStage = jsonUserStoneDefence["currentStage"].AsInt;
 			
 			JSONNode jsMonsterZendList = JsonPlaymaker.GetJsonFromKey ("/DB/stoneDefenceMonsterList/arrayZenList", Fsm);
 			JSONArray jsArrMonsterList = jsMonsterZendList.AsArray;
@@ -21,7 +21,7 @@ namespace HutongGames.PlayMaker.Actions
 			Transform takePay;
 			int type = 0;
 			int value = 0;
-			int dis = 0;
+			int payCount = 0;
 			if(resultPopup){
 				Transform twoPay = resultPopup.transform.FindChild("panel/twoPay");
 				Transform onePay = resultPopup.transform.FindChild("panel/payBg");
@@ -41,7 +41,7 @@ namespace HutongGames.PlayMaker.Actions
 					Transform firstPayIcon = twoPay.transform.FindChild("topBg/pay");
 					Transform secondPayIcon = twoPay.transform.FindChild("bottomBg/pay");
 					
-					dis = 0;
+					payCount = 0;
 				
 					for(int i = 0; i < 5; i++){
 						value= 0;
@@ -74,9 +74,9 @@ namespace HutongGames.PlayMaker.Actions
 							continue;
 						}
 						
-						takePay = firstPayIcon.FindChild(dis.ToString());
+						takePay = firstPayIcon.FindChild(payCount.ToString());
 						takePay.gameObject.SetActive(true);
-						dis++;
+						payCount++;
 						UISprite takePayIcon = takePay.FindChild("icon").GetComponent<UISprite>();
 						takePayIcon.spriteName = gameMgr.instance.getPayIcon(type); 
 						UILabel takePayLabel = takePay.FindChild("label").GetComponent<UILabel>();
@@ -84,7 +84,7 @@ namespace HutongGames.PlayMaker.Actions
 					}
 					
 					
-					dis = 0;
+					payCount = 0;
 					for(int j = 0; j < 5; j++){
 						value= 0;
 						switch(j){
@@ -116,9 +116,9 @@ namespace HutongGames.PlayMaker.Actions
 							continue;
 						}
 						
-						takePay = secondPayIcon.FindChild(dis.ToString());
+						takePay = secondPayIcon.FindChild(payCount.ToString());
 						takePay.gameObject.SetActive(true);
-						dis++;
+						payCount++;
 
 						UISprite takePayIcon = takePay.FindChild("icon").GetComponent<UISprite>();
 						takePayIcon.spriteName = gameMgr.instance.getPayIcon(type); 
@@ -129,7 +129,7 @@ namespace HutongGames.PlayMaker.Actions
 				
 				//second
 				if(onePay && !twoPayActive){
-					dis = 0;
+					payCount = 0;
 					Transform payIcon = onePay.transform.FindChild("pay");
 					for(int k = 0; k < 5; k++){
 						value= 0;
@@ -162,9 +162,9 @@ namespace HutongGames.PlayMaker.Actions
 							continue;
 						}
 						
-						takePay = payIcon.FindChild(dis.ToString());
+						takePay = payIcon.FindChild(payCount.ToString());
 						takePay.gameObject.SetActive(true);
-						dis++;	
+						payCount++;	
 						
 						UISprite takePayIcon = takePay.FindChild("icon").GetComponent<UISprite>();
 						takePayIcon.spriteName = gameMgr.instance.getPayIcon(type); 
