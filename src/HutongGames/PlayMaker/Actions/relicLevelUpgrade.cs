@@ -26,14 +26,14 @@ namespace HutongGames.PlayMaker.Actions
 			JSONNode relicPlayerDataJsonNode = JsonPlaymaker.GetJsonFromKey (jsUser.Value, Fsm);
 			
 			
-			JSONNode tableReliecData = relicDataJsonArray [int.Parse (selectObjName.Value)];
+			JSONNode tableRelicData = relicDataJsonArray [int.Parse (selectObjName.Value)];
 			JSONNode userRelicData = relicPlayerDataJsonNode ["relic"];
 			
-			int addGold = 0;
+			int price = 0;
 			
 			int userRelicLv = userRelicData [selectObjName.Value] ["lv"].AsInt;
-			int maxLevel = tableReliecData ["maxLevel"].AsInt;
-			int priceType = tableReliecData ["type"].AsInt;
+			int maxLevel = tableRelicData ["maxLevel"].AsInt;
+			int priceType = tableRelicData ["type"].AsInt;
 			int userMaxLevel = userRelicData [selectObjName.Value]["maxLevel"].AsInt;
 
 			if (userMaxLevel == userRelicLv)
@@ -43,7 +43,7 @@ namespace HutongGames.PlayMaker.Actions
 				return;
 			}
 
-			string priceValue = tableReliecData ["payValue"].Value;
+			string priceValue = tableRelicData ["payValue"].Value;
 			
 			//가격타입 - 골드일경우
 			if (priceType == 0)
@@ -57,11 +57,11 @@ namespace HutongGames.PlayMaker.Actions
 			//가격타입 - 캐쉬일경우
 			else if (priceType == 1)
 			{
-				addGold = int.Parse (priceValue);
+				price = int.Parse (priceValue);
 				
-				addGold = addGold * userRelicLv;
+				price = price * userRelicLv;
 				
-				if(!gameMgr.instance.payment (globalGameData.payType.cash, addGold))
+				if(!gameMgr.instance.payment (globalGameData.payType.cash, price))
 				{
 					Finish ();
 					return;
@@ -70,11 +70,11 @@ namespace HutongGames.PlayMaker.Actions
 			//가격타입 - 이벤트재화일경우
 			else if (priceType == 8)
 			{
-				addGold = int.Parse (priceValue);
+				price = int.Parse (priceValue);
 				
-				addGold = addGold * userRelicLv;
+				price = price * userRelicLv;
 				
-				if(!gameMgr.instance.payment (globalGameData.payType.eventType, addGold))
+				if(!gameMgr.instance.payment (globalGameData.payType.eventType, price))
 				{
 					Finish ();
 					return;
@@ -83,18 +83,18 @@ namespace HutongGames.PlayMaker.Actions
 			//가격타입 - 고급 맵애일경우
 			else if (priceType == 9 )
 			{
-				addGold = int.Parse (priceValue);
+				price = int.Parse (priceValue);
 				
 				if(maxLevel <= userRelicLv)
 				{
-					addGold = addGold * maxLevel + addGold * ((userRelicLv - maxLevel) * 10);
+					price = price * maxLevel + price * ((userRelicLv - maxLevel) * 10);
 				}
 				else
 				{
-					addGold = addGold * userRelicLv;
+					price = price * userRelicLv;
 				}
 				
-				if(!gameMgr.instance.payment (globalGameData.payType.highMapae, addGold))
+				if(!gameMgr.instance.payment (globalGameData.payType.highMapae, price))
 				{
 					Finish ();
 					return;
@@ -103,18 +103,18 @@ namespace HutongGames.PlayMaker.Actions
 			//가격타입 - 맵애일경우
 			else if (priceType == 2)
 			{
-				addGold = int.Parse (priceValue);
+				price = int.Parse (priceValue);
 				
 				if(maxLevel <= userRelicLv)
 				{
-					addGold = addGold * maxLevel + addGold * ((userRelicLv - maxLevel) * 100);
+					price = price * maxLevel + price * ((userRelicLv - maxLevel) * 100);
 				}
 				else
 				{
-					addGold = addGold * userRelicLv;
+					price = price * userRelicLv;
 				}
 				
-				if(!gameMgr.instance.payment (globalGameData.payType.mapae, addGold))
+				if(!gameMgr.instance.payment (globalGameData.payType.mapae, price))
 				{
 					Finish ();
 					return;
