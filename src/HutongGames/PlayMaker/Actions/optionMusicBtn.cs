@@ -11,7 +11,7 @@ namespace HutongGames.PlayMaker.Actions
         public override void OnEnter()
         {
             GameObject gameObj = GameObject.Find("musicBtn");
-            UIButton optiontBtn = gameObj.GetComponent<UIButton>();
+            UIButton optionBtn = gameObj.GetComponent<UIButton>();
 
             string str;
             int value = 0;
@@ -24,8 +24,8 @@ namespace HutongGames.PlayMaker.Actions
                 on = false;
                 str = "OFF";
 
-                optiontBtn.normalSprite = "26_dead_normal_05";
-                optiontBtn.pressedSprite = "26_dead_select_06";
+                optionBtn.normalSprite = "26_dead_normal_05";
+                optionBtn.pressedSprite = "26_dead_select_06";
             }
             else
             {
@@ -33,8 +33,8 @@ namespace HutongGames.PlayMaker.Actions
                 on = true;
                 str = "ON";
 
-                optiontBtn.normalSprite = "26_dead_normal_02";
-                optiontBtn.pressedSprite = "26_dead_select_03";
+                optionBtn.normalSprite = "26_dead_normal_02";
+                optionBtn.pressedSprite = "26_dead_select_03";
             }
 
             PlayerPrefs.SetInt(globalGameData.musicOption, value);
