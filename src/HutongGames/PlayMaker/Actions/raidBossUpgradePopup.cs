@@ -223,9 +223,9 @@ namespace HutongGames.PlayMaker.Actions
 				}
 				gameMgr.instance.payRise(globalGameData.payType.jungsu,sumMinus);
 				CDTables.rootJson["tables"]["user"]["history"]["saintUpgradeSkillReward"].AsBool = true;
-				string birthDayTitle2 = stringMgr.instance.getJsonToStringData("saintUpgradeRewardText1");
-				string birthDayText2 = birthDayTitle2+"\n"+string.Format(stringMgr.instance.getJsonToStringData("saintUpgradeRewardText2"),sumMinus);
-				gameMgr.instance.loadNoticePopupPrefab(birthDayText2);
+				string rewardTitle = stringMgr.instance.getJsonToStringData("saintUpgradeRewardText1");
+				string rewardText = rewardTitle+"\n"+string.Format(stringMgr.instance.getJsonToStringData("saintUpgradeRewardText2"),sumMinus);
+				gameMgr.instance.loadNoticePopupPrefab(rewardText);
 
 				fileMgr.instance.fileSave();
 				CDnetworkMgr.instance.requsetSetUserData(false);
