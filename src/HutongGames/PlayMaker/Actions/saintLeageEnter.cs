@@ -31,10 +31,10 @@ namespace HutongGames.PlayMaker.Actions
 			}
 			else
 			{
-				int isLeageEnter = satinLeageJson ["enterTicket"].AsInt;
+				int enterTicket = satinLeageJson ["enterTicket"].AsInt;
 
 
-				if(isLeageEnter <= 0)
+				if(enterTicket <= 0)
 				{
 					gameMgr.instance.systemMessage (stringMgr.instance.getJsonToStringData ("saintLeageEnterFail"), 5.0f);
 					Fsm.Event("saintDungeonEnterFail");
