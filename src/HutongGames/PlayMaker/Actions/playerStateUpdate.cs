@@ -10,7 +10,6 @@ namespace HutongGames.PlayMaker.Actions
 	{
 		[RequiredField]
 		public FsmString stateName;				//스테이트명
-		static Dictionary<String, int>adl;
 		
 		public override void Reset() 
 		{

@@ -23,8 +23,6 @@ namespace HutongGames.PlayMaker.Actions
 		private UIButton enterBtn;
 		private int remainTime;
 
-		private static Dictionary<string, int> adm;
-
 		public saintLeagePopupInitialize()
 		{
 		}//function
