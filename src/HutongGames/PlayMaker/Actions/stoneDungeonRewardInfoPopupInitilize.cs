@@ -49,21 +49,21 @@ namespace HutongGames.PlayMaker.Actions
 
         void stoneDestroyRewardInit(int index, int currentPage, Transform Tr, JSONNode node)
         {
-            string labelKey = stringMgr.instance.getJsonToStringData("zzog");
-            labelKey = string.Format("{0}{1}", index + 1, labelKey);
+            string labelText = stringMgr.instance.getJsonToStringData("zzog");
+            labelText = string.Format("{0}{1}", index + 1, labelText);
 
             Transform findObj ;
 
             findObj = Tr.FindChild("stage");
-            gameObjectSetMgr.instance.setGameObjectLabel(findObj, labelKey);
+            gameObjectSetMgr.instance.setGameObjectLabel(findObj, labelText);
 
             findObj = Tr.FindChild("nowIcon");
             findObj.gameObject.SetActive(currentPage == index);
 
-            labelKey = stringMgr.instance.getJsonToStringData("rewardComplete");
+            labelText = stringMgr.instance.getJsonToStringData("rewardComplete");
             Transform completeObj = Tr.FindChild("completeIcon");
             Transform findObjChild = completeObj.FindChild("complete");
-            gameObjectSetMgr.instance.setGameObjectLabel(findObjChild,labelKey);
+            gameObjectSetMgr.instance.setGameObjectLabel(findObjChild,labelText);
             completeObj.gameObject.SetActive(index < currentPage);
 
 
@@ -105,21 +105,21 @@ namespace HutongGames.PlayMaker.Actions
 
         void stoneDefenceRewardInit(int index, int currentPage, Transform Tr, JSONNode node)
         {
-            string labelKey = stringMgr.instance.getJsonToStringData("wave");
-            labelKey = string.Format("{0}{1}", index + 1, labelKey);
+            string labelText = stringMgr.instance.getJsonToStringData("wave");
+            labelText = string.Format("{0}{1}", index + 1, labelText);
 
             Transform findObj;
 
             findObj = Tr.FindChild("stage");
-            gameObjectSetMgr.instance.setGameObjectLabel(findObj, labelKey);
+            gameObjectSetMgr.instance.setGameObjectLabel(findObj, labelText);
 
             findObj = Tr.FindChild("nowIcon");
             findObj.gameObject.SetActive(currentPage == index);
 
-            labelKey = stringMgr.instance.getJsonToStringData("rewardComplete");
+            labelText = stringMgr.instance.getJsonToStringData("rewardComplete");
             Transform completeObj = Tr.FindChild("completeIcon");
             Transform findObjChild = completeObj.FindChild("complete");
-            gameObjectSetMgr.instance.setGameObjectLabel(findObjChild, labelKey);
+            gameObjectSetMgr.instance.setGameObjectLabel(findObjChild, labelText);
             completeObj.gameObject.SetActive(index < currentPage);
 
 
