@@ -12,7 +12,7 @@ namespace HutongGames.PlayMaker.Actions
 		}
 		public override void OnEnter ()
 		{
-			JSONNode tables = JsonPlaymaker.GetJsonFromKey( "/DB/tables/user/history",Fsm );
+			JSONNode historyJson = JsonPlaymaker.GetJsonFromKey( "/DB/tables/user/history",Fsm );
 			JSONNode freeItemPlayData = JsonPlaymaker.GetJsonFromKey( "/DB/playData/freeItem",Fsm );
 			GameObject go = GameObject.Find( "relicPopup" );
 			Transform freePanel = go.transform.FindChild("freePanel");
@@ -21,14 +21,14 @@ namespace HutongGames.PlayMaker.Actions
 			Transform btn1 = go.transform.FindChild("btn1");
 			Transform btn2 = go.transform.FindChild("btn2");
 
-			bool checkFreeOpen = tables["freeRelicView"].AsBool;
+			bool checkFreeOpen = historyJson["freeRelicView"].AsBool;
 			if(!checkFreeOpen) {
-				tables["freeRelicView"].AsBool = true;
+				historyJson["freeRelicView"].AsBool = true;
 			}
 
 
 			int freeMax = freeItemPlayData["freeRelic"].AsInt;
-			int freeUsed = tables["freeRelic"].AsInt;
+			int freeUsed = historyJson["freeRelic"].AsInt;
 			bool freeOpen = true;
 
 			string commonStr = string.Empty;
