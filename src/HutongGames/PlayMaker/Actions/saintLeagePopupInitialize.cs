@@ -23,8 +23,6 @@ namespace HutongGames.PlayMaker.Actions
 		private UIButton enterBtn;
 		private int remainTime;
 
-		private static Dictionary<string, int> adm;
-
 		public saintLeagePopupInitialize()
 		{
 		}//function
@@ -267,9 +265,9 @@ namespace HutongGames.PlayMaker.Actions
 			}
 
 
-			int tt = gameMgr.instance.LOCAL_SECOND - ticketChargeStartTime;
-			int addCount	= tt / coolTime;
-			coolTime -= tt % coolTime;
+			int elapsedTime = gameMgr.instance.LOCAL_SECOND - ticketChargeStartTime;
+			int addCount	= elapsedTime / coolTime;
+			coolTime -= elapsedTime % coolTime;
 			
 			int totalCount = enterTicket + addCount;
 			
