@@ -22,7 +22,7 @@ namespace HutongGames.PlayMaker.Actions
 		[Tooltip("Repeat every frame while the state is active. Useful to change the text over time")]
 		public bool everyFrame;
 
-		private UIButton uiSprite;
+		private UIButton uiButton;
 		#endregion Fields
 
 		#region Methods
@@ -43,15 +43,15 @@ namespace HutongGames.PlayMaker.Actions
 				return;
 			}
 
-			uiSprite = go.GetComponent<UIButton>();
-			if (uiSprite == null)
+			uiButton = go.GetComponent<UIButton>();
+			if (uiButton == null)
 			{
 				LogWarning("no UILabel");
 				Finish();
 				return;
 			}
 
-			SetColor();
+			SetSpriteNames();
 			if (!everyFrame)
 			{
 				Finish();
@@ -60,15 +60,15 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void OnUpdate()
 		{
-			SetColor();
+			SetSpriteNames();
 		}
 
-		private void SetColor()
+		private void SetSpriteNames()
 		{
-			uiSprite.normalSprite = normalSpriteName.Value;
-			uiSprite.hoverSprite = hoverSpriteName.Value;
-			uiSprite.pressedSprite = pressedSpriteName.Value;
-			uiSprite.disabledSprite = disabledSpriteeName.Value;
+			uiButton.normalSprite = normalSpriteName.Value;
+			uiButton.hoverSprite = hoverSpriteName.Value;
+			uiButton.pressedSprite = pressedSpriteName.Value;
+			uiButton.disabledSprite = disabledSpriteeName.Value;
 		}
 		#endregion Methods
 	}

@@ -49,7 +49,7 @@ namespace HutongGames.PlayMaker.Actions
 				return;
 			}
 
-			SetProgress();
+			GetProgress();
 			if (!everyFrame)
 			{
 				Finish();
@@ -58,10 +58,10 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void OnUpdate()
 		{
-			SetProgress();
+			GetProgress();
 		}
 
-		private void SetProgress()
+		private void GetProgress()
 		{
 			value.Value = uiProgress.value;
 		}

@@ -18,7 +18,7 @@ namespace HutongGames.PlayMaker.Actions
 
 		public bool everyFrame;
 
-		private UIScrollView uiProgress;
+		private UIScrollView uiScrollView;
 		#endregion Fields
 
 		#region Methods
@@ -40,8 +40,8 @@ namespace HutongGames.PlayMaker.Actions
 				return;
 			}
 
-			uiProgress = go.GetComponent<UIScrollView>();
-			if (uiProgress == null)
+			uiScrollView = go.GetComponent<UIScrollView>();
+			if (uiScrollView == null)
 			{
 				LogWarning("no UILabel");
 				Finish();
@@ -60,14 +60,14 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			if (!verticalValue.IsNone)
 			{
-				uiProgress.verticalScrollBar.value = verticalValue.Value;
+				uiScrollView.verticalScrollBar.value = verticalValue.Value;
 			}
 			if (!horizontalValue.IsNone)
 			{
-				uiProgress.horizontalScrollBar.value = horizontalValue.Value;
+				uiScrollView.horizontalScrollBar.value = horizontalValue.Value;
 			}
 
-			uiProgress.UpdatePosition();
+			uiScrollView.UpdatePosition();
 		}
 		#endregion Methods
 	}

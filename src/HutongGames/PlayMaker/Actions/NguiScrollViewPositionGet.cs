@@ -20,7 +20,7 @@ namespace HutongGames.PlayMaker.Actions
 
 		public bool everyFrame;
 
-		private UIScrollView uiProgress;
+		private UIScrollView uiScrollView;
 		#endregion Fields
 
 		#region Methods
@@ -42,8 +42,8 @@ namespace HutongGames.PlayMaker.Actions
 				return;
 			}
 
-			uiProgress = go.GetComponent<UIScrollView>();
-			if (uiProgress == null)
+			uiScrollView = go.GetComponent<UIScrollView>();
+			if (uiScrollView == null)
 			{
 				LogWarning("no UILabel");
 				Finish();
@@ -62,14 +62,14 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			if (!verticalValue.IsNone)
 			{
-				verticalValue.Value = uiProgress.verticalScrollBar.value;
+				verticalValue.Value = uiScrollView.verticalScrollBar.value;
 			}
 			if (!horizontalValue.IsNone)
 			{
-				horizontalValue.Value = uiProgress.horizontalScrollBar.value;
+				horizontalValue.Value = uiScrollView.horizontalScrollBar.value;
 			}
 
-			uiProgress.UpdatePosition();
+			uiScrollView.UpdatePosition();
 
 		}
 		#endregion Methods
