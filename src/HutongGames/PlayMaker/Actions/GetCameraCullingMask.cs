@@ -24,7 +24,7 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void OnEnter()
 		{
-			DoGetCameraFOV();
+			DoGetCameraCullingMask();
 
 			if (!everyFrame)
 			{
@@ -34,10 +34,10 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void OnUpdate()
 		{
-			DoGetCameraFOV();
+			DoGetCameraCullingMask();
 		}
 
-		private void DoGetCameraFOV()
+		private void DoGetCameraCullingMask()
 		{
 			var go = (gameObject.OwnerOption == OwnerDefaultOption.UseOwner)
 				? Owner

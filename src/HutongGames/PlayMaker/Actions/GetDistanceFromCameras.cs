@@ -59,7 +59,7 @@ namespace HutongGames.PlayMaker.Actions
 			toTm = toObject.Value.transform;
 			fromTm = fromObject.Value.transform;
 
-			DoGetCameraFOV();
+			DoGetDistance();
 
 			if (!everyFrame)
 			{
@@ -69,10 +69,10 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void OnUpdate()
 		{
-			DoGetCameraFOV();
+			DoGetDistance();
 		}
 
-		private void DoGetCameraFOV()
+		private void DoGetDistance()
 		{
 			if (toViewport == null || fromViewport == null)
 			{

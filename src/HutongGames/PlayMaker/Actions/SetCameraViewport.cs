@@ -36,7 +36,7 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void OnEnter()
 		{
-			DoGetCameraViewport();
+			DoSetCameraViewport();
 			
 			if (!everyFrame)
 			{
@@ -46,10 +46,10 @@ namespace HutongGames.PlayMaker.Actions
 		
 		public override void OnUpdate()
 		{
-			DoGetCameraViewport();
+			DoSetCameraViewport();
 		}
 
-		void DoGetCameraViewport()
+		void DoSetCameraViewport()
 		{
 			var go = gameObject.OwnerOption == OwnerDefaultOption.UseOwner ? Owner : gameObject.GameObject.Value;
 			if(go == null) {
