@@ -18,7 +18,7 @@ namespace HutongGames.PlayMaker.Actions
 		public FsmFloat speed;
 		public FsmEvent finish;
 		
-		List<DMData.TransformState> array;
+		List<DMData.TransformState> states;
 		Transform	goTm;
 		float startTime;
 		float time;
@@ -47,15 +47,15 @@ namespace HutongGames.PlayMaker.Actions
 				return;
 			}
 
-			array = DMSceneStore.instance.keyStore.ContainsKey(key.Value) ? DMSceneStore.instance.keyStore[key.Value] as List<DMData.TransformState> : null;
-			if(array == null || array.Count == 0) {
+			states = DMSceneStore.instance.keyStore.ContainsKey(key.Value) ? DMSceneStore.instance.keyStore[key.Value] as List<DMData.TransformState> : null;
+			if(states == null || states.Count == 0) {
 				Fsm.Event(finish);
 				Finish();
 				return;
 			}
 			curIndex = 0;
 			goTm = go.transform;
-			startTime = array[0].time;
+			startTime = states[0].time;
 			time = 0;
 			UpdateTransform();
 		}
@@ -64,8 +64,8 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			time += Time.deltaTime * speed.Value;
 			
-			while((++curIndex) < array.Count) {
-				var chkTime = array[curIndex].time - startTime;
+			while((++curIndex) < states.Count) {
+				var chkTime = states[curIndex].time - startTime;
 				if(time < chkTime) {
 					break;
 				}
@@ -77,15 +77,15 @@ namespace HutongGames.PlayMaker.Actions
 
 		void UpdateTransform()
 		{
-			var stCur = array[curIndex];
-			if((curIndex+1) == array.Count) {
+			var stCur = states[curIndex];
+			if((curIndex+1) == states.Count) {
 				stCur.SetTransform(goTm, worldPosition.Value, worldRotation.Value);
 				Fsm.Event(finish);
 				Finish();
 				return;
 			}	
 
-			var stNext	= array[curIndex+1];
+			var stNext	= states[curIndex+1];
 			var st		= stCur.time - startTime;
 			var se		= stNext.time - startTime;
 			var len		= ( time - st ) / (se - st);

@@ -15,7 +15,7 @@ namespace HutongGames.PlayMaker.Actions {
 		public FsmString key;
 
 		Transform	goTm;
-		List<DMData.TransformState> array;
+		List<DMData.TransformState> states;
 		
 		public override void Reset()
 		{
@@ -36,18 +36,18 @@ namespace HutongGames.PlayMaker.Actions {
 			goTm = go.transform;
 
 			if(clear.Value) {
-				array = new List<DMData.TransformState>();
+				states = new List<DMData.TransformState>();
 			} else {
-				array = DMSceneStore.instance.keyStore.ContainsKey(key.Value) ? DMSceneStore.instance.keyStore[key.Value] as List<DMData.TransformState> : new List<DMData.TransformState>();
+				states = DMSceneStore.instance.keyStore.ContainsKey(key.Value) ? DMSceneStore.instance.keyStore[key.Value] as List<DMData.TransformState> : new List<DMData.TransformState>();
 			}
-			DMSceneStore.instance.keyStore[key.Value] = array;
+			DMSceneStore.instance.keyStore[key.Value] = states;
 
 			OnUpdate();
 		}
 		
 		public override void OnUpdate()
 		{
-			array.Add(new DMData.TransformState(Time.realtimeSinceStartup, goTm, worldPosition.Value, worldRotation.Value));	
+			states.Add(new DMData.TransformState(Time.realtimeSinceStartup, goTm, worldPosition.Value, worldRotation.Value));	
 		}
 		
 	}
