@@ -93,18 +93,18 @@ namespace HutongGames.PlayMaker.Actions
 					break;
 
 				case eCardType.unknow:
-					string text = JsonPlaymaker.CheckValueString(valueJs.Value, Fsm);
-					if (text.Contains("characters"))
+					string valueKey = JsonPlaymaker.CheckValueString(valueJs.Value, Fsm);
+					if (valueKey.Contains("characters"))
 					{
 						table = CDTables.instance.chaJson;
 						tableType = "character";
 					}
-					else if (text.Contains("bats"))
+					else if (valueKey.Contains("bats"))
 					{
 						table = CDTables.instance.batJson;
 						tableType = "bat";
 					}
-					else if (text.Contains("catchers"))
+					else if (valueKey.Contains("catchers"))
 					{
 						table = CDTables.instance.catcherJson;
 						tableType = "catcher";
@@ -112,14 +112,14 @@ namespace HutongGames.PlayMaker.Actions
 					break;
 			}
 
-			JSONNode inclucde = null;
+			JSONNode notInclude = null;
 
 			if (!string.IsNullOrEmpty(notIncludeJs.Value))
 			{
-				inclucde = JsonPlaymaker.GetJsonFromKey(notIncludeJs.Value, Fsm);
-				if (inclucde == null)
+				notInclude = JsonPlaymaker.GetJsonFromKey(notIncludeJs.Value, Fsm);
+				if (notInclude == null)
 				{
-					inclucde = JsonPlaymaker.GetStringFromKey(notIncludeJs.Value, Fsm);
+					notInclude = JsonPlaymaker.GetStringFromKey(notIncludeJs.Value, Fsm);
 				}
 			}
 
@@ -129,11 +129,11 @@ namespace HutongGames.PlayMaker.Actions
 
 			for (int i = startIndex.Value; i < originalJson.Count && tempCount < limitCount; i++)
 			{
-				if (inclucde != null)
+				if (notInclude != null)
 				{
 					string w = originalJson.GetKey(i);
 
-					if (DMData.FindValue(w, inclucde))
+					if (DMData.FindValue(w, notInclude))
 					{
 						continue;
 					}

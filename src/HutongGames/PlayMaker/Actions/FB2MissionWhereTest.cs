@@ -38,9 +38,9 @@ namespace HutongGames.PlayMaker.Actions
 			}
 		}
 
-		private bool Where(string key, JSONArray array, string where)
+		private bool Where(string key, JSONArray values, string where)
 		{
-			int count = array.Count;
+			int count = values.Count;
 
 			bool boolean;
 
@@ -48,7 +48,7 @@ namespace HutongGames.PlayMaker.Actions
 			{
 				for (int f = -1; ++f < count;)
 				{
-					if (bool.Parse(array[f].Value) == boolean)
+					if (bool.Parse(values[f].Value) == boolean)
 					{
 						return true;
 					}
@@ -60,7 +60,7 @@ namespace HutongGames.PlayMaker.Actions
 			{
 				for (int s = -1; ++s < count;)
 				{
-					int i = int.Parse(array[s].Value);
+					int i = int.Parse(values[s].Value);
 
 					if (where == "equal")
 					{
@@ -102,7 +102,7 @@ namespace HutongGames.PlayMaker.Actions
 			}
 			for (int f = -1; ++f < count;)
 			{
-				if (array[f].Value == key)
+				if (values[f].Value == key)
 				{
 					return true;
 				}
@@ -113,16 +113,16 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void OnUpdate()
 		{
-			bool hasDauCondition = false;
+			bool matched = false;
 			JSONNode keyNode = JsonPlaymaker.GetJsonFromKey(whereJs.Value, Fsm);
 
 			if (keyNode == null)
 			{
-				hasDauCondition = true;
+				matched = true;
 			}
 			else
 			{
-				JSONArray array = keyNode["value"].AsArray;
+				JSONArray values = keyNode["value"].AsArray;
 				string where = keyNode["where"].Value;
 				JSONNode bodyNode = JsonPlaymaker.GetJsonFromKey(keyNode["key"].Value, Fsm);
 
@@ -132,9 +132,9 @@ namespace HutongGames.PlayMaker.Actions
 					int count = bodyArray.Count;
 					for (int i = -1; ++i < count;)
 					{
-						hasDauCondition = Where(bodyArray[i].Value, array, where);
+						matched = Where(bodyArray[i].Value, values, where);
 
-						if (hasDauCondition)
+						if (matched)
 						{
 							break;
 						}
@@ -142,10 +142,10 @@ namespace HutongGames.PlayMaker.Actions
 				}
 				else
 				{
-					hasDauCondition = Where(bodyNode == null ? string.Empty : bodyNode.Value, array, where);
+					matched = Where(bodyNode == null ? string.Empty : bodyNode.Value, values, where);
 				}
 			}
-			Fsm.Event(hasDauCondition ? isTrue : isFalse);
+			Fsm.Event(matched ? isTrue : isFalse);
 		}
 	}
 }

@@ -50,16 +50,16 @@ namespace HutongGames.PlayMaker.Actions
             storeTotalHeight = null;
 		}
 
-        private void SetCard(Transform line,JSONArray array,JSONArray bonus,JSONArray getCard,bool isBonusComplete)
+        private void SetCard(Transform line,JSONArray cards,JSONArray bonus,JSONArray getCard,bool isBonusComplete)
         {
-            int count = array.Count;
+            int count = cards.Count;
             int i;
             lineCount++;
             bool allGet = true;
             for ( i = -1; ++i < count; )
             {
                 Transform child = line.FindChild(i.ToString());
-                string name = array[i].Value;
+                string name = cards[i].Value;
                 child.name = name;
                 JSONNode data =FB2ID2CardDisplay.Key2Card(null, CDTables.instance.GetData(this.itemType.Value + "/" + name).AsObject, false);
                 NguiSerialize.Serialize(child, data, false);

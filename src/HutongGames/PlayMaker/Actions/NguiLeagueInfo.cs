@@ -58,7 +58,7 @@ namespace HutongGames.PlayMaker.Actions
 			cardCount	= jsonUserCharacters.Count;
 			leagueCount	= jsonLeagueInfo.Count;
 
-			int leagueOx	 = 0;
+			int leagueIndex	 = 0;
 			leagueList.Clear();
 
 			//create new list needs.
@@ -71,8 +71,8 @@ namespace HutongGames.PlayMaker.Actions
 			for ( int i = 0 ; i < jsonUserCharacters.Count ; i++ )
 			{
 				var json = jsonUserCharacters[ i.ToString() ];
-				leagueOx = json["league"].AsInt;
-				leagueList[leagueOx].Add( i.ToString() );
+				leagueIndex = json["league"].AsInt;
+				leagueList[leagueIndex].Add( i.ToString() );
 			}
 
 			CreateObject();
