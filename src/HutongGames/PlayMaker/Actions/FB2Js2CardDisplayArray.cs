@@ -143,14 +143,14 @@ namespace HutongGames.PlayMaker.Actions
 
 				JSONClass card = new JSONClass();
 
-				foreach (var item in userCharacter.AsObject.Dict)
+				foreach (var item in userCharacter.Dict)
 				{
 					card[item.Key] = item.Value;
 				}
 
 				JSONClass tableCharacter = table[userCharacter["id"].Value].AsObject;
 
-				foreach (var item in tableCharacter.AsObject.Dict)
+				foreach (var item in tableCharacter.Dict)
 				{
 					card[item.Key] = item.Value;
 				}
@@ -216,14 +216,14 @@ namespace HutongGames.PlayMaker.Actions
 			}
 			else if (sort == eSort.ascending)
 			{
-				foreach (var item in node.AsObject.Dict)
+				foreach (var item in node.Dict)
 				{
 					sortData[GetAscendingKeyIndex(item.Value[sortKey].AsInt)] = item;
 				}
 			}
 			else
 			{
-				foreach (var item in node.AsObject.Dict)
+				foreach (var item in node.Dict)
 				{
 					sortData[GetDescendingKeyIndex(item.Value[sortKey].AsInt)] = item;
 				}

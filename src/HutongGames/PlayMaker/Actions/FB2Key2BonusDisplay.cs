@@ -47,7 +47,7 @@ namespace HutongGames.PlayMaker.Actions
 					node["texture"] = "false";
 					JSONClass card =
 						FB2ID2CardDisplay.Key2Card(null, (JSONClass)getCharacter, true).AsObject;
-					if (!card.AsObject.ContainsKey("table"))
+					if (!card.ContainsKey("table"))
 					{
 						string h = key.Substring(0, key.LastIndexOf('/'));
 						card["table"] = h.Substring(h.LastIndexOf('/') + 1);

@@ -36,7 +36,7 @@ namespace HutongGames.PlayMaker.Actions
 
 			athlete["trait"]["lv"].AsInt = CDTables.GetLv(CDTables.instance.GetData("upgrade/trait").AsObject,athlete["trait"]["exp"].AsInt);
             play["traitPoint"].AsInt = athlete["trait"]["lv"].AsInt - athlete["trait"]["get"].AsArray.Count;
-			if( !user.AsObject.ContainsKey("actTrait") ){
+			if( !user.ContainsKey("actTrait") ){
 				user["actTrait"] = new JSONArray ();
 			}
 			play["actTrait"] = user["actTrait"];
