@@ -93,18 +93,18 @@ namespace HutongGames.PlayMaker.Actions
 					break;
 
 				case eCardType.unknow:
-					string text = JsonPlaymaker.CheckValueString(valueJs.Value, Fsm);
-					if (text.Contains("characters"))
+					string valueKey = JsonPlaymaker.CheckValueString(valueJs.Value, Fsm);
+					if (valueKey.Contains("characters"))
 					{
 						table = CDTables.instance.chaJson;
 						tableType = "character";
 					}
-					else if (text.Contains("bats"))
+					else if (valueKey.Contains("bats"))
 					{
 						table = CDTables.instance.batJson;
 						tableType = "bat";
 					}
-					else if (text.Contains("catchers"))
+					else if (valueKey.Contains("catchers"))
 					{
 						table = CDTables.instance.catcherJson;
 						tableType = "catcher";
@@ -112,14 +112,14 @@ namespace HutongGames.PlayMaker.Actions
 					break;
 			}
 
-			JSONNode inclucde = null;
+			JSONNode notInclude = null;
 
 			if (!string.IsNullOrEmpty(notIncludeJs.Value))
 			{
-				inclucde = JsonPlaymaker.GetJsonFromKey(notIncludeJs.Value, Fsm);
-				if (inclucde == null)
+				notInclude = JsonPlaymaker.GetJsonFromKey(notIncludeJs.Value, Fsm);
+				if (notInclude == null)
 				{
-					inclucde = JsonPlaymaker.GetStringFromKey(notIncludeJs.Value, Fsm);
+					notInclude = JsonPlaymaker.GetStringFromKey(notIncludeJs.Value, Fsm);
 				}
 			}
 
@@ -129,11 +129,11 @@ namespace HutongGames.PlayMaker.Actions
 
 			for (int i = startIndex.Value; i < originalJson.Count && tempCount < limitCount; i++)
 			{
-				if (inclucde != null)
+				if (notInclude != null)
 				{
 					string w = originalJson.GetKey(i);
 
-					if (DMData.FindValue(w, inclucde))
+					if (DMData.FindValue(w, notInclude))
 					{
 						continue;
 					}
@@ -143,14 +143,14 @@ namespace HutongGames.PlayMaker.Actions
 
 				JSONClass card = new JSONClass();
 
-				foreach (var item in userCharacter.AsObject.Dict)
+				foreach (var item in userCharacter.Dict)
 				{
 					card[item.Key] = item.Value;
 				}
 
 				JSONClass tableCharacter = table[userCharacter["id"].Value].AsObject;
 
-				foreach (var item in tableCharacter.AsObject.Dict)
+				foreach (var item in tableCharacter.Dict)
 				{
 					card[item.Key] = item.Value;
 				}
@@ -216,14 +216,14 @@ namespace HutongGames.PlayMaker.Actions
 			}
 			else if (sort == eSort.ascending)
 			{
-				foreach (var item in node.AsObject.Dict)
+				foreach (var item in node.Dict)
 				{
 					sortData[GetAscendingKeyIndex(item.Value[sortKey].AsInt)] = item;
 				}
 			}
 			else
 			{
-				foreach (var item in node.AsObject.Dict)
+				foreach (var item in node.Dict)
 				{
 					sortData[GetDescendingKeyIndex(item.Value[sortKey].AsInt)] = item;
 				}
