@@ -20,10 +20,10 @@ namespace HutongGames.PlayMaker.Actions
 		int rare0_ListCount = -1;
 		int rare1_ListCount = -1;
 		int rare2_ListCount = -1;
-		int yPosition = 0;
-		float epicYPosition = 0f;
-		float rareYPosition = 0f;
-		float normalYPosition = 0f;
+		int yPoision = 0;
+		float epicYPoision = 0f;
+		float rareYPoision = 0f;
+		float normalYPoision = 0f;
 		public override void Reset()
 		{
 			jsUserRelicInfo = "/DB/tables/user/relic";
@@ -70,11 +70,11 @@ namespace HutongGames.PlayMaker.Actions
 					rare2_ArrayList.Add(i.ToString());
 				}
 			}
-			epicYPosition = epicTitleTr.transform.localPosition.y;
-			rareTitleTr.transform.localPosition = new Vector3(-82f,epicYPosition+ ( (rare2_ArrayList.Count+1) / 2 ) * -120 - 80,0f);
-			rareYPosition = rareTitleTr.transform.localPosition.y;
-			normalTitleTr.transform.localPosition = new Vector3(-82f,rareYPosition+ ( (rare1_ArrayList.Count+1) / 2 ) * -120 - 80,0f);
-			normalYPosition = normalTitleTr.transform.localPosition.y;
+			epicYPoision = epicTitleTr.transform.localPosition.y;
+			rareTitleTr.transform.localPosition = new Vector3(-82f,epicYPoision+ ( (rare2_ArrayList.Count+1) / 2 ) * -120 - 80,0f);
+			rareYPoision = rareTitleTr.transform.localPosition.y;
+			normalTitleTr.transform.localPosition = new Vector3(-82f,rareYPoision+ ( (rare1_ArrayList.Count+1) / 2 ) * -120 - 80,0f);
+			normalYPoision = normalTitleTr.transform.localPosition.y;
 
 
 			for(int i = 0; i < relicTableJson.Count; i++) {
@@ -87,7 +87,7 @@ namespace HutongGames.PlayMaker.Actions
 		void relicInit(JSONNode userRelic, JSONArray jsonRelicTable,GameObject obj) {
 			string relicKey = string.Empty;
 			
-			int xPosition = 0;
+			int xPoision = 0;
 			int relicIndex = 0;
 			bool rare2 = false;
 			bool rare1 = false;
@@ -97,7 +97,7 @@ namespace HutongGames.PlayMaker.Actions
 				relicIndex = int.Parse(relicKey);
 				rare2_ArrayList.Remove(relicKey);
 				rare2_ListCount++;
-				xPosition = rare2_ListCount % 2;
+				xPoision = rare2_ListCount % 2;
 				rare2 = true;
 			}
 			else
@@ -106,7 +106,7 @@ namespace HutongGames.PlayMaker.Actions
 				relicIndex = int.Parse(relicKey);
 				rare1_ArrayList.Remove(relicKey);
 				rare1_ListCount++;
-				xPosition = rare1_ListCount % 2;
+				xPoision = rare1_ListCount % 2;
 				rare1 = true;
 			}
 			else
@@ -115,7 +115,7 @@ namespace HutongGames.PlayMaker.Actions
 				relicIndex = int.Parse(relicKey);
 				rare0_ArrayList.Remove(relicKey);
 				rare0_ListCount++;
-				xPosition = rare0_ListCount % 2;
+				xPoision = rare0_ListCount % 2;
 				rare0 = true;
 			}
 
@@ -125,18 +125,18 @@ namespace HutongGames.PlayMaker.Actions
 
 			if(rare2) {
 				int yCount = rare2_ListCount / 2;
-				yPosition = (yCount * -120 ) + ((int)epicYPosition-95);
-				parentObj.localPosition = new Vector3(xPosition * 450,yPosition,0f);
+				yPoision = (yCount * -120 ) + ((int)epicYPoision-95);
+				parentObj.localPosition = new Vector3(xPoision * 450,yPoision,0f);
 			}
 			else if(rare1) {
 				int yCount = rare1_ListCount / 2;
-				yPosition = (yCount * -120 ) + ((int)rareYPosition-95);
-				parentObj.localPosition = new Vector3(xPosition * 450,yPosition,0f);
+				yPoision = (yCount * -120 ) + ((int)rareYPoision-95);
+				parentObj.localPosition = new Vector3(xPoision * 450,yPoision,0f);
 			}
 			else if(rare0) {
 				int yCount = rare0_ListCount / 2;
-				yPosition = (yCount * -120 ) + ((int)normalYPosition-95);
-				parentObj.localPosition = new Vector3(xPosition * 450,yPosition,0f);
+				yPoision = (yCount * -120 ) + ((int)normalYPoision-95);
+				parentObj.localPosition = new Vector3(xPoision * 450,yPoision,0f);
 			}
 
 		
